@@ -51,7 +51,7 @@ public partial class FreeRegPage : ContentPage
 				if (cs.Length > 2)
 					func = cs[2];
 				this.Func = func;
-				ScanUtil.StartScan(Platform.CurrentActivity, Constants.RequestCodeScanOne, new HmsScanAnalyzerOptions.Creator().Create());
+				ScanUtil.StartScan(Xamarin.Essentials.Platform.CurrentActivity, Constants.RequestCodeScanOne, new HmsScanAnalyzerOptions.Creator().Create());
 				await Task.Run(() => 
 				{
 					Task.Delay(1000).Wait();

@@ -583,7 +583,7 @@ namespace Brilenor.Ems.Mobile
 
                 // The HMS scan runs as a separate activity under RequestCodeScanOne. Its result
                 // does not come back here.
-                ScanUtil.StartScan(Platform.CurrentActivity, Constants.RequestCodeScanOne, new HmsScanAnalyzerOptions.Creator().Create());
+                ScanUtil.StartScan(Xamarin.Essentials.Platform.CurrentActivity, Constants.RequestCodeScanOne, new HmsScanAnalyzerOptions.Creator().Create());
 
                 // The scan button is enabled again after about one second, whatever the scan
                 // result. This keeps repeated taps from starting several scan activities.

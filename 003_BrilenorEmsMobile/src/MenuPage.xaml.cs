@@ -9,7 +9,6 @@ using Plugin.BLE.Abstractions.Contracts;
 
 namespace Brilenor.Ems.Mobile
 {
-	[global::Xamarin.Forms.Xaml.XamlFilePathAttribute("MenuPage.xaml")]
 	[global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
 	public partial class MenuPage : ContentPage
 	{

@@ -663,7 +663,7 @@ namespace Brilenor.Ems.Mobile
                 ScannButton.IsEnabled = false;
                 // The scan result arrives later through the activity result, which calls
                 // OnBarcode. This method does not wait for it.
-                Galvorio.Hms.Hmsscankit.ScanUtil.StartScan(Platform.CurrentActivity, Brilenor.Ems.Mobile.Droid.Constants.RequestCodeScanOne, new Galvorio.Hms.Ml.Scan.HmsScanAnalyzerOptions.Creator().Create());
+                Galvorio.Hms.Hmsscankit.ScanUtil.StartScan(Xamarin.Essentials.Platform.CurrentActivity, Brilenor.Ems.Mobile.Droid.Constants.RequestCodeScanOne, new Galvorio.Hms.Ml.Scan.HmsScanAnalyzerOptions.Creator().Create());
                 await Task.Run(() =>
                 {
                     //sleep one second so that the value of isShowingScannPage is stable

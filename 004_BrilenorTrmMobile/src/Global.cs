@@ -21,6 +21,7 @@ using Xamarin.Forms;
 using ZXing;
 using ZXing.Common;
 using ZXing.Mobile;
+using Result = Brilenor.Ems.Mobile.Result;
 
 namespace Brilenor.Trm.Mobile
 {

@@ -24,6 +24,7 @@ namespace Brilenor.Trm.Mobile {
     using Xamarin.Forms.Xaml;
     using ZXing.Mobile;
     using ZXing.Net.Mobile.Forms;
+    using Result = Brilenor.Ems.Mobile.Result;
 
     public partial class MainPage : ContentPage {
         

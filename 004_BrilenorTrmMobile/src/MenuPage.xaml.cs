@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Brilenor.Trm.Mobile.Models;
 using System.IO;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
@@ -63,7 +62,7 @@ namespace Brilenor.Trm.Mobile
                 string url = Global.ServiceBaseAddress + "GetUserRights?employeeNo=" + Global.EmployeeNo +"&deviceId=" + Global.DeviceId;
                 // The request blocks on .Result inside the async method, so the caller's thread
                 // waits for the network round trip.
-                Models.Result _Result = JsonConvert.DeserializeObject<Models.Result>(_HttpClient.GetStringAsync(url).Result);
+                Result _Result = JsonConvert.DeserializeObject<Result>(_HttpClient.GetStringAsync(url).Result);
                 if (_Result != null)
                 {
                     // A non-zero Value is a server-side error and its Message is shown; with zero,

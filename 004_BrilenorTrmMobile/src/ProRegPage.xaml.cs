@@ -18,6 +18,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZXing.Net.Mobile.Forms;
 using Plugin.CurrentActivity;
+using Result = Brilenor.Ems.Mobile.Result;
 
 namespace Brilenor.Trm.Mobile
 {
@@ -958,7 +959,7 @@ namespace Brilenor.Trm.Mobile
         {
             CarNoList.Clear();
 
-            string[] matches = CarNos.GetMatchCarNos(CarNoInput.Text);
+            string[] matches = CarNos.GetMatchCarNos(CarNoInput.Text).ToArray();
             foreach (string item in matches)
             {
                 CarNoList.Add(item);

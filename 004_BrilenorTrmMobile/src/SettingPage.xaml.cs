@@ -13,7 +13,6 @@ using Android.Util;
 using Newtonsoft.Json;
 using Plugin.Media;
 using Plugin.Permissions;
-using Brilenor.Mobile.BLE;
 using Brilenor.Mobile.Device;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -24,6 +23,7 @@ using ZXing.Net.Mobile.Forms;
 using Permission = Android.Content.PM.Permission;
 using Color = Xamarin.Forms.Color;
 using View = Android.Views.View;
+using Result = Brilenor.Ems.Mobile.Result;
 
 namespace Brilenor.Trm.Mobile
 {
@@ -872,7 +872,7 @@ namespace Brilenor.Trm.Mobile
                     // Blocks the UI thread until the request finishes. Any failure, including a
                     // null result, ends up in the generic network error.
                     string jsonString = _HttpClient.GetStringAsync(url).Result;
-                    Result value = JsonConvert.DeserializeObject<Brilenor.Mobile.Result>(jsonString);
+                    Result value = JsonConvert.DeserializeObject<Result>(jsonString);
                     if (value.Value == 0)
                     {
                         if (value.Message != null && value.Message != "")

@@ -1,0 +1,32 @@
+using Android.App;
+using Android.OS;
+using Android.Webkit;
+using Xamarin.Forms;
+
+namespace Brilenor.Ems.Mobile
+{
+    [Activity(Label = "聚宝库", MainLauncher = true)]
+    public class MainActivity : Xamarin.Forms.Platform.Android.FormsAppCompatActivity
+    {
+        public static MainActivity Instance;
+        // The WebView's file chooser keeps its callback and the camera's target here until the
+        // chooser's result comes back.
+        public static IValueCallback UploadMessage;
+        public static Android.Net.Uri mCapturedImageURI;
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            Instance = this;
+            Forms.Init(this, savedInstanceState);
+            var preferences = new Droid.UserPreferences();
+            App.Init(preferences);
+            // The pages EMS opens from the sister app (SettingPage, AdminMainPage...) keep their
+            // settings through its Global, so both read the same preferences.
+            Brilenor.Trm.Mobile.App.Init(preferences);
+            DependencyService.Register<IOrientationHandler, Droid.MyOrientation>();
+            DependencyService.Register<ICloseAppService, Droid.ImpDroidCloseAppService>();
+            LoadApplication(new App());
+        }
+    }
+}

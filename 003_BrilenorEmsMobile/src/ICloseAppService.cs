@@ -1,0 +1,7 @@
+namespace Brilenor.Ems.Mobile
+{
+    public interface ICloseAppService
+    {
+        void CloseApp();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Brilenor.Ems.Mobile
+{
+    public interface IVersion
+    {
+        string GetVersionName();
+        int GetVersionCode();
+    }
+}

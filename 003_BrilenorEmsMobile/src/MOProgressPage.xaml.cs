@@ -1,0 +1,83 @@
+using System;
+using System.Net.Http;
+using Newtonsoft.Json;
+using Xamarin.Forms;
+
+namespace Brilenor.Ems.Mobile
+{
+    /// <summary>
+    /// The progress of one production order by procedure. ProgressPage sets ManOrder and PlanQty
+    /// before it shows the page; a tapped procedure opens its ProcedureProgressPage.
+    /// </summary>
+    public partial class MOProgressPage : ContentPage
+    {
+        public string ManOrder = "";
+        public string PlanQty = "";
+        private string _LabelText = "";
+        bool IsLoaded = false;
+
+        public MOProgressPage()
+        {
+            InitializeComponent();
+            this.BindingContext = this;
+            this.Appearing += MOProgressPage_Appearing;
+            this.ListView.ItemTapped += ListView_ItemTapped;
+        }
+
+        private void MOProgressPage_Appearing(object sender, EventArgs e)
+        {
+            if (IsLoaded)
+            {
+                return;
+            }
+            IsLoaded = true;
+            LabelText = "制单号：" + ManOrder + "      计划数：" + PlanQty;
+            Global.PushDataToListView(ListView, GetProgress());
+        }
+
+        Table GetProgress()
+        {
+            Table table = null;
+            try
+            {
+                HttpClient client = new HttpClient();
+                string url = Global.ServiceBaseAddress + "GetMOProgress?employeeNo=" + Global.EmployeeNo + "&deviceId=" + Global.DeviceId
+                    + "&manOrder=" + ManOrder;
+                table = JsonConvert.DeserializeObject<Table>(client.GetStringAsync(url).Result);
+                if (table.Result.Value != 0)
+                    this.DisplayAlert("错误", table.Result.Message, "关闭");
+                else if (table.Result.Message != "")
+                    this.DisplayAlert("注意", table.Result.Message, "关闭");
+            }
+            catch (Exception)
+            {
+                this.DisplayAlert("错误", "无法获取数据，请检查网络是否连通。", "关闭");
+            }
+            return table;
+        }
+
+        private void ListView_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            // Each row starts with the procedure's number and name.
+            if (e.Item is string[] row && row.Length > 1)
+            {
+                var page = new ProcedureProgressPage();
+                page.ManOrder = ManOrder;
+                page.PlanQty = PlanQty;
+                page.ProcedureNo = row[0];
+                page.ProcedureName = row[1];
+                Navigation.PushAsync(page);
+            }
+        }
+
+        public string LabelText
+        {
+            get { return _LabelText; }
+            set
+            {
+                _LabelText = value;
+                OnPropertyChanged("LabelText");
+            }
+        }
+    }
+}
