@@ -1,0 +1,36 @@
+// The backend stand-in's command line: `dotnet run --project stubs/Server -- [--port 5080] [--seed seed.json] [--printer-port 9100]`.
+using System;
+using System.IO;
+using System.Net;
+using System.Threading;
+
+namespace Server
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            int port = 5080, printerPort = 9100;
+            string seed = Path.Combine(AppContext.BaseDirectory, "seed.json");
+            for (int i = 0; i + 1 < args.Length; i += 2)
+            {
+                switch (args[i])
+                {
+                    case "--port": port = int.Parse(args[i + 1]); break;
+                    case "--seed": seed = args[i + 1]; break;
+                    case "--printer-port": printerPort = int.Parse(args[i + 1]); break;
+                }
+            }
+            Backend.Start(port, seed, out Store store);
+            Console.WriteLine("backend: http://127.0.0.1:" + port + "/ (service .../MobileService/web/, web app .../jbk/ and .../Trm/)");
+            if (printerPort > 0)
+            {
+                var printer = new Printer(IPAddress.Loopback, printerPort);
+                printer.Printed += job => Console.WriteLine("printer: received " + job.Length + " bytes: " + BitConverter.ToString(job, 0, Math.Min(job.Length, 48)));
+                Console.WriteLine("printer: 127.0.0.1:" + printerPort);
+            }
+            Thread.Sleep(Timeout.Infinite);
+            return 0;
+        }
+    }
+}
