@@ -124,6 +124,9 @@ namespace Brilenor.Ems.Mobile
             {
                 _IsLogin = value;
                 App.UserPreferences.SetString("IsLogin", _IsLogin.ToString());
+                // A new login or a logout drops the rights and token of the user before.
+                RightList = null;
+                ClearUserToken();
             }
         }
 

@@ -835,7 +835,18 @@ namespace Brilenor.Trm.Mobile
             {
                 // MenuPage is inserted below the current root, then the stack is popped to it, so
                 // it becomes the new root and Back cannot return to this page.
-                Navigation.InsertPageBefore(new MenuPage(), Navigation.NavigationStack[0]);
+                Page menu = new MenuPage();
+                // EMS opens this page too: there the menu is EMS's own, and EMS's Global takes the
+                // login this page made.
+                if (Xamarin.Forms.Application.Current is Brilenor.Ems.Mobile.App)
+                {
+                    Brilenor.Ems.Mobile.Global.CompanyNo = Global.CompanyNo;
+                    Brilenor.Ems.Mobile.Global.EmployeeNo = Global.EmployeeNo;
+                    Brilenor.Ems.Mobile.Global.IsLogin = true;
+                    Brilenor.Ems.Mobile.Global._WebAppAddress = "";
+                    menu = new Brilenor.Ems.Mobile.MenuPage();
+                }
+                Navigation.InsertPageBefore(menu, Navigation.NavigationStack[0]);
                 await Navigation.PopToRootAsync();
             }
         }

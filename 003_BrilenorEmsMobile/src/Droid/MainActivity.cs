@@ -18,6 +18,8 @@ namespace Brilenor.Ems.Mobile
         {
             base.OnCreate(savedInstanceState);
             Instance = this;
+            // The printers take GBK text (code page 936).
+            System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
             Forms.Init(this, savedInstanceState);
             var preferences = new Droid.UserPreferences();
             App.Init(preferences);
