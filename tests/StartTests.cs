@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using Device;
 using Xunit;
 
 namespace Brilenor.Tests
@@ -10,9 +7,21 @@ namespace Brilenor.Tests
         [Fact]
         public void FirstStartShowsThePrivacyPolicy()
         {
-            string data = Path.Combine(Path.GetTempPath(), "brilenor-test-" + Guid.NewGuid().ToString("N"));
-            var phone = Phone.Start("ems", data);
-            Assert.True(phone.WaitUntil(p => p.Page is Brilenor.Ems.Mobile.PrivacyPolicyPage), phone.Render());
+            var phone = new TestPhone();
+            string screen = phone.Run("ems", "expect [接受]");
+            Assert.Contains("[PrivacyPolicyPage]", screen);
+            Assert.Contains("web ", screen);
+        }
+
+        [Fact]
+        public void AcceptingThePolicyIsKeptAndRefusingClosesTheApp()
+        {
+            var phone = new TestPhone();
+            phone.Run("ems", "expect [接受]", "tap 接受", "expect [SettingPage]");
+            Assert.Contains("[SettingPage]", phone.Run("ems", "expect [SettingPage]"));
+
+            var other = new TestPhone();
+            Assert.Contains("(the app has closed)", other.Run("ems", "expect [接受]", "tap 拒绝并退出"));
         }
     }
 }

@@ -192,6 +192,7 @@ namespace Device
                 case "link": return Main(() => Link(rest));
                 case "back": return Main(Back);
                 case "scan": return Main(() => StandIn.Scanner.Scan(rest) ? null : "nothing is scanning");
+                case "expect": return WaitFor(rest) ? null : "expected \"" + rest + "\" did not show";
                 case "wait": Thread.Sleep((int)(double.Parse(rest == "" ? "1" : rest, System.Globalization.CultureInfo.InvariantCulture) * 1000)); return null;
                 default: return "unknown command; type help";
             }
@@ -200,7 +201,7 @@ namespace Device
         public const string Help =
             "commands: tap <button, tile or label text, or element name> | type <entry name or placeholder> <text> | toggle <switch name>\n" +
             "          pick <row number> [list name] | answer <button of the open dialog> [text for a prompt] | link <number>\n" +
-            "          scan <code> | back | wait <seconds> | show | help | quit";
+            "          scan <code> | back | wait <seconds> | expect <text that should show> | show | help | quit";
 
         static string Main(Func<string> action) { return MainLoop.Instance.Invoke(action); }
 

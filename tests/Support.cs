@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Microsoft.AspNetCore.Builder;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Brilenor.Tests
+{
+    /// <summary>The backend stand-in, started in the test on a free port with the shipped seed.</summary>
+    public sealed class TestBackend : IDisposable
+    {
+        readonly WebApplication app;
+        public readonly Server.Store Store;
+        public readonly int Port;
+
+        public TestBackend()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            app = Server.Backend.Start(Port, Path.Combine(AppContext.BaseDirectory, "seed.json"), out Store);
+        }
+
+        public string WebApp { get { return "http://127.0.0.1:" + Port + "/jbk/"; } }
+
+        public void Dispose() { app.StopAsync().Wait(); }
+    }
+
+    /// <summary>A phone: a data folder, and the device stand-in run on it with typed commands.</summary>
+    public sealed class TestPhone
+    {
+        public readonly string DataDir = Path.Combine(Path.GetTempPath(), "brilenor-test-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>Writes settings into the app's preferences file before a start, as a person could.</summary>
+        public TestPhone With(string package, params (string key, string value)[] settings)
+        {
+            string dir = Path.Combine(DataDir, "shared_prefs");
+            Directory.CreateDirectory(dir);
+            File.AppendAllLines(Path.Combine(dir, package + ".txt"), settings.Select(s => s.key + "\t" + s.value));
+            return this;
+        }
+
+        /// <summary>EMS with the policy accepted and pointed at the backend.</summary>
+        public static TestPhone Ems(TestBackend backend)
+        {
+            return new TestPhone().With("com.brilenor.ems.mobile", ("IsAcceptedPrivacyPolicy", "True"), ("ServerAddress", "127.0.0.1"),
+                ("ServerPort", backend.Port.ToString()), ("WebAppAddress", backend.WebApp));
+        }
+
+        /// <summary>Starts the app, gives the commands, quits, and returns what the screen showed.</summary>
+        public string Run(string app, params string[] commands)
+        {
+            var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Device.dll") + "\" " + app + " \"" + DataDir + "\"")
+            {
+                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
+            };
+            using (var process = Process.Start(start))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                foreach (var c in commands) process.StandardInput.WriteLine(c);
+                process.StandardInput.WriteLine("quit");
+                process.StandardInput.Close();
+                string output = process.StandardOutput.ReadToEndAsync().Result;
+                Assert.True(process.WaitForExit(120000), "the device did not finish");
+                return output + error.Result;
+            }
+        }
+    }
+
+    public static class Screen
+    {
+        /// <summary>The last screen printed after the given command.</summary>
+        public static string After(string transcript, string command)
+        {
+            int at = transcript.LastIndexOf("> " + command + "\n", StringComparison.Ordinal);
+            Assert.True(at >= 0, "no command \"" + command + "\" in:\n" + transcript);
+            int next = transcript.IndexOf("\n> ", at + 1, StringComparison.Ordinal);
+            return next < 0 ? transcript.Substring(at) : transcript.Substring(at, next - at);
+        }
+    }
+}
