@@ -68,6 +68,7 @@ namespace Server
             Reply reply;
             lock (Store)
             {
+                Store.Calls.Add(path.Substring(path.LastIndexOf('/') + 1));
                 int service = path.IndexOf(ServicePath, StringComparison.OrdinalIgnoreCase);
                 if (service >= 0) reply = MobileService.Handle(path.Substring(service + ServicePath.Length), args, Store);
                 else reply = WebApp.Handle(path, args, Store);

@@ -23,6 +23,15 @@ namespace Server
                 case "GetUserToken": return Reply.Json(GetUserToken(a, store));
                 case "GetUserRights": return Reply.Json(GetUserRights(a, store));
                 case "SetQCPrinterAddress": return Reply.Json(SetQCPrinterAddress(a, store));
+                case "GetWorkRecord": return Reply.Json(GetWorkRecord(a, store));
+                case "GetWorkRecordZipped": return Zipped(GetWorkRecord(a, store));
+                case "SetWorkRecordPost": return Reply.Json(SetWorkRecord(a, store, a["workRecordString"]));
+                case "SetWorkRecordPostZipped": return Reply.Json(SetWorkRecord(a, store, ZipHelper.GZipDecompressString(a["workRecordStringZipped"])));
+                case "AbandonWorkRecord": return Reply.Json(AbandonWorkRecord(a, store));
+                case "GetProductImage":
+                case "GetProcessFile": return Reply.Json(GetFile(a, store));
+                case "GetBundleProcedures":
+                case "GetBundleProcedures_V1": return Reply.Json(GetBundleProcedures(a, store));
             }
             return Reply.NotFound();
         }

@@ -38,6 +38,8 @@ namespace Server
         public List<Employee> Employees = new List<Employee>();
         /// <summary>User tokens handed out, to the employee they stand for.</summary>
         [JsonIgnore] public readonly Dictionary<Guid, Employee> Tokens = new Dictionary<Guid, Employee>();
+        /// <summary>The names of the calls answered, in order.</summary>
+        [JsonIgnore] public readonly List<string> Calls = new List<string>();
         /// <summary>The employee each device last logged in as.</summary>
         [JsonIgnore] public readonly Dictionary<string, Employee> Devices = new Dictionary<string, Employee>();
 
