@@ -52,7 +52,7 @@ namespace Brilenor.Ems.Mobile
             SeriesNo = "系 列：" + WorkRecord.SeriesNo;
             BundleNo = "扎 号：" + WorkRecord.BundleNo;
             BundleSize = WorkRecord.BundleSize;
-           _BundleColor = WorkRecord.BundleColor;
+            BundleColor = WorkRecord.BundleColor;
             // A stored quantity of "0" is shown as empty, so the worker sees the placeholder and
             // must enter a real quantity before confirming.
             BundleQty = WorkRecord.BundleQty == "0"?"":WorkRecord.BundleQty;

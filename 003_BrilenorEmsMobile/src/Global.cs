@@ -1181,7 +1181,7 @@ namespace Brilenor.Ems.Mobile
                             var imgStr = Convert.FromBase64String(result.Data);
                             imageSource = ImageSource.FromStream(() => new MemoryStream(imgStr));
 
-                            Cache.AddFile(Global.GetMd5(imgStr), result.Data);
+                            Cache.AddFile(fileName, result.Data);
                         }
                     }
                     else
@@ -1226,7 +1226,7 @@ namespace Brilenor.Ems.Mobile
                             var imgStr = Convert.FromBase64String(result.Data);
                             imageSource = ImageSource.FromStream(() => new MemoryStream(imgStr));
 
-                            Cache.AddFile(Global.GetMd5(imgStr), result.Data);
+                            Cache.AddFile(fileName, result.Data);
                         }
                     }
                     else

@@ -656,7 +656,7 @@ namespace Brilenor.Ems.Mobile
             Navigation.PushAsync(new LoginPage());
         }
 
-        public void OnBarcode(string barcode)
+        public async void OnBarcode(string barcode)
         {
             Global.PlayAudio("Beep");
             ProgressBar.Progress = 0.2;
@@ -668,10 +668,9 @@ namespace Brilenor.Ems.Mobile
                 ProductCardNo = barcode.Trim();
                 ProgressBar.Progress = 0.2;
                 ProgressBar.ProgressTo(0.98, 2000, Easing.CubicOut);           
-                // The barcode path waits on the record task synchronously, while the scan and
-                // manual paths await it; GetMyWorkRecord itself awaits a modal page and the image
-                // load, so those steps have to finish before this line returns.
-                EmployeeWorkRecord = GetMyWorkRecord(ProductCardNo).Result;
+                // GetMyWorkRecord awaits a modal page and the image load on the UI thread, so it is
+                // awaited here too rather than waited on.
+                EmployeeWorkRecord = await GetMyWorkRecord(ProductCardNo);
             }
         }
 

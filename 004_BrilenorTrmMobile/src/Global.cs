@@ -1238,7 +1238,7 @@ namespace Brilenor.Trm.Mobile
                         {
                             byte[] imgStr = Convert.FromBase64String(rs.Data);
                             image = ImageSource.FromStream(() => new MemoryStream(imgStr));
-                            Cache.AddFile(Global.GetMd5(imgStr), rs.Data);
+                            Cache.AddFile(fileName, rs.Data);
                         }
                     }
                     else
@@ -1283,7 +1283,7 @@ namespace Brilenor.Trm.Mobile
                         {
                             byte[] imgStr = Convert.FromBase64String(rs.Data);
                             image = ImageSource.FromStream(() => new MemoryStream(imgStr));
-                            Cache.AddFile(Global.GetMd5(imgStr), rs.Data);
+                            Cache.AddFile(fileName, rs.Data);
                         }
                     }
                     else

@@ -1,6 +1,9 @@
 using Android.App;
+using Android.Content;
 using Android.OS;
 using Android.Webkit;
+using Galvorio.Hms.Hmsscankit;
+using Galvorio.Hms.Ml.Scan;
 using Xamarin.Forms;
 
 namespace Brilenor.Ems.Mobile
@@ -29,6 +32,36 @@ namespace Brilenor.Ems.Mobile
             DependencyService.Register<IOrientationHandler, Droid.MyOrientation>();
             DependencyService.Register<ICloseAppService, Droid.ImpDroidCloseAppService>();
             LoadApplication(new App());
+        }
+
+        protected override void OnActivityResult(int requestCode, Android.App.Result resultCode, Intent data)
+        {
+            base.OnActivityResult(requestCode, resultCode, data);
+            if (requestCode == Droid.Constants.RequestCodeScanOne && resultCode == Android.App.Result.Ok && data != null)
+            {
+                if (data.GetParcelableExtra(ScanUtil.Result) is HmsScan scan)
+                {
+                    OnBarcode(scan.OriginalValue);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Hands a scanned code to the visible page's OnBarcode(string), which each scanning page has.
+        /// </summary>
+        static void OnBarcode(string code)
+        {
+            Page page = Xamarin.Forms.Application.Current.MainPage;
+            var modal = page.Navigation.ModalStack;
+            if (modal.Count > 0)
+            {
+                page = modal[modal.Count - 1];
+            }
+            if (page is NavigationPage navigation)
+            {
+                page = navigation.CurrentPage;
+            }
+            page.GetType().GetMethod("OnBarcode", new[] { typeof(string) })?.Invoke(page, new object[] { code });
         }
     }
 }
