@@ -54,6 +54,12 @@ namespace Brilenor.Tests
                 ("ServerPort", backend.Port.ToString()), ("WebAppAddress", backend.WebApp));
         }
 
+        /// <summary>The device as it is after the employee logged in on it.</summary>
+        public TestPhone LoggedIn(string employeeNo)
+        {
+            return With("com.brilenor.ems.mobile", ("IsLogin", "True"), ("EmployeeNo", employeeNo));
+        }
+
         /// <summary>Starts the app, gives the commands, quits, and returns what the screen showed.</summary>
         public string Run(string app, params string[] commands)
         {

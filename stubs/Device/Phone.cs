@@ -102,7 +102,7 @@ namespace Device
             switch (element)
             {
                 case Button b: sb.AppendLine(indent + "[" + b.Text + "]" + Mark(b)); return;
-                case Entry e: sb.AppendLine(indent + "entry " + Name(e) + (string.IsNullOrEmpty(e.Placeholder) ? "" : " (" + e.Placeholder + ")") + ": " + (e.IsPassword && !string.IsNullOrEmpty(e.Text) ? "****" : e.Text) + Mark(e)); return;
+                case Entry e: sb.AppendLine(indent + "entry " + Name(e) + (string.IsNullOrWhiteSpace(e.Placeholder) ? "" : " (" + e.Placeholder + ")") + ": " + (e.IsPassword && !string.IsNullOrEmpty(e.Text) ? "****" : e.Text) + Mark(e)); return;
                 case Editor ed: sb.AppendLine(indent + "editor " + Name(ed) + ": " + ed.Text + Mark(ed)); return;
                 case Label l: if (!string.IsNullOrEmpty(l.Text) || l.FormattedText != null) sb.AppendLine(indent + (l.Text ?? l.FormattedText?.ToString())); return;
                 case Switch s: sb.AppendLine(indent + "switch " + Name(s) + ": " + (s.IsToggled ? "on" : "off") + Mark(s)); return;
@@ -112,7 +112,8 @@ namespace Device
                 case ListView lv: RenderList(lv, sb, indent); return;
                 case ZXing.Net.Mobile.Forms.ZXingBarcodeImageView bar: sb.AppendLine(indent + "barcode: " + bar.BarcodeValue); return;
                 case Image img:
-                    if (img.GestureRecognizers.Count > 0) sb.AppendLine(indent + "[image " + Name(img) + "]" + Mark(img));
+                    string picture = img.Source is FileImageSource file ? file.File : img.Source != null ? "picture" : "empty";
+                    sb.AppendLine(indent + (img.GestureRecognizers.Count > 0 ? "[image " + Name(img) + ": " + picture + "]" + Mark(img) : "image " + Name(img) + ": " + picture));
                     return;
             }
             if (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
@@ -163,6 +164,7 @@ namespace Device
                             else if (el is Entry en) texts.Add("[" + en.Text + "]");
                             else if (el is Switch s) texts.Add(s.IsToggled ? "(on)" : "(off)");
                             else if (el is CheckBox c) texts.Add(c.IsChecked ? "(on)" : "(off)");
+                            else if (el is Image im && im.Source is FileImageSource f) texts.Add("(" + f.File + ")");
                         }
                     string joined = string.Join(" ", texts.Where(t => !string.IsNullOrEmpty(t)));
                     if (joined != "") return joined;
@@ -243,23 +245,35 @@ namespace Device
             return "\"" + what + "\" cannot be tapped";
         }
 
+        /// <summary>The entries on the screen, each with the names it answers to: its element name,
+        /// its placeholder, and the text of the label just before it.</summary>
+        List<(Element entry, List<string> keys)> Entries()
+        {
+            var result = new List<(Element, List<string>)>();
+            string label = null;
+            foreach (var e in Visible())
+            {
+                if (e is Label l && !string.IsNullOrWhiteSpace(l.Text)) label = l.Text.Trim();
+                if (!(e is Entry || e is Editor)) continue;
+                var keys = new List<string> { Name(e), ((e as Entry)?.Placeholder ?? "").Trim(), label ?? "" };
+                result.Add((e, keys.Where(k => k != "").ToList()));
+            }
+            return result;
+        }
+
         string Type(string rest)
         {
-            var entries = Visible().Where(x => x is Entry || x is Editor).ToList();
-            foreach (var e in entries.OrderByDescending(x => (Name(x) + "").Length))
-            {
-                string key = Name(e);
-                string ph = (e as Entry)?.Placeholder ?? "";
-                foreach (var k in new[] { key, ph })
-                    if (k != "" && rest.StartsWith(k + " ") || k != "" && rest == k)
+            var entries = Entries();
+            foreach (var (e, keys) in entries)
+                foreach (var k in keys.OrderByDescending(k => k.Length))
+                    if (rest.StartsWith(k + " ") || rest == k)
                     {
                         string text = rest.Length > k.Length ? rest.Substring(k.Length + 1) : "";
                         if (e is Entry en) { en.Text = text; en.SendCompleted(); }
                         else ((Editor)e).Text = text;
                         return null;
                     }
-            }
-            return "no entry named in \"" + rest + "\"; entries: " + string.Join(", ", entries.Select(x => Name(x) == "" ? (x as Entry)?.Placeholder : Name(x)));
+            return "no entry named in \"" + rest + "\"; entries: " + string.Join(", ", entries.Select(x => x.keys.FirstOrDefault()));
         }
 
         string Toggle(string what)
