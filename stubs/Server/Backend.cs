@@ -49,6 +49,8 @@ namespace Server
         /// <summary>Starts the backend on 127.0.0.1:port with the seed's data.</summary>
         public static WebApplication Start(int port, string seedPath, out Store store)
         {
+            // Labels are GBK text (code page 936), as the printers take it.
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             var data = store = Store.Load(seedPath);
             var builder = WebApplication.CreateBuilder();
             builder.Logging.ClearProviders();

@@ -32,6 +32,16 @@ namespace Server
                 case "GetProcessFile": return Reply.Json(GetFile(a, store));
                 case "GetBundleProcedures":
                 case "GetBundleProcedures_V1": return Reply.Json(GetBundleProcedures(a, store));
+                case "QCGetWorkRecord": return Reply.Json(QCGetWorkRecord(a, store));
+                case "QCGetWorkRecordZipped": return Zipped(QCGetWorkRecord(a, store));
+                case "QCSetWorkRecordPost": return Reply.Json(QCSetWorkRecord(a, store, a["workRecordString"]));
+                case "QCSetWorkRecordPostZipped": return Reply.Json(QCSetWorkRecord(a, store, ZipHelper.GZipDecompressString(a["workRecordStringZipped"])));
+                case "QCPrintPost": return Reply.Json(QCPrint(a, store));
+                case "QCPrintBTPost":
+                case "QCPrintBTPostZipped": return Reply.Json(QCLabel(a, store, out byte[] label));
+                case "QCAbandonWorkRecord": return Reply.Json(QCAbandon(a, store));
+                case "GetAttachWorkRecord": return Reply.Json(GetAttachWorkRecord(a, store));
+                case "SetAttachWorkRecord": return Reply.Json(SetAttachWorkRecord(a, store));
             }
             return Reply.NotFound();
         }
