@@ -113,8 +113,34 @@ namespace StandIn
                 if (old != null) ((IPageController)old).SendDisappearing();
                 ((IPageController)visible).SendAppearing();
             }
-            foreach (var web in Descendants(VisiblePage).OfType<WebView>()) Show(web);
+            foreach (var element in Descendants(VisiblePage).OfType<VisualElement>())
+            {
+                if (element is WebView web) Show(web);
+                if (focusable.Add(element)) element.FocusChangeRequested += (s, args) => SetFocus((VisualElement)s, args);
+            }
             Changed?.Invoke();
+        }
+
+        static readonly HashSet<VisualElement> focusable = new HashSet<VisualElement>();
+        static readonly BindablePropertyKey isFocusedKey = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        /// <summary>The element with the input focus: one at a time, as the platform keeps it.</summary>
+        public static VisualElement Focused { get; private set; }
+
+        static void SetFocus(VisualElement element, VisualElement.FocusRequestArgs args)
+        {
+            args.Result = true;
+            if (args.Focus)
+            {
+                if (Focused == element) return;
+                if (Focused != null) ((IElementController)Focused).SetValueFromRenderer(isFocusedKey, false);
+                Focused = element;
+                ((IElementController)element).SetValueFromRenderer(isFocusedKey, true);
+            }
+            else if (Focused == element)
+            {
+                Focused = null;
+                ((IElementController)element).SetValueFromRenderer(isFocusedKey, false);
+            }
         }
 
         public static IEnumerable<Element> Descendants(Element element)

@@ -269,6 +269,8 @@ namespace Device
                     if (rest.StartsWith(k + " ") || rest == k)
                     {
                         string text = rest.Length > k.Length ? rest.Substring(k.Length + 1) : "";
+                        // A person taps into the field first, which gives it the focus.
+                        ((VisualElement)e).Focus();
                         if (e is Entry en) { en.Text = text; en.SendCompleted(); }
                         else ((Editor)e).Text = text;
                         return null;
