@@ -43,7 +43,7 @@ namespace Server
                 case "GetAttachWorkRecord": return Reply.Json(GetAttachWorkRecord(a, store));
                 case "SetAttachWorkRecord": return Reply.Json(SetAttachWorkRecord(a, store));
             }
-            return Reply.NotFound();
+            return Admin(name, a, store) ?? Progress(name, a, store) ?? Orders(name, a, store) ?? Reply.NotFound();
         }
 
         static object LoginResult(object result, Employee e)

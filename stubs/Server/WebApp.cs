@@ -34,6 +34,8 @@ namespace Server
                     }
                 case "GetPushBrand":
                     return Reply.Text(store.ByToken(a["userid"])?.PushBrand ?? "");
+                case "SubmitDataSet":
+                    return SubmitDataSet(a, store);
             }
             return Reply.NotFound();
         }
