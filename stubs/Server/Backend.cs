@@ -21,11 +21,14 @@ namespace Server
         readonly Dictionary<string, string> values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public Args(HttpRequest request, string body)
         {
+            UserAgent = request.Headers.UserAgent.ToString();
             foreach (var kv in request.Query) values[kv.Key] = kv.Value.ToString();
             if (!string.IsNullOrWhiteSpace(body) && body.TrimStart().StartsWith("{"))
                 foreach (var kv in JsonConvert.DeserializeObject<Dictionary<string, object>>(body))
                     values[kv.Key] = kv.Value?.ToString() ?? "";
         }
+        /// <summary>The browser's user agent, as the request gave it.</summary>
+        public string UserAgent { get; }
         public string this[string name] { get { return values.TryGetValue(name, out string v) ? v : ""; } }
     }
 

@@ -29,6 +29,9 @@ namespace Server
         public Dictionary<string, string> Rights = new Dictionary<string, string>();
         public string QCPrinterAddress = "";
         public string PushBrand = "";
+        /// <summary>The push token the employee's phone last sent, and its brand.</summary>
+        public string PushToken = "";
+        public string PhoneBrand = "";
     }
 
     public partial class Store

@@ -36,6 +36,24 @@ namespace Server
                     return Reply.Text(store.ByToken(a["userid"])?.PushBrand ?? "");
                 case "SubmitDataSet":
                     return SubmitDataSet(a, store);
+                case "MenuPage":
+                    return Reply.Html(MenuPage(a, store));
+                case "About":
+                    return Reply.Html(About(store.ByToken(a["userid"]), store, a.UserAgent));
+                case "FindManOrder":
+                    return Reply.Html(FindManOrder(store.ByToken(a["userid"]), store));
+                case "ReportList":
+                    return Reply.Html(ReportList(store.ByToken(a["userid"]), store));
+                case "GetObject":
+                    return store.Files.TryGetValue(a["id"], out string data) ? Reply.Bytes(Convert.FromBase64String(data)) : Reply.NotFound();
+                case "NoteTokenRefresh":
+                    {
+                        var user = store.ByToken(a["userid"]);
+                        if (user == null) return Reply.Text("用户令牌无效。");
+                        user.PushToken = a["noteToken"];
+                        user.PhoneBrand = a["phoneBrand"];
+                        return Reply.Text("");
+                    }
             }
             return Reply.NotFound();
         }
