@@ -32,6 +32,18 @@ namespace Xamarin.Forms
     }
 }
 
+namespace Xamarin.Forms
+{
+    /// <summary>Registers a renderer for a Xamarin.Forms view type on this platform.</summary>
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class ExportRendererAttribute : HandlerAttribute
+    {
+        public ExportRendererAttribute(Type handler, Type target) : base(handler, target) { View = handler; Renderer = target; }
+        public Type View { get; }
+        public Type Renderer { get; }
+    }
+}
+
 namespace Xamarin.Forms.Platform.Android
 {
     public partial class FormsAppCompatActivity : global::Android.App.Activity

@@ -1,6 +1,9 @@
 // Stand-in for the phone's screen as Xamarin.Forms' Android renderers would drive it: it tracks the
 // visible page (sending Appearing and Disappearing as pages are pushed, popped or shown modally),
-// holds the alerts, action sheets and prompts until someone answers them, and loads WebViews.
+// holds the alerts, action sheets and prompts until someone answers them, moves the focus, and
+// loads WebViews through the app's registered WebView renderer: a page's text and links are shown,
+// and its inline scripts run in a JavaScript interpreter without a DOM, where the app's
+// WebView.Eval and EvaluateJavaScriptAsync calls run too.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,6 +40,26 @@ namespace StandIn
         public string Error;
         public bool Loading;
         public readonly List<string> Scripts = new List<string>();
+        public Jint.Engine Engine = new Jint.Engine();
+        public Xamarin.Forms.Platform.Android.WebViewRenderer Renderer;
+
+        /// <summary>Runs a script of the app's in the page, keeping it and its answer for the screen.</summary>
+        public string Run(string script)
+        {
+            string answer;
+            try
+            {
+                var value = Engine.Evaluate(script);
+                answer = value.Type == Jint.Runtime.Types.Undefined || value.Type == Jint.Runtime.Types.Null ? null : value.ToString();
+                Scripts.Add(script + (answer == null ? "" : " -> " + answer));
+            }
+            catch (Exception ex)
+            {
+                answer = null;
+                Scripts.Add(script + " -> error: " + ex.Message);
+            }
+            return answer;
+        }
     }
 
     public static class Screen
@@ -157,10 +180,25 @@ namespace StandIn
             {
                 var page = new WebPage();
                 IWebViewController controller = w;
-                controller.EvalRequested += (s, e) => page.Scripts.Add(e.Script);
-                controller.EvaluateJavaScriptRequested += script => { page.Scripts.Add(script); return Task.FromResult<string>(null); };
+                controller.EvalRequested += (s, e) => page.Run(e.Script);
+                controller.EvaluateJavaScriptRequested += script => Task.FromResult(page.Run(script));
+                page.Renderer = CreateRenderer(w);
                 return page;
             });
+        }
+
+        /// <summary>The renderer the app registered for WebView with ExportRenderer, attached to the view.</summary>
+        static Xamarin.Forms.Platform.Android.WebViewRenderer CreateRenderer(WebView web)
+        {
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+                foreach (var export in assembly.GetCustomAttributes<ExportRendererAttribute>())
+                    if (export.View == typeof(WebView))
+                    {
+                        var renderer = (Xamarin.Forms.Platform.Android.WebViewRenderer)Activator.CreateInstance(export.Renderer, Forms.Context);
+                        renderer.SetElement(web);
+                        return renderer;
+                    }
+            return null;
         }
 
         static void Show(WebView web)
@@ -193,7 +231,10 @@ namespace StandIn
                 string html = null, error = null;
                 try
                 {
-                    var response = await http.GetAsync(url);
+                    var request = new HttpRequestMessage(HttpMethod.Get, url);
+                    string agent = page.Renderer?.Control.Settings.UserAgentString;
+                    if (agent != null) request.Headers.TryAddWithoutValidation("User-Agent", agent);
+                    var response = await http.SendAsync(request);
                     html = await response.Content.ReadAsStringAsync();
                     if (!response.IsSuccessStatusCode) error = "HTTP " + (int)response.StatusCode;
                 }
@@ -204,6 +245,12 @@ namespace StandIn
                     page.Loading = false;
                     page.Error = error;
                     Parse(html ?? "", page, url);
+                    page.Engine = new Jint.Engine();
+                    foreach (Match script in Regex.Matches(html ?? "", "<script[^>]*>(.*?)</script>", RegexOptions.Singleline | RegexOptions.IgnoreCase))
+                    {
+                        try { page.Engine.Execute(script.Groups[1].Value); }
+                        catch (Exception) { }
+                    }
                     ((IWebViewController)web).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url,
                         error == null ? WebNavigationResult.Success : WebNavigationResult.Failure));
                 });
@@ -220,6 +267,7 @@ namespace StandIn
                 if (!href.Contains(":") && Uri.TryCreate(new Uri(baseUrl), href, out Uri abs)) href = abs.ToString();
                 page.Links.Add(new KeyValuePair<string, string>(Text(m.Groups[2].Value), href));
             }
+            html = Regex.Replace(html, "<(a|title)\\s?[^>]*>.*?</\\1>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
             page.Text = Text(Regex.Replace(html, "<(br|p|div|h[1-6]|li|tr)[^>]*>", "\n", RegexOptions.IgnoreCase));
         }
 

@@ -134,7 +134,7 @@ namespace Device
             if (page.Error != null) sb.AppendLine(indent + "  could not load: " + page.Error);
             foreach (var line in page.Text.Split('\n').Where(l => l != "")) sb.AppendLine(indent + "  " + line);
             for (int i = 0; i < page.Links.Count; i++) sb.AppendLine(indent + "  link " + (i + 1) + ": " + page.Links[i].Key + " -> " + page.Links[i].Value);
-            foreach (var s in page.Scripts) sb.AppendLine(indent + "  script: " + s);
+            foreach (var s in page.Scripts) sb.AppendLine(indent + "  script: " + (s.Length > 160 ? s.Substring(0, 150) + "…" + s.Substring(s.Length - 10) : s));
         }
 
         static IList Items(ListView lv) { return lv.ItemsSource == null ? new List<object>() : lv.ItemsSource.Cast<object>().ToList(); }
@@ -192,6 +192,7 @@ namespace Device
                 case "pick": return Main(() => Pick(rest));
                 case "answer": return Main(() => Answer(rest));
                 case "link": return Main(() => Link(rest));
+                case "go": return Main(() => Go(rest));
                 case "back": return Main(Back);
                 case "scan": return Main(() => StandIn.Scanner.Scan(rest) ? null : "nothing is scanning");
                 case "expect": return WaitFor(rest) ? null : "expected \"" + rest + "\" did not show";
@@ -203,7 +204,7 @@ namespace Device
         public const string Help =
             "commands: tap <button, tile or label text, or element name> | type <entry name or placeholder> <text> | toggle <switch name>\n" +
             "          pick <row number> [list name] | answer <button of the open dialog> [text for a prompt] | link <number>\n" +
-            "          scan <code> | back | wait <seconds> | expect <text that should show> | show | help | quit";
+            "          go <address> (the web page navigates there) | scan <code> | back | wait <seconds> | expect <text that should show> | show | help | quit";
 
         static string Main(Func<string> action) { return MainLoop.Instance.Invoke(action); }
 
@@ -322,6 +323,14 @@ namespace Device
             var page = Screen.PageOf(web);
             if (!int.TryParse(rest, out int n) || n < 1 || n > page.Links.Count) return "no link " + rest;
             Screen.Navigate(web, page.Links[n - 1].Value, true);
+            return null;
+        }
+
+        string Go(string url)
+        {
+            var web = Visible().OfType<WebView>().FirstOrDefault();
+            if (web == null) return "no web page on the screen";
+            Screen.Navigate(web, url, true);
             return null;
         }
 

@@ -10,10 +10,18 @@ namespace Device
         {
             if (args.Length < 1 || args[0] != "ems")
             {
-                Console.WriteLine("usage: Device ems [data folder]");
+                Console.WriteLine("usage: Device ems [data folder] [--brand <maker>] [--api <level>]");
                 return 2;
             }
-            string dataDir = args.Length > 1 ? args[1] : Path.Combine(Environment.CurrentDirectory, "phone-data", args[0]);
+            // Options: --brand <maker> and --api <level> set what the phone reports.
+            var rest = new System.Collections.Generic.List<string>();
+            for (int i = 1; i < args.Length; i++)
+            {
+                if (args[i] == "--brand" && i + 1 < args.Length) StandIn.Phone.Brand = args[++i];
+                else if (args[i] == "--api" && i + 1 < args.Length) StandIn.Phone.SdkInt = int.Parse(args[++i]);
+                else rest.Add(args[i]);
+            }
+            string dataDir = rest.Count > 0 ? rest[0] : Path.Combine(Environment.CurrentDirectory, "phone-data", args[0]);
             Console.WriteLine("phone data: " + Path.GetFullPath(dataDir));
             Console.WriteLine(Phone.Help);
             var phone = Phone.Start(args[0], dataDir);
