@@ -110,10 +110,9 @@ public partial class FreeRegPage : ContentPage
 							byte[] abyte = hc.GetByteArrayAsync(xmlurl).Result;
 							if (abyte != null)
 							{
-								string key = Global.GetMd5(abyte);
 								string bs = Convert.ToBase64String(abyte);
 								img = "data:image/png;base64," + bs;
-								Cache.AddFile(key, bs);
+								Cache.AddFile(id, bs);
 							}
 							else
 								await DisplayAlert("错误", "无法获取服务器保存的图片文件。", "关闭");
@@ -346,25 +345,25 @@ public partial class FreeRegPage : ContentPage
 			switch (page)
 			{
 				case "MainPage":
-					Navigation.PushAsync(new MainPage());
+					Open(new MainPage());
 					break;
 				case "QCMainPage":
-					Navigation.PushAsync(new QCMainPage());
+					Open(new QCMainPage());
 					break;
 				case "AdminMainPage":
-					Navigation.PushAsync(new AdminMainPage());
+					Open(new AdminMainPage());
 					break;
 				case "WorkRecordPage":
-					Navigation.PushAsync(new WorkRecordPage());
+					Open(new WorkRecordPage());
 					break;
 				case "AssignProceduresPage":
-					Navigation.PushAsync(new AssignProceduresPage());
+					Open(new AssignProceduresPage());
 					break;
 				case "AuthorizeCodePage":
-					Navigation.PushAsync(new AuthorizeCodePage());
+					Open(new AuthorizeCodePage());
 					break;
 				case "SettingPage":
-					Navigation.PushAsync(new SettingPage());
+					Open(new SettingPage());
 					break;
 				case "PrivacyPolicyPage":
 					Navigation.PushModalAsync(new PrivacyPolicyPage());
@@ -376,7 +375,7 @@ public partial class FreeRegPage : ContentPage
 					Global.EmployeeType = "";
 					Global.IsLogin = false;
 					IsLoaded=false;
-					Navigation.PushAsync(new LoginPage());
+					Open(new LoginPage());
 					break;
 
 			}
@@ -417,6 +416,15 @@ public partial class FreeRegPage : ContentPage
 			return;
 		e.Cancel = true;
 		await Launcher.OpenAsync(url);
+	}
+
+	/// <summary>
+	/// This page is shown modally, outside the app's NavigationPage, so the pages it opens come up
+	/// modally in a NavigationPage of their own, where they can open theirs in turn.
+	/// </summary>
+	Task Open(Page page)
+	{
+		return Navigation.PushModalAsync(new NavigationPage(page));
 	}
 
 	private void Page_Appearing(object sender, EventArgs e)

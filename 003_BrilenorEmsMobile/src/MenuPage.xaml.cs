@@ -634,10 +634,9 @@ namespace Brilenor.Ems.Mobile
 									var bytes = client.GetByteArrayAsync(_url).Result;
 									if (bytes != null)
 									{
-										string md5 = Global.GetMd5(bytes);
 										string base64 = Convert.ToBase64String(bytes);
 										str = "data:image/png;base64," + base64;
-										Cache.AddFile(md5, base64);
+										Cache.AddFile(id, base64);
 									}
 									else
 									{

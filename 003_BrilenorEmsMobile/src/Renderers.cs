@@ -8,6 +8,8 @@ using Android.OS;
 using Java.Interop;
 using Android.Net;
 
+[assembly: ExportRenderer(typeof(Xamarin.Forms.WebView), typeof(Brilenor.Ems.Mobile.CustomWebViewRenderer))]
+
 namespace Brilenor.Ems.Mobile
 {
     /// <summary>
