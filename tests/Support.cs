@@ -61,9 +61,12 @@ namespace Brilenor.Tests
         }
 
         /// <summary>Starts the app, gives the commands, quits, and returns what the screen showed.</summary>
+        /// <summary>Options the device is started with (--brand, --api).</summary>
+        public string Options = "";
+
         public string Run(string app, params string[] commands)
         {
-            var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Device.dll") + "\" " + app + " \"" + DataDir + "\"")
+            var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Device.dll") + "\" " + app + " \"" + DataDir + "\" " + Options)
             {
                 RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
             };
