@@ -75,7 +75,9 @@ namespace Server
             {
                 Store.Calls.Add(path.Substring(path.LastIndexOf('/') + 1));
                 int service = path.IndexOf(ServicePath, StringComparison.OrdinalIgnoreCase);
+                int update = path.IndexOf(UpdateService.Path, StringComparison.OrdinalIgnoreCase);
                 if (service >= 0) reply = MobileService.Handle(path.Substring(service + ServicePath.Length), args, Store);
+                else if (update >= 0) reply = UpdateService.Handle(path.Substring(update + UpdateService.Path.Length), args, Store);
                 else reply = WebApp.Handle(path, args, Store);
             }
             Console.WriteLine(context.Request.Method + " " + path + " -> " + reply.Status);

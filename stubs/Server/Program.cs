@@ -1,4 +1,4 @@
-// The backend stand-in's command line: `dotnet run --project stubs/Server -- [--port 5080] [--seed seed.json] [--printer-port 9100]`.
+// The backend stand-in's command line: `dotnet run --project stubs/Server -- [--port 5080] [--seed seed.json] [--printer-port 9100] [--updates <folder>]`.
 using System;
 using System.IO;
 using System.Net;
@@ -11,6 +11,7 @@ namespace Server
         public static int Main(string[] args)
         {
             int port = 5080, printerPort = 9100;
+            string updates = null;
             string seed = Path.Combine(AppContext.BaseDirectory, "seed.json");
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
@@ -19,9 +20,11 @@ namespace Server
                     case "--port": port = int.Parse(args[i + 1]); break;
                     case "--seed": seed = args[i + 1]; break;
                     case "--printer-port": printerPort = int.Parse(args[i + 1]); break;
+                    case "--updates": updates = args[i + 1]; break;
                 }
             }
             Backend.Start(port, seed, out Store store);
+            store.UpdatesFolder = updates;
             Console.WriteLine("backend: http://127.0.0.1:" + port + "/ (service .../MobileService/web/, web app .../jbk/ and .../Trm/)");
             if (printerPort > 0)
             {
