@@ -68,7 +68,11 @@ namespace Android.App
     public partial class NotificationManager : Java.Lang.Object
     {
         public static readonly List<NotificationChannel> Channels = new List<NotificationChannel>();
-        public void CreateNotificationChannel(NotificationChannel channel) { lock (Channels) Channels.Add(channel); }
+        public void CreateNotificationChannel(NotificationChannel channel)
+        {
+            lock (Channels) Channels.Add(channel);
+            StandIn.Phone.Notice("notification channel " + channel.Id + " (" + channel.Name + ")");
+        }
     }
 }
 

@@ -24,6 +24,9 @@ namespace StandIn
         /// <summary>Intents the app started (install requests, views, launches).</summary>
         public static readonly List<string> Intents = new List<string>();
         public static event Action<string> IntentStarted;
+        /// <summary>What the phone shows besides the app's screens (intents started, notification channels).</summary>
+        public static event Action<string> Noticed;
+        public static void Notice(string text) { Noticed?.Invoke(text); }
         /// <summary>Raised when the app kills its own process.</summary>
         public static event Action Killed;
 
@@ -31,6 +34,7 @@ namespace StandIn
         {
             lock (Intents) Intents.Add(text);
             IntentStarted?.Invoke(text);
+            Notice("started: " + text);
         }
         public static void Kill() { Killed?.Invoke(); }
     }

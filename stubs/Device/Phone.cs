@@ -36,7 +36,7 @@ namespace Device
             StandIn.Phone.VersionCode = int.Parse((string)manifest.Attribute(android + "versionCode"));
             StandIn.Phone.VersionName = (string)manifest.Attribute(android + "versionName");
             StandIn.Phone.Killed += () => phone.Closed = true;
-            StandIn.Phone.IntentStarted += text => { lock (phone.notices) phone.notices.Add(text); };
+            StandIn.Phone.Noticed += text => { lock (phone.notices) phone.notices.Add(text); };
             MainLoop.Instance.Crashed += ex => { lock (phone.Crashes) phone.Crashes.Add(ex.ToString()); Console.Error.WriteLine(ex); };
             Type type = typeof(Brilenor.Ems.Mobile.App).Assembly.GetType(Activities[app], true);
             MainLoop.Instance.Invoke(() => ((Android.App.Activity)Activator.CreateInstance(type)).Create(null));
@@ -57,7 +57,7 @@ namespace Device
             return false;
         }
 
-        public bool WaitFor(string text, int seconds = 15) { return WaitUntil(p => p.RenderNow().Contains(text), seconds); }
+        public bool WaitFor(string text, int seconds = 15) { return WaitUntil(p => p.RenderNow(false).Contains(text), seconds); }
 
         /// <summary>Lets queued work and quick network answers settle.</summary>
         public void Settle(int milliseconds = 400)
@@ -66,9 +66,10 @@ namespace Device
             MainLoop.Instance.Invoke(() => { });
         }
 
-        public string Render() { return MainLoop.Instance.Invoke(RenderNow); }
+        public string Render() { return MainLoop.Instance.Invoke(() => RenderNow(true)); }
 
-        string RenderNow()
+        /// <summary>The screen as text; what the phone noticed is shown until a printed screen showed it.</summary>
+        string RenderNow(bool shown)
         {
             var sb = new StringBuilder();
             if (Closed) return "(the app has closed)\n";
@@ -83,13 +84,13 @@ namespace Device
             }
             lock (notices)
             {
-                foreach (var n in notices) sb.AppendLine("-- started: " + n);
-                notices.Clear();
+                foreach (var n in notices) sb.AppendLine("-- " + n);
+                if (shown) notices.Clear();
             }
             lock (Crashes)
             {
                 foreach (var c in Crashes) sb.AppendLine("-- the app crashed: " + c.Split('\n')[0]);
-                Crashes.Clear();
+                if (shown) Crashes.Clear();
             }
             return sb.ToString();
         }

@@ -2,6 +2,7 @@
 // registering hands out a token, which reaches the app through the callback it gave.
 using System;
 using System.IO;
+using System.Linq;
 using Android.Content;
 using Android.Runtime;
 
@@ -22,8 +23,17 @@ namespace Galvorio.Hms.Aaid
     public class HmsInstanceId : Java.Lang.Object
     {
         public static HmsInstanceId GetInstance(Context context) { return new HmsInstanceId(); }
-        /// <summary>Issues a token for this device and app id.</summary>
-        public string GetToken(string appId, string scope) { return StandIn.PushTokens.Issue("galvorio", appId); }
+        /// <summary>Issues a token for this device and app id. As the push service does, it hands the
+        /// token to the app's messaging service (the one whose intent filter takes MESSAGING_EVENT)
+        /// and answers null; with no such service registered, it answers the token itself.</summary>
+        public string GetToken(string appId, string scope)
+        {
+            string token = StandIn.PushTokens.Issue("galvorio", appId);
+            var service = StandIn.PushTokens.Registered(typeof(Galvorio.Hms.Push.HmsMessageService), "com.galvorio.push.action.MESSAGING_EVENT");
+            if (service == null) return token;
+            ((Galvorio.Hms.Push.HmsMessageService)Activator.CreateInstance(service)).OnNewToken(token);
+            return null;
+        }
     }
 }
 
@@ -74,6 +84,19 @@ namespace StandIn
 {
     public static class PushTokens
     {
+        /// <summary>The app's class that Android would start for an action: a [Service] or
+        /// [BroadcastReceiver] of the given base type whose [IntentFilter] names the action.</summary>
+        public static Type Registered(Type baseType, string action)
+        {
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+                foreach (var type in assembly.GetTypes())
+                    if (baseType.IsAssignableFrom(type) && type != baseType && !type.IsAbstract
+                        && (type.IsDefined(typeof(Android.App.ServiceAttribute), false) || type.IsDefined(typeof(Android.Content.BroadcastReceiverAttribute), false))
+                        && type.GetCustomAttributes(typeof(Android.App.IntentFilterAttribute), false).Cast<Android.App.IntentFilterAttribute>().Any(f => f.Actions.Contains(action)))
+                        return type;
+            return null;
+        }
+
         public static string AppId = "100000001";
         /// <summary>A token for this phone and app, the same for each registration of one data folder.</summary>
         public static string Issue(string service, string appId)
