@@ -19,13 +19,14 @@ namespace Device
         static readonly Dictionary<string, string> Activities = new Dictionary<string, string>
         {
             { "ems", "Brilenor.Ems.Mobile.MainActivity" },
+            { "trm", "Brilenor.Trm.Mobile.Droid.MainActivity" },
         };
 
         public bool Closed { get; private set; }
         public readonly List<string> Crashes = new List<string>();
         readonly List<string> notices = new List<string>();
 
-        /// <summary>Starts the app ("ems") on a phone whose data sits in dataDir.</summary>
+        /// <summary>Starts the app ("ems" or "trm") on a phone whose data sits in dataDir.</summary>
         public static Phone Start(string app, string dataDir)
         {
             var phone = new Phone();

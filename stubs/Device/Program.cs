@@ -8,9 +8,9 @@ namespace Device
     {
         public static int Main(string[] args)
         {
-            if (args.Length < 1 || args[0] != "ems")
+            if (args.Length < 1 || args[0] != "ems" && args[0] != "trm")
             {
-                Console.WriteLine("usage: Device ems [data folder] [--brand <maker>] [--api <level>]");
+                Console.WriteLine("usage: Device ems|trm [data folder] [--brand <maker>] [--api <level>]");
                 return 2;
             }
             // Options: --brand <maker> and --api <level> set what the phone reports.

@@ -31,7 +31,12 @@ namespace Brilenor.Ems.Mobile
             Brilenor.Trm.Mobile.App.Init(preferences);
             DependencyService.Register<IOrientationHandler, Droid.MyOrientation>();
             DependencyService.Register<ICloseAppService, Droid.ImpDroidCloseAppService>();
-            LoadApplication(new App());
+            LoadApplication(CreateApplication());
+        }
+
+        protected virtual Xamarin.Forms.Application CreateApplication()
+        {
+            return new App();
         }
 
         protected override void OnActivityResult(int requestCode, Android.App.Result resultCode, Intent data)
