@@ -6,8 +6,9 @@ using Xamarin.Forms;
 namespace Brilenor.Ems.Mobile
 {
     /// <summary>
-    /// The progress of one production order by procedure. ProgressPage sets ManOrder and PlanQty
-    /// before it shows the page; a tapped procedure opens its ProcedureProgressPage.
+    /// The progress of one production order by procedure, and its bundles. ProgressPage sets ManOrder
+    /// and PlanQty before it shows the page; a tapped procedure opens its ProcedureProgressPage, a
+    /// tapped bundle its BundleProgressPage.
     /// </summary>
     public partial class MOProgressPage : ContentPage
     {
@@ -22,6 +23,7 @@ namespace Brilenor.Ems.Mobile
             this.BindingContext = this;
             this.Appearing += MOProgressPage_Appearing;
             this.ListView.ItemTapped += ListView_ItemTapped;
+            this.BundleListView.ItemTapped += BundleListView_ItemTapped;
         }
 
         private void MOProgressPage_Appearing(object sender, EventArgs e)
@@ -32,16 +34,17 @@ namespace Brilenor.Ems.Mobile
             }
             IsLoaded = true;
             LabelText = "制单号：" + ManOrder + "      计划数：" + PlanQty;
-            Global.PushDataToListView(ListView, GetProgress());
+            Global.PushDataToListView(ListView, GetProgress("GetMOProgress"));
+            Global.PushDataToListView(BundleListView, GetProgress("GetMOBundleProgress"));
         }
 
-        Table GetProgress()
+        Table GetProgress(string call)
         {
             Table table = null;
             try
             {
                 HttpClient client = new HttpClient();
-                string url = Global.ServiceBaseAddress + "GetMOProgress?employeeNo=" + Global.EmployeeNo + "&deviceId=" + Global.DeviceId
+                string url = Global.ServiceBaseAddress + call + "?employeeNo=" + Global.EmployeeNo + "&deviceId=" + Global.DeviceId
                     + "&manOrder=" + ManOrder;
                 table = JsonConvert.DeserializeObject<Table>(client.GetStringAsync(url).Result);
                 if (table.Result.Value != 0)
@@ -66,6 +69,19 @@ namespace Brilenor.Ems.Mobile
                 page.PlanQty = PlanQty;
                 page.ProcedureNo = row[0];
                 page.ProcedureName = row[1];
+                Navigation.PushAsync(page);
+            }
+        }
+
+        private void BundleListView_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            // Each row starts with the bundle's number.
+            if (e.Item is string[] row && row.Length > 0)
+            {
+                var page = new BundleProgressPage();
+                page.ManOrder = ManOrder;
+                page.PlanQty = PlanQty;
+                page.BundleNo = row[0];
                 Navigation.PushAsync(page);
             }
         }
