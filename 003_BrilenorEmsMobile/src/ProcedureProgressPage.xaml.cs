@@ -60,7 +60,7 @@ namespace Brilenor.Ems.Mobile
             try
             {
                 url = Global.ServiceBaseAddress + "GetProcedureProgress?employeeNo=" + Global.EmployeeNo + "&deviceId=" + Global.DeviceId.ToString()
-                    + "&procedureNo=" + this.ProcedureNo;
+                    + "&manOrder=" + this.ManOrder + "&procedureNo=" + this.ProcedureNo;
                 // .Result waits synchronously for the response.
                 string json = client.GetStringAsync(url).Result;
                 result = JsonConvert.DeserializeObject<Table>(json);
