@@ -150,7 +150,8 @@ namespace Device
 
         static string RowText(ListView lv, object item)
         {
-            if (item is string[] cells) return string.Join(" | ", cells);
+            // A table's row (Global.PushDataToListView) shows only the cells its template lays out.
+            if (item is string[] cells && lv.ItemTemplate == null) return string.Join(" | ", cells);
             if (lv.ItemTemplate != null)
             {
                 var template = lv.ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(item, lv) : lv.ItemTemplate;
@@ -168,7 +169,7 @@ namespace Device
                             else if (el is CheckBox c) texts.Add(c.IsChecked ? "(on)" : "(off)");
                             else if (el is Image im && im.Source is FileImageSource f) texts.Add("(" + f.File + ")");
                         }
-                    string joined = string.Join(" ", texts.Where(t => !string.IsNullOrEmpty(t)));
+                    string joined = item is string[] ? string.Join(" | ", texts) : string.Join(" ", texts.Where(t => !string.IsNullOrEmpty(t)));
                     if (joined != "") return joined;
                 }
             }
