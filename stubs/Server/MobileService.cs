@@ -85,7 +85,7 @@ namespace Server
             Employee e = a["cardNo"] != ""
                 ? store.CardOrCode(a["cardNo"])
                 : store.Employees.FirstOrDefault(x => x.No == a["userName"] && x.Password == a["password"] && x.CompanyNo == a["companyNo"]);
-            if (e == null) return LoginResult(Error("授权码无效。"), null);
+            if (e == null) return LoginResult(Error(a["cardNo"] != "" ? "授权码无效。" : "用户名或密码错误。"), null);
             return LoginResult(Ok(), e);
         }
 
@@ -114,7 +114,7 @@ namespace Server
 
     public partial class Store
     {
-        /// <summary>The employee whose card number this is.</summary>
-        public Employee CardOrCode(string code) { return Employees.FirstOrDefault(x => x.CardNo == code); }
+        /// <summary>The employee whose card number or issued authorisation code this is.</summary>
+        public Employee CardOrCode(string code) { return Employees.FirstOrDefault(x => x.CardNo == code) ?? (Codes.TryGetValue(code, out Employee e) ? e : null); }
     }
 }

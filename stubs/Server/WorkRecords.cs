@@ -186,7 +186,11 @@ namespace Server
 
     public partial class Store
     {
-        /// <summary>The procedures of an order that a worker may register.</summary>
-        public IEnumerable<MOProcedure> ProceduresFor(MO mo, Employee e) { return mo.Procedures; }
+        /// <summary>The procedures of an order that a worker may register: those assigned to the worker, if any are.</summary>
+        public IEnumerable<MOProcedure> ProceduresFor(MO mo, Employee e)
+        {
+            var assigned = Assignments.Where(x => x.ManOrder == mo.ManOrder && x.EmpNo == e.No).Select(x => x.ProcedureNo).ToList();
+            return assigned.Count == 0 ? mo.Procedures : mo.Procedures.Where(p => assigned.Contains(p.No));
+        }
     }
 }
