@@ -343,7 +343,7 @@ namespace Brilenor.Trm.Mobile
             {
                 NewBundleQty = minQty.ToString();
             }
-            AuthorizePage page = new AuthorizePage();
+            Brilenor.Ems.Mobile.AuthorizePage page = new Brilenor.Ems.Mobile.AuthorizePage();
             page.EmployeeWorkRecord = this.EmployeeWorkRecord;
             page.EmpNo1 = empNo1;
             // AuthQty is handed to AuthorizePage as is. The delete flow passes 1 instead of 2.
@@ -894,7 +894,7 @@ namespace Brilenor.Trm.Mobile
             {
                 return;
             }
-            AuthorizePage page = new AuthorizePage();
+            Brilenor.Ems.Mobile.AuthorizePage page = new Brilenor.Ems.Mobile.AuthorizePage();
             page.EmployeeWorkRecord = this.EmployeeWorkRecord;
             page.EmpNo1 = empNo1;
             page.AuthQty = 1;

@@ -244,6 +244,9 @@ namespace Brilenor.Trm.Mobile
         void UpdateDisplay()
         {
             DataSet stationsData = Stations.StationsDataSet;
+            // EMS, which opens this page to assign procedures, never downloads stations.
+            if (stationsData == null)
+                return;
             // Older station data lacks AllowPhoneCamReg. The alert is shown, but the list is still
             // rebuilt from the data.
             if (!stationsData.Tables["Trm_Station"].Columns.Contains("AllowPhoneCamReg"))

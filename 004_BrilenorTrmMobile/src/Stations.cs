@@ -102,7 +102,8 @@ namespace Brilenor.Trm.Mobile
                 {
                     string strStations = App.UserPreferences.GetString("Stations");
                     
-                    if (strStations != "")
+                    // An unset preference is null.
+                    if (!string.IsNullOrEmpty(strStations))
                     {
                         _StationsDataSet = XMLClass.UnZipDataSet(Convert.FromBase64String(strStations));
                     }

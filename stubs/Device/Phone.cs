@@ -300,6 +300,13 @@ namespace Device
             if (!int.TryParse(parts[0], out int n) || n < 1 || n > items.Count) return "no row " + parts[0];
             lv.SelectedItem = items[n - 1];
             lv.NotifyRowTapped(n - 1, null);
+            // A row with a check box is ticked or unticked, as a tap on the row's box would.
+            if (!(lv.ItemTemplate is DataTemplateSelector) && lv.ItemTemplate?.CreateContent() is ViewCell cell
+                && Screen.Descendants(cell.View).OfType<CheckBox>().FirstOrDefault() is CheckBox box)
+            {
+                cell.BindingContext = items[n - 1];
+                box.IsChecked = !box.IsChecked;
+            }
             return null;
         }
 
