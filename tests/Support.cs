@@ -54,6 +54,20 @@ namespace Brilenor.Tests
                 ("ServerPort", backend.Port.ToString()), ("WebAppAddress", backend.WebApp));
         }
 
+        /// <summary>TRM with the policy accepted and pointed at the backend.</summary>
+        public static TestPhone Trm(TestBackend backend)
+        {
+            return new TestPhone().With("com.brilenor.trm.mobile", ("IsAcceptedPrivacyPolicy", "True"), ("ServerAddress", "127.0.0.1"),
+                ("ServerPort", backend.Port.ToString()), ("WebAppAddress", "http://127.0.0.1:" + backend.Port + "/Trm/"));
+        }
+
+        /// <summary>The app's preference as the phone keeps it, or null.</summary>
+        public string Preference(string package, string key)
+        {
+            string file = Path.Combine(DataDir, "shared_prefs", package + ".txt");
+            return File.ReadAllLines(file).Where(l => l.StartsWith(key + "\t")).Select(l => l.Substring(key.Length + 1)).LastOrDefault();
+        }
+
         /// <summary>The device as it is after the employee logged in on it.</summary>
         public TestPhone LoggedIn(string employeeNo)
         {
