@@ -19,13 +19,13 @@ namespace Brilenor.Tests
         public readonly Server.Store Store;
         public readonly int Port;
 
-        public TestBackend()
+        public TestBackend(string host = "127.0.0.1")
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
+            var probe = new TcpListener(IPAddress.Parse(host), 0);
             probe.Start();
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            app = Server.Backend.Start(Port, Path.Combine(AppContext.BaseDirectory, "seed.json"), out Store);
+            app = Server.Backend.Start(Port, Path.Combine(AppContext.BaseDirectory, "seed.json"), out Store, host);
         }
 
         public string WebApp { get { return "http://127.0.0.1:" + Port + "/jbk/"; } }
@@ -77,13 +77,15 @@ namespace Brilenor.Tests
         /// <summary>Starts the app, gives the commands, quits, and returns what the screen showed.</summary>
         /// <summary>Options the device is started with (--brand, --api).</summary>
         public string Options = "";
+        /// <summary>The network namespace the device runs in, if not this machine's own.</summary>
+        public string Namespace;
 
         public string Run(string app, params string[] commands)
         {
-            var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Device.dll") + "\" " + app + " \"" + DataDir + "\" " + Options)
-            {
-                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
-            };
+            string device = "\"" + Path.Combine(AppContext.BaseDirectory, "Device.dll") + "\" " + app + " \"" + DataDir + "\" " + Options;
+            var start = Namespace == null ? new ProcessStartInfo("dotnet", device) : new ProcessStartInfo("ip", "netns exec " + Namespace + " dotnet " + device);
+            start.RedirectStandardInput = start.RedirectStandardOutput = start.RedirectStandardError = true;
+            start.UseShellExecute = false;
             using (var process = Process.Start(start))
             {
                 var error = process.StandardError.ReadToEndAsync();

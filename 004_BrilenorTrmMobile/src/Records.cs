@@ -157,7 +157,7 @@ namespace Brilenor.Trm.Mobile
 						else
 						{
 							bool allGood = true;
-							foreach (string subPhoto in photoName.Split(';'))
+							foreach (string subPhoto in photoName.Split(';', StringSplitOptions.RemoveEmptyEntries))
 							{
 								string[] splitStr = subPhoto.Split(',');
 								string photoLocation = "/tsfimages/" + inMonth + "/" + inDate + "/" + splitStr[0];

@@ -198,6 +198,7 @@ namespace Device
                 case "go": return Main(() => Go(rest));
                 case "back": return Main(Back);
                 case "scan": return Main(() => StandIn.Scanner.Scan(rest) ? null : "nothing is scanning");
+                case "gps": return Main(() => Gps(rest));
                 case "expect": return WaitFor(rest) ? null : "expected \"" + rest + "\" did not show";
                 case "wait": Thread.Sleep((int)(double.Parse(rest == "" ? "1" : rest, System.Globalization.CultureInfo.InvariantCulture) * 1000)); return null;
                 default: return "unknown command; type help";
@@ -207,7 +208,7 @@ namespace Device
         public const string Help =
             "commands: tap <button, tile or label text, or element name> | type <entry name or placeholder> <text> | toggle <switch name>\n" +
             "          pick <row number> [list name] | answer <button of the open dialog> [text for a prompt] | link <number>\n" +
-            "          go <address> (the web page navigates there) | scan <code> | back | wait <seconds> | expect <text that should show> | show | help | quit";
+            "          gps <latitude> <longitude> <accuracy in m> [seconds later] | go <address> (the web page navigates there) | scan <code> | back | wait <seconds> | expect <text that should show> | show | help | quit";
 
         static string Main(Func<string> action) { return MainLoop.Instance.Invoke(action); }
 
@@ -333,6 +334,14 @@ namespace Device
             var page = Screen.PageOf(web);
             if (!int.TryParse(rest, out int n) || n < 1 || n > page.Links.Count) return "no link " + rest;
             Screen.Navigate(web, page.Links[n - 1].Value, true);
+            return null;
+        }
+
+        static string Gps(string rest)
+        {
+            var n = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => double.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            if (n.Length < 3) return "gps <latitude> <longitude> <accuracy in m> [seconds later]";
+            StandIn.Gps.Feed(n[0], n[1], n[2], n.Length > 3 ? n[3] : 0);
             return null;
         }
 

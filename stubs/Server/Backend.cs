@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Net;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -50,14 +51,15 @@ namespace Server
         public const string ServicePath = "/MobileService/web/";
 
         /// <summary>Starts the backend on 127.0.0.1:port with the seed's data.</summary>
-        public static WebApplication Start(int port, string seedPath, out Store store)
+        public static WebApplication Start(int port, string seedPath, out Store store, string host = "127.0.0.1")
         {
             // Labels are GBK text (code page 936), as the printers take it.
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             var data = store = Store.Load(seedPath);
+            data.Storage = new ObjectStorage(data, IPAddress.Parse(host));
             var builder = WebApplication.CreateBuilder();
             builder.Logging.ClearProviders();
-            builder.WebHost.UseUrls("http://127.0.0.1:" + port);
+            builder.WebHost.UseUrls("http://" + host + ":" + port);
             var app = builder.Build();
             app.Run(context => Handle(context, data));
             app.StartAsync().Wait();

@@ -1,0 +1,142 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Net;
+using System.Security.Cryptography;
+using Xunit;
+
+namespace Brilenor.Tests
+{
+    public class PassingTests
+    {
+        /// <summary>A driver of C01 logs in on the settings page and opens 自助登记.</summary>
+        internal static readonly string[] DriverOnMainPage = { "expect 请先登录", "answer 关闭", "type CompanyNoInput C01", "type EmployeeNoInput 1001",
+            "type CardNoInput 123", "type CarNoInput 粤B12345", "tap 登录", "expect 条记录未上传", "tap 自助登记", "expect [MainPage]" };
+
+        static string[] Then(params string[] commands) { return DriverOnMainPage.Concat(commands).ToArray(); }
+
+        // Station 一号站: its assistant point, then its registration point 300 m on.
+        const string Assistant = "gps 22.5404 114.0579 5";
+        const string Station = "gps 22.5431 114.0579 5";
+
+        [Fact]
+        public void PassingAStationByGpsRegistersAndTheRecordGoesOut()
+        {
+            using (var backend = new TestBackend())
+            {
+                string run = TestPhone.Trm(backend).Run("trm", Then("gps 22.7 114.3 5", "wait 0.5", Assistant + " 10", Station + " 20",
+                    "expect 登记成功，一号站", "gps 22.7 114.3 5 700", "expect 0条记录未上传", "wait 1"));
+                Assert.DoesNotContain("登记成功", Screen.After(run, "gps 22.7 114.3 5"));
+                Assert.Contains("今天共运送  1  车", Screen.After(run, "expect 登记成功，一号站"));
+                var passing = backend.Store.Passings.Single();
+                Assert.Equal(1, passing.StationId);
+                Assert.Contains("GPS登记", passing.Memo);
+            }
+        }
+
+        [Fact]
+        public void APhonePhotoRegistersAndItsBytesReachObjectStorage()
+        {
+            using (var backend = new TestBackend())
+            {
+                TestPhone.Trm(backend).Run("trm", Then(Assistant + " 10", Station + " 20", "expect 登记成功，一号站", "tap 手机拍照",
+                    "expect 手机补照片", "expect 0张图片未上传", "wait 1"));
+                var passing = backend.Store.Passings.Single();
+                var photo = backend.Store.Objects.Single();
+                Assert.EndsWith(passing.PhotoName + ".jpg", photo.Key);
+                Assert.Equal(passing.Md5.ToLowerInvariant(), Convert.ToHexString(MD5.HashData(photo.Value)).ToLowerInvariant());
+            }
+        }
+
+        [Fact]
+        public void UnsentRecordsGoOutAfterARestartAndAFailedSaveIsRetried()
+        {
+            using (var backend = new TestBackend())
+            {
+                backend.Store.FailingSaves = 1000;
+                var phone = TestPhone.Trm(backend);
+                phone.Run("trm", Then(Assistant + " 10", Station + " 20", "expect 登记成功，一号站", "tap 手机拍照", "expect 手机补照片", "wait 6"));
+                Assert.Empty(backend.Store.Passings);
+                backend.Store.FailingSaves = 1;
+                phone.Run("trm", "expect 条记录未上传", "expect 0条记录未上传", "wait 1");
+                Assert.Single(backend.Store.Passings);
+                Assert.True(backend.Store.Calls.Count(c => c == "SavePassingStationRecord") > 2);
+            }
+        }
+
+        [Fact]
+        public void APhotoWhoseETagDoesNotMatchStaysUnsent()
+        {
+            using (var backend = new TestBackend())
+            {
+                backend.Store.WrongETag = "0123456789abcdef0123456789abcdef";
+                string run = TestPhone.Trm(backend).Run("trm", Then(Assistant + " 10", Station + " 20", "expect 登记成功，一号站", "tap 手机拍照",
+                    "expect 手机补照片", "expect 0条记录未上传", "wait 6"));
+                Assert.Contains("1张图片未上传", Screen.After(run, "wait 6"));
+                Assert.True(backend.Store.Calls.Count(c => c == "PutObjectHeader") >= 2);
+            }
+        }
+
+        [Fact]
+        public void ARecordWithoutPhotosDoesNotHoldBackTheNextPhoto()
+        {
+            using (var backend = new TestBackend())
+            {
+                // A GPS passing (no photo, confirmed ten minutes on), then a phone photo near the station later.
+                TestPhone.Trm(backend).Run("trm", Then(Assistant + " 10", Station + " 20", "expect 登记成功，一号站", "gps 22.7 114.3 5 700",
+                    "gps 22.5426 114.0579 5 710", "wait 0.5", "tap 手机拍照", "expect 手机拍照", "expect 0张图片未上传", "expect 0条记录未上传", "wait 1"));
+                Assert.Equal(2, backend.Store.Passings.Count);
+                Assert.Single(backend.Store.Objects);
+            }
+        }
+
+        static void Ip(string args)
+        {
+            using (var p = Process.Start(new ProcessStartInfo("ip", args) { RedirectStandardError = true, UseShellExecute = false }))
+            {
+                p.WaitForExit();
+                Assert.True(p.ExitCode == 0, "ip " + args + ": " + p.StandardError.ReadToEnd());
+            }
+        }
+
+        [Fact]
+        public void OnTheStationsNetworkTheRoadsideCameraRegistersAndTakesThePhoto()
+        {
+            // The phone joins the station's network: a network namespace of its own with an address
+            // of that network; the backend and the camera stand-in listen on the other end.
+            string ns = "brl" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string host = "203.0.113.20", phoneAddress = "203.0.113.10";
+            Ip("netns add " + ns);
+            try
+            {
+                Ip("link add " + ns + "h type veth peer name " + ns + "p");
+                Ip("link set " + ns + "p netns " + ns);
+                Ip("addr add " + host + "/24 dev " + ns + "h");
+                Ip("link set " + ns + "h up");
+                Ip("netns exec " + ns + " ip addr add " + phoneAddress + "/24 dev " + ns + "p");
+                Ip("netns exec " + ns + " ip link set " + ns + "p up");
+                Ip("netns exec " + ns + " ip link set lo up");
+                using (var backend = new TestBackend(host))
+                {
+                    var camera = new Server.Camera(IPAddress.Parse(host), "c0ffee00-0000-4000-8000-000000000001");
+                    try
+                    {
+                        var phone = new TestPhone().With("com.brilenor.trm.mobile", ("IsAcceptedPrivacyPolicy", "True"), ("ServerAddress", host),
+                            ("ServerPort", backend.Port.ToString()), ("WebAppAddress", "http://" + host + ":" + backend.Port + "/Trm/"), ("CameraIp", host));
+                        phone.Namespace = ns;
+                        string run = phone.Run("trm", Then(Assistant + " 200", "wait 1", "tap 获取摄像头照片", "expect 自动取照片完成登记", "wait 8"));
+                        Assert.Contains("image CameraImage: picture", Screen.After(run, "expect 自动取照片完成登记"));
+                        Assert.Contains(camera.Commands, c => c.StartsWith("snap^"));
+                        Assert.Equal(1, backend.Store.Passings.Single().StationId);
+                        Assert.Single(backend.Store.Objects);
+                    }
+                    finally { camera.Stop(); }
+                }
+            }
+            finally
+            {
+                Ip("netns del " + ns);
+            }
+        }
+    }
+}
