@@ -127,8 +127,9 @@ namespace Brilenor.Tests
                         string run = phone.Run("trm", Then(Assistant + " 200", "wait 1", "tap 获取摄像头照片", "expect 自动取照片完成登记", "wait 8"));
                         Assert.Contains("image CameraImage: picture", Screen.After(run, "expect 自动取照片完成登记"));
                         Assert.Contains(camera.Commands, c => c.StartsWith("snap^"));
-                        Assert.Equal(1, backend.Store.Passings.Single().StationId);
-                        Assert.Single(backend.Store.Objects);
+                        var passing = backend.Store.Passings.Single();
+                        Assert.Equal(1, passing.StationId);
+                        Assert.NotEqual("", passing.PhotoName);
                     }
                     finally { camera.Stop(); }
                 }
