@@ -83,6 +83,7 @@ namespace Device
                 sb.AppendLine("-- " + (d.IsPrompt ? "prompt" : "dialog") + ": " + d.Title + (d.Message != null ? ": " + d.Message : ""));
                 sb.AppendLine("   answer with: " + string.Join(" | ", d.Buttons.Where(b => b != null)));
             }
+            Bluetooth.Render(sb);
             lock (notices)
             {
                 foreach (var n in notices) sb.AppendLine("-- " + n);
@@ -199,6 +200,9 @@ namespace Device
                 case "back": return Main(Back);
                 case "scan": return Main(() => StandIn.Scanner.Scan(rest) ? null : "nothing is scanning");
                 case "gps": return Main(() => Gps(rest));
+                case "card": return Bluetooth.Card(rest);
+                case "away": return Bluetooth.Range(rest, false);
+                case "near": return Bluetooth.Range(rest, true);
                 case "expect": return WaitFor(rest) ? null : "expected \"" + rest + "\" did not show";
                 case "wait": Thread.Sleep((int)(double.Parse(rest == "" ? "1" : rest, System.Globalization.CultureInfo.InvariantCulture) * 1000)); return null;
                 default: return "unknown command; type help";
@@ -208,7 +212,8 @@ namespace Device
         public const string Help =
             "commands: tap <button, tile or label text, or element name> | type <entry name or placeholder> <text> | toggle <switch name>\n" +
             "          pick <row number> [list name] | answer <button of the open dialog> [text for a prompt] | link <number>\n" +
-            "          gps <latitude> <longitude> <accuracy in m> [seconds later] | go <address> (the web page navigates there) | scan <code> | back | wait <seconds> | expect <text that should show> | show | help | quit";
+            "          gps <latitude> <longitude> <accuracy in m> [seconds later] | go <address> (the web page navigates there) | scan <code> | back | wait <seconds> | expect <text that should show> | show | help | quit\n" +
+            "          card <8 hex digits> (lays a card on the reader; no number takes it away) | away <Bluetooth device> | near <Bluetooth device>";
 
         static string Main(Func<string> action) { return MainLoop.Instance.Invoke(action); }
 

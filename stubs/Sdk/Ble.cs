@@ -144,7 +144,7 @@ namespace StandIn
     {
         public BleDevice(string name, Guid service, Guid characteristic, Func<byte[], byte[]> answer = null)
         {
-            Name = name; ServiceId = service; Characteristic = new BleCharacteristic(characteristic, answer);
+            Name = name; ServiceId = service; Characteristic = new BleCharacteristic(this, characteristic, answer);
         }
         public string Name { get; }
         public Guid ServiceId { get; }
@@ -161,15 +161,18 @@ namespace StandIn
     public sealed class BleCharacteristic : ICharacteristic
     {
         readonly Func<byte[], byte[]> answer;
-        public BleCharacteristic(Guid id, Func<byte[], byte[]> answer) { Id = id; this.answer = answer; }
+        readonly BleDevice device;
+        public BleCharacteristic(BleDevice device, Guid id, Func<byte[], byte[]> answer) { this.device = device; Id = id; this.answer = answer; }
         public Guid Id { get; }
         /// <summary>Everything written to the characteristic, in order.</summary>
         public List<byte> Written { get; } = new List<byte>();
         public byte[] Value { get; private set; } = new byte[0];
         public event EventHandler<CharacteristicUpdatedEventArgs> ValueUpdated;
         public Task StartUpdatesAsync() { return Task.CompletedTask; }
+        /// <summary>Writes reach the device only over a connection.</summary>
         public Task<bool> WriteAsync(byte[] data)
         {
+            if (device.State != DeviceState.Connected) throw new Exception("Characteristic write failed: " + device.Name + " is not connected");
             lock (Written) Written.AddRange(data);
             var reply = answer?.Invoke(data);
             if (reply != null) Notify(reply);

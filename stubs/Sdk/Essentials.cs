@@ -24,10 +24,11 @@ namespace Xamarin.Essentials
         public class BasePlatformPermission : BasePermission
         {
             public virtual (string androidPermission, bool isRuntime)[] RequiredPermissions { get { return new (string, bool)[0]; } }
-            /// <summary>The stand-in device grants what is asked, once each permission is named.</summary>
+            /// <summary>The stand-in device grants what is asked, once each permission is named, and shows it.</summary>
             public override Task<PermissionStatus> RequestAsync()
             {
                 foreach (var p in RequiredPermissions) StandIn.Permissions.Granted.Add(p.androidPermission);
+                StandIn.Phone.Notice("permissions granted: " + string.Join(", ", Array.ConvertAll(RequiredPermissions, p => p.androidPermission)));
                 return Task.FromResult(PermissionStatus.Granted);
             }
         }
