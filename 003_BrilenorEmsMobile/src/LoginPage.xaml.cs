@@ -52,6 +52,7 @@ namespace Brilenor.Ems.Mobile
             QCPrinterAddress = Global.QCPrinterAddress;
 
             Printer = BTPrinter.CreateInstance();
+            BleNfc = BleNfc.CreateInstance();
 
             this.Title += " V" + Global.AppVersion.GetVersionName() + "." + Global.AppVersion.GetVersionCode();
             this.Appearing += LoginPage_Appearing;

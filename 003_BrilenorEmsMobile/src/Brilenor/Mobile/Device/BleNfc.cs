@@ -39,6 +39,12 @@ namespace Brilenor.Mobile.Device
 
         private BleNfc()
         {
+            BluetoothLE = CrossBluetoothLE.Current;
+            Adapter = CrossBluetoothLE.Current.Adapter;
+            Adapter.DeviceDiscovered += BluetoothAdapter_DeviceDiscovered;
+            Adapter.DeviceConnected += BluetoothAdapter_DeviceConnected;
+            Adapter.DeviceDisconnected += BluetoothAdapter_DeviceDisconnected;
+            Adapter.DeviceConnectionLost += Adapter_DeviceConnectionLost;
         }
 
 		private void Adapter_DeviceConnectionLost(object sender, Plugin.BLE.Abstractions.EventArgs.DeviceErrorEventArgs e)
