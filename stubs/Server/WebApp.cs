@@ -75,7 +75,7 @@ namespace Server
                         return Reply.Json(new { UserToken = e == null ? Guid.Empty : store.TokenFor(e), Message = msg });
                     }
             }
-            return Passings(name, a, store) ?? Reply.NotFound();
+            return Passings(name, a, store) ?? Cars(name, a, store) ?? StationCalls(name, a, store) ?? Reply.NotFound();
         }
 
         static byte[] XMLClass_ZipDataSet(DataSet ds) { return Brilenor.Trm.Mobile.XMLClass.ZipDataSet(ds); }
