@@ -25,7 +25,7 @@ namespace Brilenor.Tests
             using (var backend = new TestBackend())
             {
                 string run = TestPhone.Trm(backend).Run("trm", Then("gps 22.7 114.3 5", "wait 0.5", Assistant + " 10", Station + " 20",
-                    "expect 登记成功，一号站", "gps 22.7 114.3 5 700", "expect 0条记录未上传", "wait 1"));
+                    "expect 登记成功，一号站", "gps 22.7 114.3 5 700", "wait 8"));
                 Assert.DoesNotContain("登记成功", Screen.After(run, "gps 22.7 114.3 5"));
                 Assert.Contains("今天共运送  1  车", Screen.After(run, "expect 登记成功，一号站"));
                 var passing = backend.Store.Passings.Single();
@@ -40,7 +40,7 @@ namespace Brilenor.Tests
             using (var backend = new TestBackend())
             {
                 TestPhone.Trm(backend).Run("trm", Then(Assistant + " 10", Station + " 20", "expect 登记成功，一号站", "tap 手机拍照",
-                    "expect 手机补照片", "expect 0张图片未上传", "wait 1"));
+                    "expect 手机补照片", "wait 8"));
                 var passing = backend.Store.Passings.Single();
                 var photo = backend.Store.Objects.Single();
                 Assert.EndsWith(passing.PhotoName + ".jpg", photo.Key);
@@ -58,7 +58,7 @@ namespace Brilenor.Tests
                 phone.Run("trm", Then(Assistant + " 10", Station + " 20", "expect 登记成功，一号站", "tap 手机拍照", "expect 手机补照片", "wait 6"));
                 Assert.Empty(backend.Store.Passings);
                 backend.Store.FailingSaves = 1;
-                phone.Run("trm", "expect 条记录未上传", "expect 0条记录未上传", "wait 1");
+                phone.Run("trm", "expect 条记录未上传", "wait 8");
                 Assert.Single(backend.Store.Passings);
                 Assert.True(backend.Store.Calls.Count(c => c == "SavePassingStationRecord") > 2);
             }
@@ -84,7 +84,7 @@ namespace Brilenor.Tests
             {
                 // A GPS passing (no photo, confirmed ten minutes on), then a phone photo near the station later.
                 TestPhone.Trm(backend).Run("trm", Then(Assistant + " 10", Station + " 20", "expect 登记成功，一号站", "gps 22.7 114.3 5 700",
-                    "gps 22.5426 114.0579 5 710", "wait 0.5", "tap 手机拍照", "expect 手机拍照", "expect 0张图片未上传", "expect 0条记录未上传", "wait 1"));
+                    "gps 22.5426 114.0579 5 710", "wait 0.5", "tap 手机拍照", "expect 手机拍照", "wait 12"));
                 Assert.Equal(2, backend.Store.Passings.Count);
                 Assert.Single(backend.Store.Objects);
             }

@@ -105,9 +105,9 @@ namespace Brilenor.Trm.Mobile
 								SaveDataSet();
 								if (SyncRecordEvent != null)
 								{
-									// Post-decrement reports the count before this row was done,
-									// e.g. 3 pending gives 3, 2, 1, never 0.
-									SyncRecordEvent(null, new SyncEventArgs(count--));
+									// Reports what is still pending once this row is done, e.g. 3
+									// pending gives 2, 1, 0.
+									SyncRecordEvent(null, new SyncEventArgs(--count));
 								}
 							}
 						}
@@ -180,7 +180,7 @@ namespace Brilenor.Trm.Mobile
 								SaveDataSet();
 								if (SyncPhotoEvent != null)
 								{
-									SyncPhotoEvent(null, new SyncEventArgs(count--));
+									SyncPhotoEvent(null, new SyncEventArgs(--count));
 								}
 							}
 						}
