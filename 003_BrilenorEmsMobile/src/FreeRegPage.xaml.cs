@@ -365,6 +365,9 @@ public partial class FreeRegPage : ContentPage
 				case "SettingPage":
 					Open(new SettingPage());
 					break;
+				case "EditMOBundlesPage":
+					Open(new EditMOBundlesPage());
+					break;
 				case "PrivacyPolicyPage":
 					Navigation.PushModalAsync(new PrivacyPolicyPage());
 					break;
