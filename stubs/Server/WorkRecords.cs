@@ -26,7 +26,7 @@ namespace Server
         [JsonIgnore] public string LockedBy = "";
     }
 
-    public class MO
+    public partial class MO
     {
         public string CompanyNo = "";
         public string ManOrder;
