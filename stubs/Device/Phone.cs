@@ -210,7 +210,7 @@ namespace Device
         }
 
         public const string Help =
-            "commands: tap <button, tile or label text, or element name> | type <entry name or placeholder> <text> | toggle <switch name>\n" +
+            "commands: tap <button, tile or label text, or element name> | type <entry name, placeholder or label>[#n] <text> | toggle <switch name>\n" +
             "          pick <row number> [list name] | answer <button of the open dialog> [text for a prompt] | link <number>\n" +
             "          gps <latitude> <longitude> <accuracy in m> [seconds later] | go <address> (the web page navigates there) | scan <code> | back | wait <seconds> | expect <text that should show> | show | help | quit\n" +
             "          card <8 hex digits> (lays a card on the reader; no number takes it away) | away <Bluetooth device> | near <Bluetooth device>";
@@ -274,8 +274,10 @@ namespace Device
         string Type(string rest)
         {
             var entries = Entries();
+            // "<key>#<n>": the n-th entry that answers to the key, where several do.
+            var seen = new Dictionary<string, int>();
             foreach (var (e, keys) in entries)
-                foreach (var k in keys.OrderByDescending(k => k.Length))
+                foreach (var k in keys.SelectMany(k => new[] { k, k + "#" + (seen[k] = seen.GetValueOrDefault(k) + 1) }).ToList().OrderByDescending(k => k.Length))
                     if (rest.StartsWith(k + " ") || rest == k)
                     {
                         string text = rest.Length > k.Length ? rest.Substring(k.Length + 1) : "";
