@@ -1,0 +1,155 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace Brilenor.Tests
+{
+    public class OrderTests
+    {
+        /// <summary>The web app's function list opens the order page: 其他功能, then link 7 (制单与扎).</summary>
+        static readonly string[] OpenOrders = { "expect 已连接服务", "tap 其他功能", "expect link 7: 制单与扎", "link 7", "expect [EditMOBundlesPage]" };
+
+        static string Run(TestPhone phone, params string[] commands) { return phone.Run("ems", OpenOrders.Concat(commands).ToArray()); }
+
+        static string[] Open(string mo, string shown) { return new[] { "type 制单或款号 " + mo, "tap 查询", "expect " + shown }; }
+
+        /// <summary>An order of no company with procedures numbered 1 to 3 and no bundles.</summary>
+        static Server.MO Order(TestBackend backend, string manOrder)
+        {
+            var mo = new Server.MO { ManOrder = manOrder, StyleNo = "P9", Procedures = new List<Server.MOProcedure>
+            {
+                new Server.MOProcedure { Id = 1, No = "1", Name = "裁片" }, new Server.MOProcedure { Id = 2, No = "2", Name = "合缝" },
+                new Server.MOProcedure { Id = 3, No = "3", Name = "包装" },
+            } };
+            backend.Store.MOs.Add(mo);
+            return mo;
+        }
+
+        [Fact]
+        public void AnOrderFoundByKeywordShowsItsInformationAndBundles()
+        {
+            using (var backend = new TestBackend())
+            {
+                string run = Run(TestPhone.Ems(backend).LoggedIn("9003"), Open("T1", "B24010002"));
+                string page = Screen.After(run, "expect B24010002");
+                Assert.Contains("款号:\nT100\n制单:\nMO2401\n系列:\n夏季\n客户:\n华联", page);
+                Assert.Contains("2. 2 | B24010002 | 蓝 | L | 18", page);
+            }
+        }
+
+        [Fact]
+        public void ANewOrderBelongsToTheUsersCompanyAndIsEdited()
+        {
+            using (var backend = new TestBackend())
+            {
+                var phone = TestPhone.Ems(backend).LoggedIn("3001").With("com.brilenor.ems.mobile", ("CompanyNo", "C01"));
+                string run = phone.Run("ems", "expect link 8: 其他功能", "link 8", "expect link 7: 制单与扎", "link 7", "expect [EditMOBundlesPage]",
+                    "tap 新建制单", "expect [CreateMOPage]", "type 款号： K300", "type 制单： MO2503", "type 系列： 冬季", "type 客户： 万达", "tap 确定",
+                    "expect MO2503", "tap 编辑制单", "expect [CreateMOPage]", "type 客户： 华联", "tap AllowEditMO", "tap 确定", "expect 华联");
+                var mo = backend.Store.MOs.Single(m => m.ManOrder == "MO2503");
+                Assert.Equal(("C01", "K300", "冬季", "华联", true), (mo.CompanyNo, mo.StyleNo, mo.SeriesNo, mo.Client, mo.AllowEditBundles));
+                Assert.Contains("image : Image_Checked.png", Screen.After(run, "expect 华联"));
+            }
+        }
+
+        [Fact]
+        public void BundlesAreAddedInABatchAndARangeIsEdited()
+        {
+            using (var backend = new TestBackend())
+            {
+                string run = Run(TestPhone.Ems(backend).LoggedIn("9003"), Open("MO2401", "B24010003").Concat(new[] {
+                    "tap 批量添加扎", "expect [CreateBundleBatchPage]", "tap 选择颜色", "answer 红", "type BundleSizeInput XL", "type 扎数 3",
+                    "type 装件数量 10", "tap 确定", "expect B24010006",
+                    "tap 批量修改", "expect [EditBundleBatchPage]", "type 扎号从 5", "type 到 6", "tap 选择尺码", "answer XL", "type 装件数量 12",
+                    "tap 确定", "expect 6 | B24010006 | 红 | XL | 12" }).ToArray());
+                Assert.Contains("4. 4 | B24010004 | 红 | XL | 10", Screen.After(run, "expect B24010006"));
+                var mo = backend.Store.MOs[0];
+                Assert.Equal(new[] { 20, 18, 0, 10, 12, 12 }, mo.Bundles.Select(b => b.Qty));
+                Assert.Equal(new[] { "S", "M", "L", "XL" }, mo.Sizes);
+                Assert.Equal(mo.Bundles[3], backend.Store.Card("B24010004").bundle);
+            }
+        }
+
+        [Fact]
+        public void AnOrdersProceduresAreAddedEditedDeletedAndMarked()
+        {
+            using (var backend = new TestBackend())
+            {
+                var mo = Order(backend, "MO2601");
+                string run = Run(TestPhone.Ems(backend).LoggedIn("9003"), Open("MO2601", "P9").Concat(new[] {
+                    "tap 设置工序", "expect 3 | 3 | 包装", "type 名称 整烫", "tap 添加工序", "expect 4 | 4 | 整烫",
+                    "pick 2", "type 名称#2 埋夹", "tap 更改", "expect 埋夹", "pick 1", "tap 删除", "answer 确定", "expect 3 rows",
+                    "pick 2", "tap 设为质检", "answer 关闭", "pick 3", "tap 设为产出", "answer 关闭", "back", "tap 设置工序", "expect [EditMOProceduresPage]", "wait 1" }).ToArray());
+                Assert.Equal(new[] { "2 埋夹", "3 包装", "4 整烫" }, mo.Procedures.Select(p => p.No + " " + p.Name));
+                Assert.Equal(("包装", "整烫"), (mo.QCProcedureName, mo.FinishProcedureName));
+                Assert.Contains("质检:\n包装\n产出:\n整烫", Screen.After(run, "wait 1"));
+            }
+        }
+
+        [Fact]
+        public void ANewOrdersBundlesAndCopiedProceduresAreWhatAWorkerScans()
+        {
+            using (var backend = new TestBackend())
+            {
+                var phone = TestPhone.Ems(backend).LoggedIn("9003");
+                string[] batch(string color, string size) => new[] { "tap 批量添加扎", "expect [CreateBundleBatchPage]", "type BundleColorInput " + color,
+                    "type BundleSizeInput " + size, "type 扎数 1", "type 装件数量 10", "tap 确定", "expect | " + color + " | " + size + " |" };
+                Run(phone, new[] { "tap 新建制单", "type 款号： T300", "type 制单： MO2501", "tap 确定", "expect MO2501" }
+                    .Concat(batch("白", "S")).Concat(batch("灰", "M")).Concat(new[] { "tap 批量添加扎", "tap 选择颜色", "answer 灰",
+                        "tap 选择尺码", "answer S", "type 扎数 2", "type 装件数量 8", "tap 确定", "expect B25010004",
+                        "tap 设置工序", "type 名称 合肩", "tap 添加工序", "expect 合肩", "type 名称 上领", "tap 添加工序", "expect 上领",
+                        "type 名称 查衫", "tap 添加工序", "expect 查衫", "pick 3", "tap 设为质检", "answer 关闭", "back",
+                        "tap 新建制单", "type 款号： T300", "type 制单： MO2502", "tap 确定", "expect MO2502",
+                        "tap 批量添加扎", "type BundleColorInput 黑", "type BundleSizeInput L", "type 扎数 2", "type 装件数量 8", "tap 确定", "expect B25020002",
+                        "tap 设置工序", "type 制单或款号 T300", "tap 复制工序", "answer MO2501", "expect 3 | 3 | 查衫" }).ToArray());
+                var first = backend.Store.MOs.Single(m => m.ManOrder == "MO2501");
+                Assert.Equal(new[] { "白", "灰" }, first.Colors);
+                Assert.Equal(new[] { "S", "M" }, first.Sizes);
+                Assert.Equal("查衫", backend.Store.MOs.Single(m => m.ManOrder == "MO2502").QCProcedureName);
+                string run = phone.Run("ems", "expect 已连接服务", "tap 普通登记", "expect [MainPage]", "expect 已连接服务", "tap 扫描",
+                    "scan B25020002", "expect 查衫");
+                Assert.Contains("1. 1 合肩 (Image_Unchecked.png)\n  2. 2 上领 (Image_Unchecked.png)\n  3. 3 查衫", Screen.After(run, "expect 查衫"));
+            }
+        }
+
+        [Fact]
+        public void ABundleRangeThatDoesNotExistChangesNothing()
+        {
+            using (var backend = new TestBackend())
+            {
+                string run = Run(TestPhone.Ems(backend).LoggedIn("9003"), Open("MO2401", "B24010003").Concat(new[] {
+                    "tap 批量修改", "type 扎号从 2", "type 到 4", "type 装件数量 5", "tap 确定", "expect 错误" }).ToArray());
+                Assert.Contains("扎号2到4不全存在", Screen.After(run, "expect 错误"));
+                Assert.Equal(new[] { 20, 18, 0 }, backend.Store.MOs[0].Bundles.Select(b => b.Qty));
+            }
+        }
+
+        [Fact]
+        public void AProcedureNumberInUseIsRefused()
+        {
+            using (var backend = new TestBackend())
+            {
+                var mo = Order(backend, "MO2601");
+                string run = Run(TestPhone.Ems(backend).LoggedIn("9003"), Open("MO2601", "P9").Concat(new[] {
+                    "tap 设置工序", "expect 3 | 3 | 包装", "type 名称 整烫", "type 序号 2", "tap 添加工序", "expect 错误", "answer 关闭",
+                    "pick 3", "type 序号#2 1", "tap 更改", "expect 错误" }).ToArray());
+                Assert.Contains("工序号2已用于合缝", Screen.After(run, "tap 添加工序"));
+                Assert.Contains("工序号1已用于裁片", Screen.After(run, "expect 错误"));
+                Assert.Equal(new[] { "1 裁片", "2 合缝", "3 包装" }, mo.Procedures.Select(p => p.No + " " + p.Name));
+            }
+        }
+
+        [Fact]
+        public void ProceduresAreNotCopiedFromAnOrderTheUserCannotSee()
+        {
+            using (var backend = new TestBackend())
+            {
+                var mo = Order(backend, "MO2601");
+                string run = Run(TestPhone.Ems(backend).LoggedIn("9003"), Open("MO2601", "P9").Concat(new[] {
+                    "tap 设置工序", "expect 3 | 3 | 包装", "type 制单或款号 MO2402", "tap 复制工序", "expect 没有找到匹配的制单" }).ToArray());
+                Assert.Equal(new[] { "裁片", "合缝", "包装" }, mo.Procedures.Select(p => p.Name));
+                Assert.DoesNotContain("CopyMOProcudures", backend.Store.Calls);
+            }
+        }
+    }
+}
