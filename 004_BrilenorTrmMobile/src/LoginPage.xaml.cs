@@ -478,8 +478,15 @@ namespace Brilenor.Trm.Mobile
 		{
 			try
 			{
-
-
+				var data = System.Text.Encoding.GetEncoding(936).GetBytes(Global.LoginInfo + "\n打印机：" + printerName + "\n连接成功！\n" + (char)0x1d + "VB" + (char)1);
+				if (printerName.Split('.').Length == 4)
+					await GPPrinter.Print(printerName, data);
+				else
+				{
+					var printer = Brilenor.Mobile.Device.BTPrinter.CreateInstance();
+					printer.SetCurrentPrinter(printerName);
+					await printer.Write(data);
+				}
 				return true;
 			}
 			catch (Exception e2)

@@ -905,8 +905,6 @@ namespace Brilenor.Trm.Mobile
             }
             else
             {
-                // TestPrinter always returns false, so the local-printer path never saves and
-                // shows no message.
                 var res = await TestPrinter(QCPrinterAddress);
 
                 if (res)
@@ -919,7 +917,24 @@ namespace Brilenor.Trm.Mobile
 
         private async Task<bool> TestPrinter(string printerName)
         {
-            return false;
+            try
+            {
+                var data = System.Text.Encoding.GetEncoding(936).GetBytes(Global.LoginInfo + "\n打印机：" + printerName + "\n连接成功！\n" + (char)0x1d + "VB" + (char)1);
+                if (printerName.Split('.').Length == 4)
+                    await GPPrinter.Print(printerName, data);
+                else
+                {
+                    var printer = BTPrinter.CreateInstance();
+                    printer.SetCurrentPrinter(printerName);
+                    await printer.Write(data);
+                }
+                return true;
+            }
+            catch (Exception e2)
+            {
+                await DisplayAlert("错误", e2.Message, "关闭");
+                return false;
+            }
         }
 
         private void SaveWebAppAddressButton_Clicked(object sender, EventArgs e)
