@@ -16,6 +16,8 @@ namespace Brilenor.Trm.Mobile
 		private static Timer ProcessNotesTimer = new Timer(new TimerCallback(ProcessNotes), null, 5000, Timeout.Infinite);
 		private static object lockObj=new object();
 		static int NoteRefreshTime = 60;
+		// With a static constructor the timers above start at the first call of Load; without one .NET defers them to the first field use.
+		static Notes() { }
 
 		public static void Load()
 		{
