@@ -64,7 +64,7 @@ namespace Brilenor.Trm.Mobile
                             StationsChangList.Remove(id);
                             App.UserPreferences.SetString("StationsChangList", XMLClass.ZipDictionary(StationsChangList));
                             if (SyncEvent != null)
-                                SyncEvent(null, new SyncEventArgs(c--));
+                                SyncEvent(null, new SyncEventArgs(--c));
                         }
                     }
                 }
