@@ -6,38 +6,23 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
 
 namespace Server
 {
-    public sealed class Camera
+    public sealed class Camera : TcpDevice
     {
         public const int Port = 63210;
-        readonly TcpListener listener;
         public string Id;
         /// <summary>The commands the phone sent, in order.</summary>
         public readonly List<string> Commands = new List<string>();
 
-        public Camera(IPAddress address, string id)
+        public Camera(IPAddress address, string id) : base(address, Port)
         {
             Id = id;
-            listener = new TcpListener(address, Port);
-            listener.Start();
-            Task.Run(Accept);
+            Start();
         }
 
-        async Task Accept()
-        {
-            while (true)
-            {
-                TcpClient client;
-                try { client = await listener.AcceptTcpClientAsync(); }
-                catch (Exception) { return; }
-                _ = Task.Run(() => Serve(client));
-            }
-        }
-
-        void Serve(TcpClient client)
+        protected override void Serve(TcpClient client)
         {
             using (client)
             {
@@ -64,7 +49,5 @@ namespace Server
         {
             return Convert.FromBase64String("/9j/2wBDAAEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQH/wAALCAAIAAgBAREA/8QAFAABAAAAAAAAAAAAAAAAAAAA/8QAFBABAAAAAAAAAAAAAAAAAAAA/9oACAEBAAA/AD//2Q==");
         }
-
-        public void Stop() { listener.Stop(); }
     }
 }

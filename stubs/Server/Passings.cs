@@ -42,35 +42,21 @@ namespace Server
         [Newtonsoft.Json.JsonIgnore] public ObjectStorage Storage;
     }
 
-    public sealed class ObjectStorage
+    public sealed class ObjectStorage : TcpDevice
     {
-        readonly TcpListener listener;
         readonly Store store;
-        public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
-        public string Host { get { return ((IPEndPoint)listener.LocalEndpoint).Address.ToString(); } }
+        public int Port { get { return EndPoint.Port; } }
+        public string Host { get { return EndPoint.Address.ToString(); } }
 
-        public ObjectStorage(Store store, IPAddress address)
+        public ObjectStorage(Store store, IPAddress address) : base(address, 0)
         {
             this.store = store;
-            listener = new TcpListener(address, 0);
-            listener.Start();
-            Task.Run(Accept);
-        }
-
-        async Task Accept()
-        {
-            while (true)
-            {
-                TcpClient client;
-                try { client = await listener.AcceptTcpClientAsync(); }
-                catch (Exception) { return; }
-                _ = Task.Run(() => Serve(client));
-            }
+            Start();
         }
 
         static string Md5(byte[] bytes) { return BitConverter.ToString(MD5.HashData(bytes)).Replace("-", "").ToLowerInvariant(); }
 
-        void Serve(TcpClient client)
+        protected override void Serve(TcpClient client)
         {
             using (client)
             {

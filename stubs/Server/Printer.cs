@@ -5,46 +5,30 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading.Tasks;
 
 namespace Server
 {
-    public sealed class Printer
+    public sealed class Printer : TcpDevice
     {
-        readonly TcpListener listener;
         /// <summary>The bytes of each connection, in order.</summary>
         public readonly List<byte[]> Jobs = new List<byte[]>();
         public event Action<byte[]> Printed;
 
-        public Printer(IPAddress address, int port)
+        public Printer(IPAddress address, int port) : base(address, port)
         {
-            listener = new TcpListener(address, port);
-            listener.Start();
-            Task.Run(Accept);
+            Start();
         }
 
-        async Task Accept()
+        protected override void Serve(TcpClient client)
         {
-            while (true)
+            using (client)
+            using (var buffer = new MemoryStream())
             {
-                TcpClient client;
-                try { client = await listener.AcceptTcpClientAsync(); }
-                catch (ObjectDisposedException) { return; }
-                catch (SocketException) { return; }
-                _ = Task.Run(async () =>
-                {
-                    using (client)
-                    using (var buffer = new MemoryStream())
-                    {
-                        await client.GetStream().CopyToAsync(buffer);
-                        byte[] job = buffer.ToArray();
-                        lock (Jobs) Jobs.Add(job);
-                        Printed?.Invoke(job);
-                    }
-                });
+                client.GetStream().CopyTo(buffer);
+                byte[] job = buffer.ToArray();
+                lock (Jobs) Jobs.Add(job);
+                Printed?.Invoke(job);
             }
         }
-
-        public void Stop() { listener.Stop(); }
     }
 }
