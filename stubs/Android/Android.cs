@@ -33,6 +33,12 @@ namespace Android.App
         public virtual void StartActivityForResult(Intent intent, int requestCode)
         {
             StandIn.Phone.StartIntent("for result " + requestCode + ": " + intent);
+            // A chooser is answered with the file the phone's user picks (its placeholder photo).
+            if (intent.Action == Intent.ActionChooser && StandIn.Phone.PickFile != null)
+            {
+                var picked = new Intent(Intent.ActionGetContent).SetDataAndType(Android.Net.Uri.FromFile(new Java.IO.File(StandIn.Phone.PickFile())), "image/jpeg");
+                StandIn.MainLoop.Instance.Post(() => OnActivityResult(requestCode, Result.Ok, picked));
+            }
         }
         /// <summary>Lets the device deliver a result to the activity, as Android does.</summary>
         public void DeliverResult(int requestCode, Result resultCode, Intent data) { OnActivityResult(requestCode, resultCode, data); }
@@ -106,6 +112,7 @@ namespace Android.Content
     {
         public const string ActionView = "android.intent.action.VIEW";
         public const string ActionGetContent = "android.intent.action.GET_CONTENT";
+        public const string ActionChooser = "android.intent.action.CHOOSER";
         public const string ActionInstallPackage = "android.intent.action.INSTALL_PACKAGE";
         public const string CategoryOpenable = "android.intent.category.OPENABLE";
         public const string ExtraInitialIntents = "android.intent.extra.INITIAL_INTENTS";
@@ -125,7 +132,7 @@ namespace Android.Content
         public Intent PutExtra(string name, string value) { extras[name] = value; return this; }
         public string GetStringExtra(string name) { return extras.TryGetValue(name, out object v) ? v as string : null; }
         public Java.Lang.Object GetParcelableExtra(string name) { return extras.TryGetValue(name, out object v) ? v as Java.Lang.Object : null; }
-        public static Intent CreateChooser(Intent target, string title) { var i = new Intent("android.intent.action.CHOOSER"); i.extras["target"] = target; return i; }
+        public static Intent CreateChooser(Intent target, string title) { var i = new Intent(ActionChooser); i.extras["target"] = target; return i; }
         public override string ToString() { return "Intent " + Action + (Data != null ? " " + Data : "") + (Type != null ? " (" + Type + ")" : ""); }
     }
 

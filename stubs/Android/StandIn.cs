@@ -37,5 +37,7 @@ namespace StandIn
             Notice("started: " + text);
         }
         public static void Kill() { Killed?.Invoke(); }
+        /// <summary>Gives the file a user picks in a chooser (the device's placeholder photo).</summary>
+        public static Func<string> PickFile;
     }
 }

@@ -37,6 +37,7 @@ namespace Device
             StandIn.Phone.VersionCode = int.Parse((string)manifest.Attribute(android + "versionCode"));
             StandIn.Phone.VersionName = (string)manifest.Attribute(android + "versionName");
             StandIn.Phone.Killed += () => phone.Closed = true;
+            StandIn.Phone.PickFile = () => StandIn.Camera.TakePhoto("picked.jpg");
             StandIn.Phone.Noticed += text => { lock (phone.notices) phone.notices.Add(text); };
             MainLoop.Instance.Crashed += ex => { lock (phone.Crashes) phone.Crashes.Add(ex.ToString()); Console.Error.WriteLine(ex); };
             Type type = typeof(Brilenor.Ems.Mobile.App).Assembly.GetType(Activities[app], true);
@@ -197,6 +198,7 @@ namespace Device
                 case "answer": return Main(() => Answer(rest));
                 case "link": return Main(() => Link(rest));
                 case "go": return Main(() => Go(rest));
+                case "file": return Main(ChooseFile);
                 case "back": return Main(Back);
                 case "scan": return Main(() => StandIn.Scanner.Scan(rest) ? null : "nothing is scanning");
                 case "gps": return Main(() => Gps(rest));
@@ -212,7 +214,7 @@ namespace Device
         public const string Help =
             "commands: tap <button, tile or label text, or element name> | type <entry name, placeholder or label>[#n] <text> | toggle <switch name>\n" +
             "          pick <row number> [list name] | answer <button of the open dialog> [text for a prompt] | link <number>\n" +
-            "          gps <latitude> <longitude> <accuracy in m> [seconds later] | go <address> (the web page navigates there) | scan <code> | back | wait <seconds> | expect <text that should show> | show | help | quit\n" +
+            "          gps <latitude> <longitude> <accuracy in m> [seconds later] | go <address> (the web page navigates there) | file (taps the page's file input) | scan <code> | back | wait <seconds> | expect <text that should show> | show | help | quit\n" +
             "          card <8 hex digits> (lays a card on the reader; no number takes it away) | away <Bluetooth device> | near <Bluetooth device>";
 
         static string Main(Func<string> action) { return MainLoop.Instance.Invoke(action); }
@@ -358,6 +360,26 @@ namespace Device
             if (web == null) return "no web page on the screen";
             Screen.Navigate(web, url, true);
             return null;
+        }
+
+        /// <summary>A tap on the web page's file input: its WebView opens the renderer's chooser.</summary>
+        string ChooseFile()
+        {
+            var web = Visible().OfType<WebView>().FirstOrDefault();
+            var control = web == null ? null : Screen.PageOf(web).Renderer?.Control;
+            if (control?.ChromeClient == null) return "no web page with a file input on the screen";
+            control.ChromeClient.OnShowFileChooser(control, new FileInput(), null);
+            return null;
+        }
+
+        /// <summary>The page's file input: shows the file it receives.</summary>
+        sealed class FileInput : Java.Lang.Object, Android.Webkit.IValueCallback
+        {
+            public void OnReceiveValue(Java.Lang.Object value)
+            {
+                string path = (value as Android.Net.Uri)?.Path;
+                StandIn.Phone.Notice("file input: " + (path == null ? "nothing" : value + " (" + new FileInfo(path).Length + " bytes)"));
+            }
         }
 
         string Back()

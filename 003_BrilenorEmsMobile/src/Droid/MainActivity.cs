@@ -49,6 +49,12 @@ namespace Brilenor.Ems.Mobile
                     OnBarcode(scan.OriginalValue);
                 }
             }
+            // The WebView's file chooser (request code 1): the picked image, else the camera's photo.
+            if (requestCode == 1 && UploadMessage != null)
+            {
+                UploadMessage.OnReceiveValue(resultCode == Android.App.Result.Ok ? data?.Data ?? mCapturedImageURI : null);
+                UploadMessage = null;
+            }
         }
 
         /// <summary>
