@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
@@ -90,53 +89,31 @@ namespace Brilenor.Tests
             }
         }
 
-        static void Ip(string args)
-        {
-            using (var p = Process.Start(new ProcessStartInfo("ip", args) { RedirectStandardError = true, UseShellExecute = false }))
-            {
-                p.WaitForExit();
-                Assert.True(p.ExitCode == 0, "ip " + args + ": " + p.StandardError.ReadToEnd());
-            }
-        }
-
         [Fact]
         public void OnTheStationsNetworkTheRoadsideCameraRegistersAndTakesThePhoto()
         {
-            // The phone joins the station's network: a network namespace of its own with an address
-            // of that network; the backend and the camera stand-in listen on the other end.
-            string ns = "brl" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            string host = "203.0.113.20", phoneAddress = "203.0.113.10";
-            Ip("netns add " + ns);
-            try
+            // The phone joins the station's network; the backend and the camera stand-in listen on the other end.
+            using (var network = new StationNetwork())
+            using (var backend = new TestBackend(StationNetwork.Host))
             {
-                Ip("link add " + ns + "h type veth peer name " + ns + "p");
-                Ip("link set " + ns + "p netns " + ns);
-                Ip("addr add " + host + "/24 dev " + ns + "h");
-                Ip("link set " + ns + "h up");
-                Ip("netns exec " + ns + " ip addr add " + phoneAddress + "/24 dev " + ns + "p");
-                Ip("netns exec " + ns + " ip link set " + ns + "p up");
-                Ip("netns exec " + ns + " ip link set lo up");
-                using (var backend = new TestBackend(host))
+                string host = StationNetwork.Host;
+                var camera = new Server.Camera(IPAddress.Parse(host), "c0ffee00-0000-4000-8000-000000000001");
+                try
                 {
-                    var camera = new Server.Camera(IPAddress.Parse(host), "c0ffee00-0000-4000-8000-000000000001");
-                    try
-                    {
-                        var phone = new TestPhone().With("com.brilenor.trm.mobile", ("IsAcceptedPrivacyPolicy", "True"), ("ServerAddress", host),
-                            ("ServerPort", backend.Port.ToString()), ("WebAppAddress", "http://" + host + ":" + backend.Port + "/Trm/"), ("CameraIp", host));
-                        phone.Namespace = ns;
-                        string run = phone.Run("trm", Then(Assistant + " 200", "wait 1", "tap 获取摄像头照片", "expect 自动取照片完成登记", "wait 8"));
-                        Assert.Contains("image CameraImage: picture", Screen.After(run, "expect 自动取照片完成登记"));
-                        Assert.Contains(camera.Commands, c => c.StartsWith("snap^"));
-                        var passing = backend.Store.Passings.Single();
-                        Assert.Equal(1, passing.StationId);
-                        Assert.NotEqual("", passing.PhotoName);
-                    }
-                    finally { camera.Stop(); }
+                    var phone = new TestPhone().With("com.brilenor.trm.mobile", ("IsAcceptedPrivacyPolicy", "True"), ("ServerAddress", host),
+                        ("ServerPort", backend.Port.ToString()), ("WebAppAddress", "http://" + host + ":" + backend.Port + "/Trm/"), ("CameraIp", host));
+                    phone.Namespace = network.Name;
+                    string run = phone.Run("trm", Then(Assistant + " 200", "wait 1", "tap 获取摄像头照片", "expect 自动取照片完成登记", "wait 8"));
+                    Assert.Contains("image CameraImage: picture", Screen.After(run, "expect 自动取照片完成登记"));
+                    Assert.Contains(camera.Commands, c => c.StartsWith("snap^"));
+                    var passing = backend.Store.Passings.Single();
+                    Assert.Equal(1, passing.StationId);
+                    // The camera's photo stands in object storage with its bytes.
+                    var photo = backend.Store.Objects.Single();
+                    Assert.EndsWith(passing.PhotoName + ".jpg", photo.Key);
+                    Assert.Equal(passing.Md5.ToLowerInvariant(), Convert.ToHexString(MD5.HashData(photo.Value)).ToLowerInvariant());
                 }
-            }
-            finally
-            {
-                Ip("netns del " + ns);
+                finally { camera.Stop(); }
             }
         }
     }

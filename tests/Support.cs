@@ -19,18 +19,62 @@ namespace Brilenor.Tests
         public readonly Server.Store Store;
         public readonly int Port;
 
-        public TestBackend(string host = "127.0.0.1")
+        public TestBackend(string host = "127.0.0.1", int httpsPort = 0)
         {
             var probe = new TcpListener(IPAddress.Parse(host), 0);
             probe.Start();
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            app = Server.Backend.Start(Port, Path.Combine(AppContext.BaseDirectory, "seed.json"), out Store, host);
+            app = Server.Backend.Start(Port, Path.Combine(AppContext.BaseDirectory, "seed.json"), out Store, host, httpsPort);
         }
 
         public string WebApp { get { return "http://127.0.0.1:" + Port + "/jbk/"; } }
 
-        public void Dispose() { app.StopAsync().Wait(); }
+        public void Dispose()
+        {
+            app.StopAsync().Wait();
+            // Disposing the application releases its configuration's file watchers.
+            app.DisposeAsync().AsTask().Wait();
+            Store.Storage.Stop();
+        }
+    }
+
+    /// <summary>The station network: a network namespace of the phone's own (address 203.0.113.10), joined by a
+    /// veth pair to this machine's end (Host), where the backend and the camera listen; the namespace's hosts
+    /// file names that end emscomm.example, so the phone reaches the upload host there and finds a name for it.</summary>
+    public sealed class StationNetwork : IDisposable
+    {
+        public const string Host = "203.0.113.20";
+        public readonly string Name = "brl" + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        public StationNetwork()
+        {
+            Ip("netns add " + Name);
+            Directory.CreateDirectory("/etc/netns/" + Name);
+            File.WriteAllText("/etc/netns/" + Name + "/hosts", "127.0.0.1 localhost\n" + Host + " emscomm.example\n");
+            Ip("link add " + Name + "h type veth peer name " + Name + "p");
+            Ip("link set " + Name + "p netns " + Name);
+            Ip("addr add " + Host + "/24 dev " + Name + "h");
+            Ip("link set " + Name + "h up");
+            Ip("netns exec " + Name + " ip addr add 203.0.113.10/24 dev " + Name + "p");
+            Ip("netns exec " + Name + " ip link set " + Name + "p up");
+            Ip("netns exec " + Name + " ip link set lo up");
+        }
+
+        static void Ip(string args)
+        {
+            using (var p = Process.Start(new ProcessStartInfo("ip", args) { RedirectStandardError = true, UseShellExecute = false }))
+            {
+                p.WaitForExit();
+                Assert.True(p.ExitCode == 0, "ip " + args + ": " + p.StandardError.ReadToEnd());
+            }
+        }
+
+        public void Dispose()
+        {
+            Ip("netns del " + Name);
+            Directory.Delete("/etc/netns/" + Name, true);
+        }
     }
 
     /// <summary>A phone: a data folder, and the device stand-in run on it with typed commands.</summary>
@@ -84,6 +128,8 @@ namespace Brilenor.Tests
         {
             string device = "\"" + Path.Combine(AppContext.BaseDirectory, "Device.dll") + "\" " + app + " \"" + DataDir + "\" " + Options;
             var start = Namespace == null ? new ProcessStartInfo("dotnet", device) : new ProcessStartInfo("ip", "netns exec " + Namespace + " dotnet " + device);
+            // The phone trusts the upload host's certificate.
+            start.Environment["SSL_CERT_FILE"] = Path.Combine(AppContext.BaseDirectory, "emscomm.crt");
             start.RedirectStandardInput = start.RedirectStandardOutput = start.RedirectStandardError = true;
             start.UseShellExecute = false;
             using (var process = Process.Start(start))

@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Net;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -23,6 +24,7 @@ namespace Server
         public Args(HttpRequest request, string body)
         {
             UserAgent = request.Headers.UserAgent.ToString();
+            Host = request.Host.Host;
             foreach (var kv in request.Query) values[kv.Key] = kv.Value.ToString();
             if (!string.IsNullOrWhiteSpace(body) && body.TrimStart().StartsWith("{"))
                 foreach (var kv in JsonConvert.DeserializeObject<Dictionary<string, object>>(body))
@@ -30,6 +32,10 @@ namespace Server
         }
         /// <summary>The browser's user agent, as the request gave it.</summary>
         public string UserAgent { get; }
+        /// <summary>The host name the request was sent to.</summary>
+        public string Host { get; }
+        /// <summary>The request's body as it came.</summary>
+        public byte[] Body { get; set; }
         public string this[string name] { get { return values.TryGetValue(name, out string v) ? v : ""; } }
     }
 
@@ -50,8 +56,12 @@ namespace Server
     {
         public const string ServicePath = "/MobileService/web/";
 
-        /// <summary>Starts the backend on 127.0.0.1:port with the seed's data.</summary>
-        public static WebApplication Start(int port, string seedPath, out Store store, string host = "127.0.0.1")
+        /// <summary>The certificate of the upload host (emscomm.example), shipped beside the backend.</summary>
+        public static readonly Lazy<X509Certificate2> Certificate = new Lazy<X509Certificate2>(() =>
+            X509Certificate2.CreateFromPemFile(Path.Combine(AppContext.BaseDirectory, "emscomm.crt"), Path.Combine(AppContext.BaseDirectory, "emscomm.key")));
+
+        /// <summary>Starts the backend on host:port with the seed's data, and with HTTPS on httpsPort if given.</summary>
+        public static WebApplication Start(int port, string seedPath, out Store store, string host = "127.0.0.1", int httpsPort = 0)
         {
             // Labels are GBK text (code page 936), as the printers take it.
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
@@ -59,7 +69,11 @@ namespace Server
             data.Storage = new ObjectStorage(data, IPAddress.Parse(host));
             var builder = WebApplication.CreateBuilder();
             builder.Logging.ClearProviders();
-            builder.WebHost.UseUrls("http://" + host + ":" + port);
+            builder.WebHost.ConfigureKestrel(kestrel =>
+            {
+                kestrel.Listen(IPAddress.Parse(host), port);
+                if (httpsPort > 0) kestrel.Listen(IPAddress.Parse(host), httpsPort, listen => listen.UseHttps(Certificate.Value));
+            });
             var app = builder.Build();
             app.Run(context => Handle(context, data));
             app.StartAsync().Wait();
@@ -69,9 +83,9 @@ namespace Server
         static async Task Handle(HttpContext context, Store Store)
         {
             string path = context.Request.Path.Value ?? "";
-            string body;
-            using (var reader = new StreamReader(context.Request.Body, Encoding.UTF8)) body = await reader.ReadToEndAsync();
-            var args = new Args(context.Request, body);
+            var raw = new MemoryStream();
+            await context.Request.Body.CopyToAsync(raw);
+            var args = new Args(context.Request, Encoding.UTF8.GetString(raw.ToArray())) { Body = raw.ToArray() };
             Reply reply;
             lock (Store)
             {

@@ -1,7 +1,8 @@
 // The transport registrations of the backend stand-in: the passings the phones save
 // (Trm/SavePassingStationRecord) and the photos they put in object storage. Object storage is a
-// small listener that takes the raw HTTP request whose head Trm/PutObjectHeader handed out, keeps
-// the bytes under their path and answers with their MD5 as ETag, as the app checks it.
+// small listener that takes the raw HTTP request whose head Trm/PutObjectHeader handed out (or the
+// PUT to the address Home/PutFileUrl answered, over TLS), keeps the bytes under their path and
+// answers with their MD5 as ETag, as the app checks it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -60,7 +61,15 @@ namespace Server
         {
             using (client)
             {
-                var stream = client.GetStream();
+                Stream stream = client.GetStream();
+                // A TLS handshake first: the upload host's links (https://emscomm.example:<port>/...).
+                var first = new byte[1];
+                if (client.Client.Receive(first, SocketFlags.Peek) == 1 && first[0] == 0x16)
+                {
+                    var tls = new System.Net.Security.SslStream(stream);
+                    tls.AuthenticateAsServer(Backend.Certificate.Value);
+                    stream = tls;
+                }
                 var head = new StringBuilder();
                 while (!head.ToString().EndsWith("\r\n\r\n"))
                 {
@@ -70,7 +79,7 @@ namespace Server
                 }
                 string[] lines = head.ToString().Split("\r\n");
                 string[] request = lines[0].Split(' ');
-                string path = request[1];
+                string path = request[1].Split('?')[0];
                 int length = lines.Where(l => l.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase)).Select(l => int.Parse(l.Substring(15).Trim())).FirstOrDefault();
                 string answer;
                 byte[] body = new byte[0];

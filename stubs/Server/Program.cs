@@ -1,8 +1,8 @@
-// The backend stand-in's command line: `dotnet run --project stubs/Server -- [--port 5080] [--seed seed.json] [--printer-port 9100] [--updates <folder>] [--host <address>] [--camera <address>]`.
+// The backend stand-in's command line: `dotnet run --project stubs/Server -- [--port 5080] [--seed seed.json] [--printer-port 9100] [--updates <folder>] [--host <address>] [--camera <address>] [--https <port>]`.
 using System;
 using System.IO;
 using System.Net;
-using System.Threading;
+using Microsoft.Extensions.Hosting;
 
 namespace Server
 {
@@ -10,7 +10,7 @@ namespace Server
     {
         public static int Main(string[] args)
         {
-            int port = 5080, printerPort = 9100;
+            int port = 5080, printerPort = 9100, httpsPort = 0;
             string updates = null, host = "127.0.0.1", camera = null;
             string seed = Path.Combine(AppContext.BaseDirectory, "seed.json");
             for (int i = 0; i + 1 < args.Length; i += 2)
@@ -23,11 +23,13 @@ namespace Server
                     case "--updates": updates = args[i + 1]; break;
                     case "--host": host = args[i + 1]; break;
                     case "--camera": camera = args[i + 1]; break;
+                    case "--https": httpsPort = int.Parse(args[i + 1]); break;
                 }
             }
-            Backend.Start(port, seed, out Store store, host);
+            var app = Backend.Start(port, seed, out Store store, host, httpsPort);
             store.UpdatesFolder = updates;
-            Console.WriteLine("backend: http://127.0.0.1:" + port + "/ (service .../MobileService/web/, web app .../jbk/ and .../Trm/)");
+            Console.WriteLine("backend: http://" + host + ":" + port + "/ (service .../MobileService/web/, web app .../jbk/ and .../Trm/)"
+                + (httpsPort > 0 ? ", https://" + host + ":" + httpsPort + "/ (the upload host emscomm.example)" : ""));
             if (printerPort > 0)
             {
                 var printer = new Printer(IPAddress.Loopback, printerPort);
@@ -40,7 +42,7 @@ namespace Server
                 new Camera(IPAddress.Parse(camera), "c0ffee00-0000-4000-8000-000000000001");
                 Console.WriteLine("camera: " + camera + ":" + Camera.Port);
             }
-            Thread.Sleep(Timeout.Infinite);
+            app.WaitForShutdown();
             return 0;
         }
     }

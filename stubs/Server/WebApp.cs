@@ -46,6 +46,12 @@ namespace Server
                     return Reply.Html(ReportList(store.ByToken(a["userid"]), store));
                 case "GetObject":
                     return store.Files.TryGetValue(a["id"], out string data) ? Reply.Bytes(Convert.FromBase64String(data)) : Reply.NotFound();
+                case "UploadFile":
+                    return Reply.Text(UploadFile(a, store));
+                case "PutFileUrl":
+                    return Reply.Text(PutFileUrl(a, store));
+                case "GetFileUrl":
+                    return Reply.Text(GetFileUrl(a, store));
                 case "NoteTokenRefresh":
                     {
                         var user = store.ByToken(a["userid"]);
