@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Security.Cryptography;
 using Xunit;
 
 namespace Brilenor.Tests
@@ -36,9 +38,14 @@ namespace Brilenor.Tests
             using (var backend = new TestBackend())
             {
                 string run = TestPhone.Ems(backend).LoggedIn("9003").Run("ems", "expect 已连接服务", "tap 其他功能", "expect link 1: 扫描扎卡", "back",
-                    "expect [MenuPage]", "tap 关于...", "expect 关于聚宝库");
+                    "expect [MenuPage]", "tap 关于...", "expect 关于聚宝库", "back", "expect [MenuPage]",
+                    "tap 送货", "expect args=MobileNet_Send_FindManOrder", "expect 扎数:3", "back", "expect [MenuPage]",
+                    "tap 采购", "expect args=MobileNet_Purchase", "expect T100 MO2401", "back", "expect [MenuPage]",
+                    "tap 销售", "expect args=MobileNet_Sale", "expect T100 MO2401", "back", "expect [MenuPage]",
+                    "tap 仓库", "expect args=MobileNet_Warehouse", "expect T100 MO2401");
                 Assert.Contains("args=MobileNetFunctionList", Screen.After(run, "expect link 1: 扫描扎卡"));
                 Assert.Contains("args=MobileNet_关于聚宝库", Screen.After(run, "expect 关于聚宝库"));
+                Assert.DoesNotContain("did not show", run);
             }
         }
 
@@ -54,6 +61,37 @@ namespace Brilenor.Tests
                 Assert.Contains("script: ScanCall('','')", Screen.After(run, "expect ScanCall('OnCard','B24010002')"));
                 Assert.Contains("-- started: Intent android.intent.action.VIEW tel:4008001234", run);
                 Assert.Contains("-- dialog: 错误:", Screen.After(run, "expect emscomm.example"));
+            }
+        }
+
+        [Fact]
+        public void APagesFileInputReceivesThePickedPhoto()
+        {
+            using (var backend = new TestBackend())
+            {
+                string run = TestPhone.Ems(backend).LoggedIn("9003").Run("ems", "expect 已连接服务", "tap 其他功能", "expect link 1: 扫描扎卡", "file", "wait 1");
+                Assert.Matches("-- file input: file:///.*picked.jpg \\(141 bytes\\)", run);
+            }
+        }
+
+        [Fact]
+        public void WhereTheUploadHostAnswersBothUploadLinksStoreThePhoto()
+        {
+            using (var network = new StationNetwork())
+            using (var backend = new TestBackend(StationNetwork.Host, 443))
+            {
+                string address = StationNetwork.Host + ":" + backend.Port;
+                var phone = new TestPhone().With("com.brilenor.ems.mobile", ("IsAcceptedPrivacyPolicy", "True"), ("ServerAddress", StationNetwork.Host),
+                    ("ServerPort", backend.Port.ToString()), ("WebAppAddress", "http://" + address + "/jbk/"), ("CompanyNo", "C01")).LoggedIn("1001");
+                phone.Namespace = network.Name;
+                string run = phone.Run("ems", "expect link 5: 其他功能", "link 5", "expect link 2: 上传照片", "link 2", "answer 拍照",
+                    "expect FileUploadEvent('OnPhoto'", "link 3", "answer 拍照", "expect FileUploadEvent('OnPhotoL'");
+                var file = backend.Store.Files.Single(f => !f.Key.Contains('.'));
+                string md5 = Convert.ToHexString(MD5.HashData(Convert.FromBase64String(file.Value))).ToLowerInvariant();
+                Assert.Equal(md5, file.Key);
+                Assert.Contains("script: FileUploadEvent('OnPhoto','" + md5 + "')", run);
+                Assert.Equal(Convert.FromBase64String(file.Value), backend.Store.Objects["/jbk/" + md5]);
+                Assert.Contains("script: FileUploadEvent('OnPhotoL','" + md5 + "','https://emscomm.example:" + backend.Store.Storage.Port + "/jbk/" + md5 + "')", run);
             }
         }
 
