@@ -91,6 +91,10 @@ namespace Brilenor.Tests
                 var user = backend.Store.Employees.First(e => e.No == "9002");
                 Assert.StartsWith("oppo-", user.PushToken);
                 Assert.Contains("-- notification channel WorkMessage (工作状态通知)", run);
+                // A new oppo phone, not logged in, starts again after accepting the policy.
+                var fresh = new TestPhone { Options = "--brand oppo" };
+                fresh.Run("ems", "tap 接受", "wait 1");
+                Assert.Contains("请先登录", fresh.Run("ems", "wait 1"));
             }
         }
 

@@ -75,7 +75,9 @@ namespace Com.Heytap.Msp.Push
         public static bool IsSupportPush { get { return initialised && StandIn.Phone.Brand.ToLower() is "oppo" or "oneplus"; } }
         public static void Register(Context context, string appKey, string appSecret, Com.Heytap.Msp.Push.Callback.ICallBackResultService callback)
         {
-            callback.OnRegister(0, StandIn.PushTokens.Issue("oppo", appKey));
+            // The push service answers later, once Register has returned, on the app's main thread.
+            string token = StandIn.PushTokens.Issue("oppo", appKey);
+            StandIn.MainLoop.Instance.Post(() => callback.OnRegister(0, token));
         }
     }
 }
