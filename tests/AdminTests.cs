@@ -126,7 +126,7 @@ namespace Brilenor.Tests
             using (var backend = new TestBackend())
             {
                 string run = TestPhone.Ems(backend).LoggedIn("9003").Run("ems", "expect 已连接服务", "tap 分配工序", "expect 请获取员工信息",
-                    "type 请获取制单信息…… E9001", "tap 查询", "expect 工号：9001", "type 请获取制单信息…… MO2401", "tap 查询", "expect 制单：MO2401",
+                    "type 请获取制单信息…… E9001000", "tap 查询", "expect 工号：9001", "type 请获取制单信息…… MO2401", "tap 查询", "expect 制单：MO2401",
                     "pick 3", "pick 4", "tap 提交", "expect 已成功分配工序");
                 Assert.Contains("4. (on) 40 锁边 演示工人", Screen.After(run, "expect 已成功分配工序"));
                 string worker = TestPhone.Ems(backend).LoggedIn("9001").Run("ems", "expect 已连接服务", "tap 普通登记", "expect 已连接服务",

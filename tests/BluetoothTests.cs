@@ -13,7 +13,6 @@ namespace Brilenor.Tests
         static void NfcCards(TestBackend backend)
         {
             var qc = backend.Store.Employees.First(e => e.No == "9002");
-            qc.CardNo = "0A1B2C3D";
             qc.BleNo = ReaderMac;
             backend.Store.MOs[0].Bundles[0].CardNo = "5E6F7081";
         }
@@ -28,7 +27,7 @@ namespace Brilenor.Tests
                 NfcCards(backend);
                 var phone = TestPhone.Ems(backend).With(Package, ("IsPublicDevice", "True"), ("IsUsingBle", "True"), ("QCPrinterAddress", "QL-BT"));
                 phone.Options = "--reader " + ReaderMac + " --printer QL-BT";
-                string run = phone.Run("ems", "expect [LoginPage]", "expect 已连接服务", "card 0A1B2C3D", "tap 扫码", "expect 演示质检,演示组",
+                string run = phone.Run("ems", "expect [LoginPage]", "expect 已连接服务", "card E9002000", "tap 扫码", "expect 演示质检,演示组",
                     "expect 已连接服务", "tap 普通登记", "expect [MainPage]", "expect 已连接服务", "card 5E6F7081", "tap 扫描", "expect 合肩",
                     "pick 1", "tap 提交", "expect 已成功提交", "back", "expect [MenuPage]", "tap 质检登记", "expect [QCMainPage]",
                     "expect 已连接服务", "tap 扫描", "expect 合肩", "tap 提交", "expect 已打印", "show");
@@ -46,7 +45,7 @@ namespace Brilenor.Tests
             {
                 NfcCards(backend);
                 var phone = TestPhone.Ems(backend).With(Package, ("IsPublicDevice", "True"), ("IsUsingBle", "True"));
-                string run = phone.Run("ems", "expect [LoginPage]", "expect 已连接服务", "card 0A1B2C3D", "tap 扫码", "expect 读卡失败");
+                string run = phone.Run("ems", "expect [LoginPage]", "expect 已连接服务", "card E9002000", "tap 扫码", "expect 读卡失败");
                 Assert.Contains("-- dialog: 错误: 读卡失败，请重试。", Screen.After(run, "expect 读卡失败"));
                 Assert.DoesNotContain("the app crashed", run);
                 Assert.Empty(backend.Store.Devices);
