@@ -41,6 +41,16 @@ namespace Brilenor.Tests
         }
 
         [Fact]
+        public void LoggingInWithNothingTypedOnANewPhoneGetsTheServersRefusal()
+        {
+            using (var backend = new TestBackend())
+            {
+                string run = TestPhone.Trm(backend).Run("trm", "expect 请先登录", "answer 关闭", "tap 登录", "expect 卡号无效");
+                Assert.Contains("-- dialog: 错误: 卡号无效。", Screen.After(run, "expect 卡号无效"));
+            }
+        }
+
+        [Fact]
         public void ADriverLogsInSeesTheDriversTilesAndTheStationsAreKept()
         {
             using (var backend = new TestBackend())

@@ -308,7 +308,7 @@ namespace Brilenor.Trm.Mobile
                 {
                     _EmployeeNo = App.UserPreferences.GetString("EmployeeNo");
                 }
-                return _EmployeeNo;
+                return _EmployeeNo ?? "";
             }
             set
             {

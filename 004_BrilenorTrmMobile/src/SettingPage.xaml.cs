@@ -426,8 +426,7 @@ namespace Brilenor.Trm.Mobile
         private void LoginButton_OnClicked(object sender, EventArgs e)
         {
             // Only the normal sign-in trims its inputs and sends the card number, with login type
-            // "0". Admin ("1") and QC ("2") send raw values and no card. A null EmployeeNo,
-            // Password or CarNo would throw here.
+            // "0". Admin ("1") and QC ("2") send raw values and no card.
             CommonLogin(EmployeeNo.Trim(), Password.Trim(), CarNo.Trim(), "0");
         }
 
