@@ -72,7 +72,7 @@ namespace Brilenor.Ems.Mobile
             int idx;
             if (this.NewProcedureNo == "")
             {
-                idx = this.ProceduresTable.Rows.Count + 1;
+                idx = this.ProceduresTable.Rows.Count;
             }
             else
             {
@@ -81,8 +81,8 @@ namespace Brilenor.Ems.Mobile
 
             // Clamp the position to 1..Count+1, so a new step can go anywhere from the first slot
             // to just after the last. With 5 rows, an entry of 9 becomes 6 and an entry of 0
-            // becomes 1. A blank number gives Count+1, so with 5 rows the step goes in at position
-            // 6.
+            // becomes 1. A blank number gives Count, so with 5 rows the step goes in at position
+            // 5.
             idx = Math.Max(Math.Min(this.ProceduresTable.Rows.Count + 1, idx), 1);
 
             try
