@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Brilenor.Tests
@@ -70,19 +71,29 @@ namespace Brilenor.Tests
             }
         }
 
+        /// <summary>The procedure list's rows on a screen, as number and name.</summary>
+        static string[] Rows(string screen) { return Regex.Matches(screen, @"^  \d+\. (\d+) \| (.+)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value + " " + m.Groups[2].Value).ToArray(); }
+
         [Fact]
-        public void AnOrdersProceduresAreAddedEditedDeletedAndMarked()
+        public void ProceduresAddedEditedAndDeletedInAnyOrderStayAsOnThePageAndAreMarked()
         {
             using (var backend = new TestBackend())
             {
                 var mo = Order(backend, "MO2601");
+                backend.Store.WorkRecords.Add(new Server.WorkRecordRow { ManOrder = "MO2601", BundleNo = "1", ProcedureNo = "1", ProcedureName = "裁片", EmpNo = "9001" });
+                // A blank number adds before the last row; an edit moves its row; a delete and an add at 1 shift the rest.
                 string run = Run(TestPhone.Ems(backend).LoggedIn("9003"), Open("MO2601", "P9").Concat(new[] {
-                    "tap 设置工序", "expect 3 | 3 | 包装", "type 名称 整烫", "tap 添加工序", "expect 4 | 4 | 整烫",
-                    "pick 2", "type 名称#2 埋夹", "tap 更改", "expect 埋夹", "pick 1", "tap 删除", "answer 确定", "expect 3 rows",
-                    "pick 2", "tap 设为质检", "answer 关闭", "pick 3", "tap 设为产出", "answer 关闭", "back", "tap 设置工序", "expect [EditMOProceduresPage]", "wait 1" }).ToArray());
-                Assert.Equal(new[] { "2 埋夹", "3 包装", "4 整烫" }, mo.Procedures.Select(p => p.No + " " + p.Name));
-                Assert.Equal(("包装", "整烫"), (mo.QCProcedureName, mo.FinishProcedureName));
-                Assert.Contains("质检:\n包装\n产出:\n整烫", Screen.After(run, "wait 1"));
+                    "tap 设置工序", "expect 3. 3 | 包装", "type 名称 整烫", "tap 添加工序", "expect 4. 4 | 包装",
+                    "pick 1", "type 序号#2 3", "type 名称#2 裁剪", "tap 更改", "expect 3. 3 | 裁剪", "pick 2", "tap 删除", "answer 确定", "expect 3 rows",
+                    "type 名称 锁边", "tap 添加工序", "expect 4. 4 | 包装", "type 名称 验布", "type 序号 1", "tap 添加工序", "expect 1. 1 | 验布",
+                    "pick 3", "tap 设为质检", "answer 关闭", "pick 5", "tap 设为产出", "answer 关闭", "back", "tap 设置工序", "expect [EditMOProceduresPage]", "wait 1" }).ToArray());
+                var backendRows = mo.Procedures.Select(p => p.No + " " + p.Name).ToArray();
+                Assert.Equal(new[] { "1 验布", "2 合缝", "3 裁剪", "4 锁边", "5 包装" }, backendRows);
+                Assert.Equal(backendRows, Rows(Screen.After(run, "expect 1. 1 | 验布")));
+                Assert.Equal(backendRows, Rows(Screen.After(run, "wait 1")));
+                Assert.Equal("3", backend.Store.WorkRecords.Single().ProcedureNo);
+                Assert.Equal(("裁剪", "包装"), (mo.QCProcedureName, mo.FinishProcedureName));
+                Assert.Contains("质检:\n裁剪\n产出:\n包装", Screen.After(run, "wait 1"));
             }
         }
 
@@ -97,8 +108,8 @@ namespace Brilenor.Tests
                 Run(phone, new[] { "tap 新建制单", "type 款号： T300", "type 制单： MO2501", "tap 确定", "expect MO2501" }
                     .Concat(batch("白", "S")).Concat(batch("灰", "M")).Concat(new[] { "tap 批量添加扎", "tap 选择颜色", "answer 灰",
                         "tap 选择尺码", "answer S", "type 扎数 2", "type 装件数量 8", "tap 确定", "expect B25010004",
-                        "tap 设置工序", "type 名称 合肩", "tap 添加工序", "expect 合肩", "type 名称 上领", "tap 添加工序", "expect 上领",
-                        "type 名称 查衫", "tap 添加工序", "expect 查衫", "pick 3", "tap 设为质检", "answer 关闭", "back",
+                        "tap 设置工序", "type 名称 查衫", "tap 添加工序", "expect 查衫", "type 名称 合肩", "tap 添加工序", "expect 合肩",
+                        "type 名称 上领", "tap 添加工序", "expect 上领", "pick 3", "tap 设为质检", "answer 关闭", "back",
                         "tap 新建制单", "type 款号： T300", "type 制单： MO2502", "tap 确定", "expect MO2502",
                         "tap 批量添加扎", "type BundleColorInput 黑", "type BundleSizeInput L", "type 扎数 2", "type 装件数量 8", "tap 确定", "expect B25020002",
                         "tap 设置工序", "type 制单或款号 T300", "tap 复制工序", "answer MO2501", "expect 3 | 3 | 查衫" }).ToArray());
@@ -121,21 +132,6 @@ namespace Brilenor.Tests
                     "tap 批量修改", "type 扎号从 2", "type 到 4", "type 装件数量 5", "tap 确定", "expect 错误" }).ToArray());
                 Assert.Contains("扎号2到4不全存在", Screen.After(run, "expect 错误"));
                 Assert.Equal(new[] { 20, 18, 0 }, backend.Store.MOs[0].Bundles.Select(b => b.Qty));
-            }
-        }
-
-        [Fact]
-        public void AProcedureNumberInUseIsRefused()
-        {
-            using (var backend = new TestBackend())
-            {
-                var mo = Order(backend, "MO2601");
-                string run = Run(TestPhone.Ems(backend).LoggedIn("9003"), Open("MO2601", "P9").Concat(new[] {
-                    "tap 设置工序", "expect 3 | 3 | 包装", "type 名称 整烫", "type 序号 2", "tap 添加工序", "expect 错误", "answer 关闭",
-                    "pick 3", "type 序号#2 1", "tap 更改", "expect 错误" }).ToArray());
-                Assert.Contains("工序号2已用于合缝", Screen.After(run, "tap 添加工序"));
-                Assert.Contains("工序号1已用于裁片", Screen.After(run, "expect 错误"));
-                Assert.Equal(new[] { "1 裁片", "2 合缝", "3 包装" }, mo.Procedures.Select(p => p.No + " " + p.Name));
             }
         }
 

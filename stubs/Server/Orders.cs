@@ -1,7 +1,8 @@
 // The backend stand-in's manufacturing orders, their bundles and procedures: finding, creating and
 // editing a company's orders, adding and editing bundles in batches, and an order's procedures with
-// its QC and output steps (EditMOBundlesPage and the pages it opens). Procedure numbers are kept as
-// given, unique in their order, since work records name procedures by number.
+// its QC and output steps (EditMOBundlesPage and the pages it opens). Procedure numbers are positions
+// from 1, as EditMOProceduresPage keeps them: an add or edit puts the procedure at its number and the
+// rest move along, a delete closes the gap, and the work records follow their procedure.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -64,6 +65,7 @@ namespace Server
             else
             {
                 mo.Procedures.Remove(procedure);
+                store.Renumber(mo);
                 if (mo.QCProcedureName == procedure.Name) mo.QCProcedureName = "";
                 if (mo.FinishProcedureName == procedure.Name) mo.FinishProcedureName = "";
             }
@@ -138,20 +140,17 @@ namespace Server
             return "";
         }
 
-        /// <summary>Gives the procedure its number and name (a new one joins the order), keeping numbers unique and in order.</summary>
+        /// <summary>Gives the procedure its name and puts it at its number's position (a new one joins the order), numbering all by position.</summary>
         static object PutProcedure(MO mo, MOProcedure p, string no, string name, Store store)
         {
             no = (no ?? "").Trim();
             if (!int.TryParse(no, out int n) || n <= 0 || (name ?? "").Trim() == "") return Error("工序号和名称无效。");
-            var other = mo.Procedures.FirstOrDefault(x => x != p && x.No == no);
-            if (other != null) return Error("工序号" + no + "已用于" + other.Name + "。");
-            if (p.No != null && p.No != no && store.Registered(mo, p.No)) return Error("工序" + p.Name + "已有工作记录，不能改号。");
             if (mo.QCProcedureName == p.Name && p.Name != null) mo.QCProcedureName = name.Trim();
             if (mo.FinishProcedureName == p.Name && p.Name != null) mo.FinishProcedureName = name.Trim();
-            p.No = no;
             p.Name = name.Trim();
-            if (!mo.Procedures.Contains(p)) mo.Procedures.Add(p);
-            mo.Procedures.Sort((x, y) => int.Parse(x.No).CompareTo(int.Parse(y.No)));
+            mo.Procedures.Remove(p);
+            mo.Procedures.Insert(Math.Min(n, mo.Procedures.Count + 1) - 1, p);
+            store.Renumber(mo);
             return Ok(p.Id.ToString());
         }
 
@@ -173,6 +172,14 @@ namespace Server
         public MO OrderOf(Employee e, string manOrder) { return MOs.FirstOrDefault(m => m.CompanyNo == e.CompanyNo && m.ManOrder == (manOrder ?? "").Trim()); }
 
         public bool Registered(MO mo, string procedureNo) { return WorkRecords.Any(r => r.ManOrder == mo.ManOrder && r.ProcedureNo == procedureNo); }
+
+        /// <summary>Numbers the order's procedures 1, 2... in list order; their work records take the new numbers.</summary>
+        public void Renumber(MO mo)
+        {
+            var now = mo.Procedures.Where(p => p.No != null).ToDictionary(p => p.No, p => (mo.Procedures.IndexOf(p) + 1).ToString());
+            foreach (var r in WorkRecords.Where(r => r.ManOrder == mo.ManOrder && now.ContainsKey(r.ProcedureNo))) r.ProcedureNo = now[r.ProcedureNo];
+            for (int i = 0; i < mo.Procedures.Count; i++) mo.Procedures[i].No = (i + 1).ToString();
+        }
 
         /// <summary>"B", the order number's digits, then the bundle number in four digits, as the seed's cards;
         /// past the largest card number in use when that is taken.</summary>
