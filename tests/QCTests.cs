@@ -62,6 +62,28 @@ namespace Brilenor.Tests
         }
 
         [Fact]
+        public void ABundleIsHeldByTheQCUserWhoLoadsItUntilAbandoned()
+        {
+            using (var backend = new TestBackend())
+            {
+                var first = QCPhone(backend, "");
+                var second = TestPhone.Ems(backend).LoggedIn("9003");
+                string[] scan = { "tap 扫描", "scan B24010001", "expect 合肩" };
+                Run(first, scan);
+                string refused = Run(second, scan.Concat(new[] { "expect 该扎正由演示质检质检", "answer 关闭", "tap 放弃", "expect 不是由您打开的",
+                    "answer 关闭", "pick 1", "type DefectsQtyInput 1", "tap 提交", "expect 该扎正由其他员工质检" }).ToArray());
+                Assert.Contains("该扎正由演示质检质检。", Screen.After(refused, "expect 合肩"));
+                Assert.Contains("该扎不是由您打开的。", Screen.After(refused, "tap 放弃"));
+                Assert.Contains("该扎正由其他员工质检。", Screen.After(refused, "tap 提交"));
+                Assert.Empty(backend.Store.Inspections);
+                Run(first, scan.Concat(new[] { "tap 放弃", "expect 已解锁" }).ToArray());
+                string allowed = Run(second, scan.Concat(new[] { "pick 1", "type DefectsQtyInput 1", "tap 提交", "expect 已成功提交" }).ToArray());
+                Assert.DoesNotContain("该扎正由", allowed);
+                Assert.Equal("演示主管", backend.Store.Inspections.Single().EmpName);
+            }
+        }
+
+        [Fact]
         public void AttachedProceduresShowOnTheNextScan()
         {
             using (var backend = new TestBackend())

@@ -1,5 +1,6 @@
 // The QC part of the backend stand-in: inspections per bundle with defects per procedure, the label
-// each inspection prints (ESC/POS, GBK), and procedures attached to a bundle.
+// each inspection prints (ESC/POS, GBK), and procedures attached to a bundle. The QC user who loads a
+// bundle holds it until submit or abandon, as a worker holds one (WorkRecords.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -55,6 +56,11 @@ namespace Server
             var (mo, b) = store.Card(a["cardNo"]);
             if (e == null) return new { Result = Result(1, "未登录或工号无效。"), Procedures = new object[0] };
             if (b == null) return new { Result = Result(1, "无效的扎卡：" + a["cardNo"]), Procedures = new object[0] };
+            string message = "";
+            if (b.QCLockedBy != "" && b.QCLockedBy != e.No)
+                message = "该扎正由" + store.Employees.First(x => x.No == b.QCLockedBy).Name + "质检。";
+            else
+                b.QCLockedBy = e.No;
             var inspection = store.InspectionOf(mo, b);
             bool forModify = a["isForModify"] == "True";
             return new
@@ -71,7 +77,7 @@ namespace Server
                 BundleQty = b.Qty,
                 QCQty = b.Qty,
                 RejectsQty = forModify && inspection != null ? inspection.Defects.Values.Sum() : 0,
-                Result = Result(0, "", store.AttachText(mo, b)),
+                Result = Result(message == "" ? 0 : 1, message, store.AttachText(mo, b)),
                 Procedures = mo.Procedures.Select(p => new
                 {
                     ProcedureNo = p.No,
@@ -88,6 +94,7 @@ namespace Server
             var (mo, b) = store.Card(a["cardNo"]);
             if (e == null) return Result(1, "未登录或工号无效。");
             if (b == null) return Result(1, "无效的扎卡：" + a["cardNo"]);
+            if (b.QCLockedBy != "" && b.QCLockedBy != e.No) return Result(1, "该扎正由其他员工质检。");
             var record = JObject.Parse(workRecordJson);
             var defects = record["Procedures"].ToDictionary(p => (string)p["ProcedureNo"], p => (int)p["DefectsQty"]);
             var over = defects.FirstOrDefault(d => d.Value < 0 || d.Value > b.Qty);
@@ -99,6 +106,7 @@ namespace Server
             inspection.EmpName = e.Name;
             inspection.Defects = defects;
             inspection.Time = DateTime.Now;
+            b.QCLockedBy = "";
             return Result(0, "", Convert.ToBase64String(store.Label(mo, b, inspection)));
         }
 
@@ -131,8 +139,12 @@ namespace Server
 
         static object QCAbandon(Args a, Store store)
         {
+            var e = store.Employee(a["employeeNo"], a["deviceId"]);
             var (mo, b) = store.Card(a["cardNo"]);
-            return b == null ? Result(1, "无效的扎卡：" + a["cardNo"]) : Result(0, "");
+            if (b == null) return Result(1, "无效的扎卡：" + a["cardNo"]);
+            if (e == null || b.QCLockedBy != "" && b.QCLockedBy != e.No) return Result(1, "该扎不是由您打开的。");
+            b.QCLockedBy = "";
+            return Result(0, "");
         }
 
         static object GetAttachWorkRecord(Args a, Store store)

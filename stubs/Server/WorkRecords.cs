@@ -24,6 +24,8 @@ namespace Server
         public int Qty;
         /// <summary>The employee number of the worker who has the card open, if any.</summary>
         [JsonIgnore] public string LockedBy = "";
+        /// <summary>The employee number of the QC user who has the card open, if any.</summary>
+        [JsonIgnore] public string QCLockedBy = "";
     }
 
     public partial class MO
