@@ -112,7 +112,7 @@ namespace Brilenor.Tests
                         "type 名称 上领", "tap 添加工序", "expect 上领", "pick 3", "tap 设为质检", "answer 关闭", "back",
                         "tap 新建制单", "type 款号： T300", "type 制单： MO2502", "tap 确定", "expect MO2502",
                         "tap 批量添加扎", "type BundleColorInput 黑", "type BundleSizeInput L", "type 扎数 2", "type 装件数量 8", "tap 确定", "expect B25020002",
-                        "tap 设置工序", "type 制单或款号 T300", "tap 复制工序", "answer MO2501", "expect 3 | 3 | 查衫" }).ToArray());
+                        "tap 设置工序", "type 制单或款号 T300", "tap 复制工序", "answer MO2501", "expect 3. 3 | 查衫" }).ToArray());
                 var first = backend.Store.MOs.Single(m => m.ManOrder == "MO2501");
                 Assert.Equal(new[] { "白", "灰" }, first.Colors);
                 Assert.Equal(new[] { "S", "M" }, first.Sizes);
@@ -142,7 +142,7 @@ namespace Brilenor.Tests
             {
                 var mo = Order(backend, "MO2601");
                 string run = Run(TestPhone.Ems(backend).LoggedIn("9003"), Open("MO2601", "P9").Concat(new[] {
-                    "tap 设置工序", "expect 3 | 3 | 包装", "type 制单或款号 MO2402", "tap 复制工序", "expect 没有找到匹配的制单" }).ToArray());
+                    "tap 设置工序", "expect 3. 3 | 包装", "type 制单或款号 MO2402", "tap 复制工序", "expect 没有找到匹配的制单" }).ToArray());
                 Assert.Equal(new[] { "裁片", "合缝", "包装" }, mo.Procedures.Select(p => p.Name));
                 Assert.DoesNotContain("CopyMOProcudures", backend.Store.Calls);
             }
