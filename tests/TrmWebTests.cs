@@ -47,7 +47,7 @@ namespace Brilenor.Tests
         }
 
         [Fact]
-        public void TheSettingsCheckButtonFetchesANewerPackageForTheInstaller()
+        public void TheSettingsCheckButtonFetchesANewerPackageForTheInstallerAndALaterSmallerOneInstalls()
         {
             using (var backend = new TestBackend())
             {
@@ -65,6 +65,11 @@ namespace Brilenor.Tests
                     "tap SaveUpdateServerInfoButton", "tap 检查更新", "expect application/vnd.android.package-archive" });
                 string run = phone.Run("trm", commands.ToArray());
                 Assert.Contains("-- started: Intent android.intent.action.VIEW content://com.brilenor.trm.mobile.fileProvider/", run);
+                Assert.Equal(package, File.ReadAllBytes(Path.Combine(phone.DataDir, "external", "Download", "com.brilenor.trm.mobile.apk")));
+                // The next start checks the saved update server and finds a smaller version 3.
+                package = new byte[10000];
+                File.WriteAllBytes(Path.Combine(folder, "033-3.apk"), package);
+                phone.Run("trm", "expect application/vnd.android.package-archive");
                 Assert.Equal(package, File.ReadAllBytes(Path.Combine(phone.DataDir, "external", "Download", "com.brilenor.trm.mobile.apk")));
             }
         }

@@ -185,7 +185,7 @@ namespace Brilenor.Trm.Mobile
                 {
                     using (var input = File.OpenRead(downloadsDir.AbsolutePath))
                     {
-                    using (var output = File.Open(downloadsDir.AbsolutePath + ".apk", FileMode.OpenOrCreate, FileAccess.Read | FileAccess.Write))
+                    using (var output = File.Open(downloadsDir.AbsolutePath + ".apk", FileMode.Create, FileAccess.Read | FileAccess.Write))
                     {
                         try
                         {
