@@ -40,6 +40,21 @@ namespace Brilenor.Tests
         }
 
         [Fact]
+        public void TheSettingsCheckButtonFetchesEmssOwnPackageNotTrms()
+        {
+            using (var backend = new TestBackend())
+            {
+                byte[] package = Package(backend, 3);
+                File.WriteAllBytes(Path.Combine(backend.Store.UpdatesFolder, "033-7.apk"), new byte[100]);
+                var phone = TestPhone.Ems(backend);
+                phone.Run("ems", new[] { "expect 请先登录", "answer 关闭" }.Concat(Enumerable.Repeat("tap 关于", 10)).Concat(new[] {
+                    "type UpdateServerAddressInput 127.0.0.1", "type UpdateServerPortInput " + backend.Port, "tap SaveUpdateServerInfoButton",
+                    "tap 检查更新", "expect application/vnd.android.package-archive" }).ToArray());
+                Assert.Equal(package, File.ReadAllBytes(Installed(phone)));
+            }
+        }
+
+        [Fact]
         public void WithAnEqualVersionNothingIsFetched()
         {
             using (var backend = new TestBackend())

@@ -215,6 +215,9 @@ namespace Brilenor.Trm.Mobile
         {
             Global.UpdateServerAddress = UpdateServerAddress;
             Global.UpdateServerPort = UpdateServerPort;
+            // EMS's update check reads its own Global, which keeps what it read before.
+            Brilenor.Ems.Mobile.Global.UpdateServerAddress = UpdateServerAddress;
+            Brilenor.Ems.Mobile.Global.UpdateServerPort = UpdateServerPort;
             DisplayAlert("保存成功", "", "关闭");
         }
 
@@ -699,7 +702,15 @@ namespace Brilenor.Trm.Mobile
         }
         private void CheckUpdateButton_Clicked(object sender, EventArgs e)
         {
-            UpdateApp.CheckForUpdate();
+            // EMS opens this page too: there the check is EMS's own (program code 012).
+            if (Xamarin.Forms.Application.Current is Brilenor.Ems.Mobile.App)
+            {
+                Brilenor.Ems.Mobile.UpdateApp.CheckForUpdate();
+            }
+            else
+            {
+                UpdateApp.CheckForUpdate();
+            }
         }
 
         private void QCLoginButton_Clicked(object sender, EventArgs e)
