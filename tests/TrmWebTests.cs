@@ -47,6 +47,21 @@ namespace Brilenor.Tests
         }
 
         [Fact]
+        public void AWebAppAddressSavedOnTheSettingsPageServesAboutInTheSameSession()
+        {
+            using (var backend = new TestBackend())
+            {
+                // A new phone: the privacy policy page has read the default address before the user types one.
+                var phone = new TestPhone().With("com.brilenor.trm.mobile", ("ServerAddress", "127.0.0.1"), ("ServerPort", backend.Port.ToString()));
+                string address = "http://127.0.0.1:" + backend.Port + "/Trm/";
+                string run = phone.Run("trm", new[] { "expect comm.service.example", "tap 接受", "expect 请先登录", "answer 关闭" }
+                    .Concat(Enumerable.Repeat("tap 关于", 10)).Concat(new[] { "type WebAppAddressInput " + address, "tap SaveWebAppAddressButton", "answer 关闭" })
+                    .Concat(Login("C01", "1001", "123", "登录").Skip(2)).Concat(new[] { "tap 关于...", "expect 关于聚宝库" }).ToArray());
+                Assert.Contains("web " + address + "Home/About?userid=", Screen.After(run, "expect 关于聚宝库"));
+            }
+        }
+
+        [Fact]
         public void TheSettingsCheckButtonFetchesANewerPackageForTheInstallerAndALaterSmallerOneInstalls()
         {
             using (var backend = new TestBackend())

@@ -950,6 +950,9 @@ namespace Brilenor.Trm.Mobile
         private void SaveWebAppAddressButton_Clicked(object sender, EventArgs e)
         {
                 Global.WebAppAddress = WebAppAddress;
+                // EMS's Global keeps what it read before; EMS reads it, and so do the About and
+                // privacy pages TRM shows from EMS.
+                Brilenor.Ems.Mobile.Global.WebAppAddress = WebAppAddress;
                 DisplayAlert("保存成功", "", "关闭");
         }
 
