@@ -36,7 +36,7 @@ namespace Brilenor.Tests
                     "type 管理员： 9003", "type 密码： 333" },
                     "pick 1", "tap 过数", "expect 请扫员工授权码", "tap 扫描", "scan " + Code(backend, "9001"), "expect 请读取转入员工的授权码",
                     "tap 扫描", "scan " + Code(backend, "9002"), "expect 请按确定按钮完成操作", "tap 确定", "expect 过数成功", "answer 关闭",
-                    "back", "tap 普通登记", "expect 已连接服务", "tap 手动录入", "type 条码号 B24010001", "tap 确定", "expect 上袖",
+                    "tap 退出", "tap 普通登记", "expect 已连接服务", "tap 手动录入", "type 条码号 B24010001", "tap 确定", "expect 上袖",
                     "tap 扎工序", "expect 演示质检");
                 Assert.Contains("1. (Image_Unchecked.png) 9001 演示工人 10 合肩 20", Screen.After(run, "expect 上领"));
                 Assert.Contains("[确定] (off)", Screen.After(run, "expect 请读取转入员工的授权码"));

@@ -24,12 +24,13 @@ namespace Brilenor.Tests
             using (var backend = new TestBackend())
             {
                 string run = TestPhone.Trm(backend).Run("trm", Then("gps 22.7 114.3 5", "wait 0.5", Assistant + " 10", Station + " 20",
-                    "expect 登记成功，一号站", "gps 22.7 114.3 5 700", "wait 8"));
+                    "expect 登记成功，一号站", "gps 22.7 114.3 5 700", "wait 8", "tap 退出"));
                 Assert.DoesNotContain("登记成功", Screen.After(run, "gps 22.7 114.3 5"));
                 Assert.Contains("今天共运送  1  车", Screen.After(run, "expect 登记成功，一号站"));
                 var passing = backend.Store.Passings.Single();
                 Assert.Equal(1, passing.StationId);
                 Assert.Contains("GPS登记", passing.Memo);
+                Assert.Contains("[MenuPage]", Screen.After(run, "tap 退出"));
             }
         }
 

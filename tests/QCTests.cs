@@ -102,8 +102,9 @@ namespace Brilenor.Tests
             using (var backend = new TestBackend())
             {
                 string run = Run(QCPhone(backend, ""), "tap 扫描", "scan B24010002", "expect 合肩", "pick 1", "type DefectsQtyInput 19",
-                    "tap 提交", "expect 不在0到扎数量18之间");
+                    "tap 提交", "expect 不在0到扎数量18之间", "tap 退出");
                 Assert.Empty(backend.Store.Inspections);
+                Assert.Contains("[MenuPage]", Screen.After(run, "tap 退出"));
                 Assert.Contains("[提交]", Screen.After(run, "expect 不在0到扎数量18之间"));
             }
         }

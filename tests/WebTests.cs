@@ -19,7 +19,7 @@ namespace Brilenor.Tests
             using (var backend = new TestBackend())
             {
                 var phone = CompanyPhone(backend);
-                string run = phone.Run("ems", "expect link 1: 普通工序登记", "link 1", "expect [MainPage]", "back", "expect [MenuPage]",
+                string run = phone.Run("ems", "expect link 1: 普通工序登记", "link 1", "expect [MainPage]", "tap 退出", "expect [MenuPage]",
                     "link 8", "link 9", "link 10", "expect WebViewLoadImage", "wait 0.5");
                 Assert.Contains("@AppVersion,1.0.1;@DeviceInfo,", run);
                 string menu = Screen.After(run, "wait 0.5");
@@ -56,7 +56,7 @@ namespace Brilenor.Tests
             {
                 string run = TestPhone.Ems(backend).LoggedIn("9003").Run("ems", "expect 已连接服务", "tap 其他功能", "expect link 1: 扫描扎卡",
                     "link 1", "wait 1.5", "scan B24010002", "expect ScanCall('OnCard','B24010002')", "link 5", "link 8", "expect tel:4008001234",
-                    "link 6", "expect [MainPage]", "tap 手动录入", "type 条码号 B24010002", "tap 确定", "expect 合肩", "back", "expect [FreeRegPage]",
+                    "link 6", "expect [MainPage]", "tap 手动录入", "type 条码号 B24010002", "tap 确定", "expect 合肩", "tap 退出", "expect [FreeRegPage]",
                     "link 3", "answer 拍照", "expect emscomm.example");
                 Assert.Contains("script: ScanCall('','')", Screen.After(run, "expect ScanCall('OnCard','B24010002')"));
                 Assert.Contains("-- started: Intent android.intent.action.VIEW tel:4008001234", run);

@@ -593,6 +593,9 @@ namespace Brilenor.Ems.Mobile
 
         private void ExitButton_OnClicked(object sender, EventArgs e)
         {
+            // As the back key does: the menus push this page, but FreeRegPage shows it modally as the
+            // root of a NavigationPage of its own, where PopAsync would do nothing.
+            ((Page)Parent).SendBackButtonPressed();
         }
 
         /// <summary>

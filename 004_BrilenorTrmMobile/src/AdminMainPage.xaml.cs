@@ -547,6 +547,9 @@ namespace Brilenor.Trm.Mobile
         
         private void ExitButton_OnClicked(object sender, EventArgs e)
         {
+            // As the back key does: the menus push this page, but EMS's FreeRegPage shows it modally
+            // as the root of a NavigationPage of its own, where PopAsync would do nothing.
+            ((Page)Parent).SendBackButtonPressed();
         }
 
         /// <summary>

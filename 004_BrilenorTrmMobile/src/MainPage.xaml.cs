@@ -492,6 +492,7 @@ namespace Brilenor.Trm.Mobile {
         }
 
         private void ExitButton_OnClicked(object sender, EventArgs e) {
+            Navigation.PopAsync();
         }
 
         /// <summary>
