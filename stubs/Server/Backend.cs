@@ -85,7 +85,8 @@ namespace Server
             string path = context.Request.Path.Value ?? "";
             var raw = new MemoryStream();
             await context.Request.Body.CopyToAsync(raw);
-            var args = new Args(context.Request, Encoding.UTF8.GetString(raw.ToArray())) { Body = raw.ToArray() };
+            byte[] body = raw.ToArray();
+            var args = new Args(context.Request, Encoding.UTF8.GetString(body)) { Body = body };
             Reply reply;
             lock (Store)
             {

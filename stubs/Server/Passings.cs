@@ -55,7 +55,7 @@ namespace Server
             Start();
         }
 
-        static string Md5(byte[] bytes) { return BitConverter.ToString(MD5.HashData(bytes)).Replace("-", "").ToLowerInvariant(); }
+        public static string Md5(byte[] bytes) { return BitConverter.ToString(MD5.HashData(bytes)).Replace("-", "").ToLowerInvariant(); }
 
         protected override void Serve(TcpClient client)
         {

@@ -2,7 +2,6 @@
 // Home/GetFileUrl), for the web functions' photos: each file is named by its MD5 and sent by a known
 // user token; a whole upload is kept among the files, a large one goes to object storage.
 using System;
-using System.Security.Cryptography;
 using System.Text.RegularExpressions;
 
 namespace Server
@@ -13,7 +12,7 @@ namespace Server
         static string UploadFile(Args a, Store store)
         {
             if (store.ByToken(a["userId"]) == null) return "用户令牌无效。";
-            if (!a["fileName"].Equals(Convert.ToHexString(MD5.HashData(a.Body)), StringComparison.OrdinalIgnoreCase)) return "文件校验失败：" + a["fileName"];
+            if (!a["fileName"].Equals(ObjectStorage.Md5(a.Body), StringComparison.OrdinalIgnoreCase)) return "文件校验失败：" + a["fileName"];
             store.Files[a["fileName"]] = Convert.ToBase64String(a.Body);
             return a["fileName"];
         }
