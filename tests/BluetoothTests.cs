@@ -15,6 +15,7 @@ namespace Brilenor.Tests
             var qc = backend.Store.Employees.First(e => e.No == "9002");
             qc.BleNo = ReaderMac;
             backend.Store.MOs[0].Bundles[0].CardNo = "5E6F7081";
+            backend.Store.MOs[0].Bundles[1].CardNo = "5E6F7082";
         }
 
         static int Labels(string screen) { return Regex.Matches(screen, "质检:演示质检").Count; }
@@ -27,13 +28,15 @@ namespace Brilenor.Tests
                 NfcCards(backend);
                 var phone = TestPhone.Ems(backend).With(Package, ("IsPublicDevice", "True"), ("IsUsingBle", "True"), ("QCPrinterAddress", "QL-BT"));
                 phone.Options = "--reader " + ReaderMac + " --printer QL-BT";
-                string run = phone.Run("ems", "expect [LoginPage]", "expect 已连接服务", "card E9002000", "tap 扫码", "expect 演示质检,演示组",
+                string run = phone.Run("ems", "expect [LoginPage]", "expect 已连接服务", "card EFFFF000", "tap 扫码", "expect 卡号无效", "answer 关闭",
+                    "card E9002000", "tap 扫码", "expect 演示质检,演示组",
                     "expect 已连接服务", "tap 普通登记", "expect [MainPage]", "expect 已连接服务", "card 5E6F7081", "tap 扫描", "expect 合肩",
                     "pick 1", "tap 提交", "expect 已成功提交", "back", "expect [MenuPage]", "tap 质检登记", "expect [QCMainPage]",
-                    "expect 已连接服务", "tap 扫描", "expect 合肩", "tap 提交", "expect 已打印", "show");
+                    "expect 已连接服务", "tap 扫描", "expect 合肩", "tap 提交", "expect 已打印", "card 5E6F7082", "tap 扫描", "expect 扎号:2",
+                    "tap 提交", "expect 已打印", "show");
                 Assert.Equal("10", backend.Store.WorkRecords.Single().ProcedureNo);
                 Assert.Equal("9002", backend.Store.WorkRecords.Single().EmpNo);
-                Assert.Equal("1", backend.Store.Inspections.Single().BundleNo);
+                Assert.Equal(new[] { "1", "2" }, backend.Store.Inspections.Select(i => i.BundleNo));
                 Assert.Contains("-- printer QL-BT printed:\n   制单:MO2401 扎号:1\n   颜色:红 尺码:M 数量:20\n   质检:演示质检 ", Screen.After(run, "show"));
             }
         }

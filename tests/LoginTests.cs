@@ -76,6 +76,19 @@ namespace Brilenor.Tests
         }
 
         [Fact]
+        public void ScanningAGoodCardAfterARefusedOneLogsIn()
+        {
+            using (var backend = new TestBackend())
+            {
+                var phone = TestPhone.Ems(backend).With("com.brilenor.ems.mobile", ("IsPublicDevice", "True"));
+                string run = phone.Run("ems", "expect [LoginPage]", "expect 已连接服务", "tap 扫码", "scan EFFFF000", "expect 卡号无效",
+                    "answer 关闭", "tap 扫码", "scan E9002000", "expect 演示质检,演示组");
+                Assert.Contains("-- dialog: 登录失败: 卡号无效：EFFFF000", Screen.After(run, "expect 卡号无效"));
+                Assert.Contains("[MenuPage]", Screen.After(run, "expect 演示质检,演示组"));
+            }
+        }
+
+        [Fact]
         public void BelowServiceVersionOnePointFiveTheTilesComeFromTheEmployeeType()
         {
             using (var backend = new TestBackend())

@@ -464,6 +464,7 @@ namespace Brilenor.Ems.Mobile
         public void OnBarcode(string barcode)
         {
             Global.PlayAudio("Beep");
+            IsShowingScannPage = false;
 
             if (AutoInputString.Length < barcode.Length)
             {
@@ -661,6 +662,8 @@ namespace Brilenor.Ems.Mobile
                 {
                     await DisplayAlert("错误", "读卡失败，请重试。", "关闭");
                 }
+
+                ScanButton.IsEnabled = true;
             }
             else
             {

@@ -657,6 +657,8 @@ namespace Brilenor.Ems.Mobile
                 {
                     await DisplayAlert("错误", "读卡失败，请重试。", "关闭");
                 }
+
+                ScannButton.IsEnabled = true;
             }
             else
             {
