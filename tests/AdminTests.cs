@@ -38,12 +38,12 @@ namespace Brilenor.Tests
                     "tap 扫描", "scan " + Code(backend, "9002"), "expect 请按确定按钮完成操作", "tap 确定", "expect 过数成功", "answer 关闭",
                     "tap 退出", "tap 普通登记", "expect 已连接服务", "tap 手动录入", "type 条码号 B24010001", "tap 确定", "expect 上袖",
                     "tap 扎工序", "expect 演示质检");
-                Assert.Contains("1. (Image_Unchecked.png) 9001 演示工人 10 合肩 20", Screen.After(run, "expect 上领"));
+                Assert.Contains("1. (Image_Unchecked.png) 9001 演示工人 1 合肩 20", Screen.After(run, "expect 上领"));
                 Assert.Contains("[确定] (off)", Screen.After(run, "expect 请读取转入员工的授权码"));
                 string bundle = Screen.After(run, "expect 演示质检");
-                Assert.Contains("1. 10 合肩 演示质检\n", bundle);
-                Assert.Contains("2. 20 上领 演示工人\n", bundle);
-                Assert.Equal(new[] { ("10", "9002", 20), ("20", "9001", 20) },
+                Assert.Contains("1. 1 合肩 演示质检\n", bundle);
+                Assert.Contains("2. 2 上领 演示工人\n", bundle);
+                Assert.Equal(new[] { ("1", "9002", 20), ("2", "9001", 20) },
                     backend.Store.WorkRecords.OrderBy(r => r.ProcedureNo).Select(r => (r.ProcedureNo, r.EmpNo, r.Qty)));
             }
         }
@@ -72,7 +72,7 @@ namespace Brilenor.Tests
         {
             using (var backend = new TestBackend())
             {
-                Record(backend, "10", "合肩", "9001", "演示工人");
+                Record(backend, "1", "合肩", "9001", "演示工人");
                 string run = Admin(backend, OpenCard("B24010001"), "pick 1", "tap 删除记录", "expect 请扫员工授权码",
                     "tap 扫描", "scan " + Code(backend, "1001"), "expect 公司编号不匹配");
                 Assert.Contains("[确定] (off)", Screen.After(run, "expect 公司编号不匹配"));
@@ -85,7 +85,7 @@ namespace Brilenor.Tests
         {
             using (var backend = new TestBackend())
             {
-                Record(backend, "10", "合肩", "9001", "演示工人");
+                Record(backend, "1", "合肩", "9001", "演示工人");
                 string run = Admin(backend, OpenCard("B24010001", "999"), "pick 1", "tap 删除记录", "expect 用户名或密码错误", "answer 关闭",
                     "type 新扎数量： 10", "tap 提交", "expect 管理员用户名或密码错误");
                 Assert.DoesNotContain("[AuthorizePage]", run);
@@ -99,8 +99,8 @@ namespace Brilenor.Tests
         {
             using (var backend = new TestBackend())
             {
-                Record(backend, "10", "合肩", "9001", "演示工人");
-                Record(backend, "20", "上领", "9002", "演示质检");
+                Record(backend, "1", "合肩", "9001", "演示工人");
+                Record(backend, "2", "上领", "9002", "演示质检");
                 string run = Admin(backend, OpenCard("B24010001"), "tap 过数", "expect 请选择工序", "answer 关闭",
                     "pick 1", "pick 2", "tap 过数", "expect 只能选择同一个人的工序", "answer 关闭", "tap 删除记录", "expect 只能选择同一个人的工序");
                 Assert.DoesNotContain("[AuthorizePage]", run);
@@ -113,7 +113,7 @@ namespace Brilenor.Tests
         {
             using (var backend = new TestBackend())
             {
-                Record(backend, "10", "合肩", "9001", "演示工人");
+                Record(backend, "1", "合肩", "9001", "演示工人");
                 Admin(backend, OpenCard("B24010001"), "type 新扎数量： 15", "tap 提交", "expect 已更改扎数量");
                 Assert.Equal(15, backend.Store.MOs[0].Bundles[0].Qty);
                 Assert.Equal(15, backend.Store.WorkRecords.Single().Qty);
@@ -128,7 +128,7 @@ namespace Brilenor.Tests
                 string run = TestPhone.Ems(backend).LoggedIn("9003").Run("ems", "expect 已连接服务", "tap 分配工序", "expect 请获取员工信息",
                     "type 请获取制单信息…… E9001000", "tap 查询", "expect 工号：9001", "type 请获取制单信息…… MO2401", "tap 查询", "expect 制单：MO2401",
                     "pick 3", "pick 4", "tap 提交", "expect 已成功分配工序");
-                Assert.Contains("4. (on) 40 锁边 演示工人", Screen.After(run, "expect 已成功分配工序"));
+                Assert.Contains("4. (on) 4 锁边 演示工人", Screen.After(run, "expect 已成功分配工序"));
                 string worker = TestPhone.Ems(backend).LoggedIn("9001").Run("ems", "expect 已连接服务", "tap 普通登记", "expect 已连接服务",
                     "tap 扫描", "scan B24010002", "expect 锁边");
                 string record = Screen.After(worker, "expect 锁边");

@@ -7,16 +7,8 @@ namespace Brilenor.Tests
     public class BluetoothTests
     {
         const string Package = "com.brilenor.ems.mobile";
+        /// <summary>The reader the seed binds to 9001 and 9002.</summary>
         const string ReaderMac = "A1B2C3D4E5F6";
-
-        /// <summary>9002's card and bundle B24010001's card as the NFC reader reads them; 9002 is bound to the reader.</summary>
-        static void NfcCards(TestBackend backend)
-        {
-            var qc = backend.Store.Employees.First(e => e.No == "9002");
-            qc.BleNo = ReaderMac;
-            backend.Store.MOs[0].Bundles[0].CardNo = "5E6F7081";
-            backend.Store.MOs[0].Bundles[1].CardNo = "5E6F7082";
-        }
 
         static int Labels(string screen) { return Regex.Matches(screen, "质检:演示质检").Count; }
 
@@ -25,16 +17,15 @@ namespace Brilenor.Tests
         {
             using (var backend = new TestBackend())
             {
-                NfcCards(backend);
                 var phone = TestPhone.Ems(backend).With(Package, ("IsPublicDevice", "True"), ("IsUsingBle", "True"), ("QCPrinterAddress", "QL-BT"));
                 phone.Options = "--reader " + ReaderMac + " --printer QL-BT";
                 string run = phone.Run("ems", "expect [LoginPage]", "expect 已连接服务", "card EFFFF000", "tap 扫码", "expect 卡号无效", "answer 关闭",
                     "card E9002000", "tap 扫码", "expect 演示质检,演示组",
-                    "expect 已连接服务", "tap 普通登记", "expect [MainPage]", "expect 已连接服务", "card 5E6F7081", "tap 扫描", "expect 合肩",
+                    "expect 已连接服务", "tap 普通登记", "expect [MainPage]", "expect 已连接服务", "card B2401001", "tap 扫描", "expect 合肩",
                     "pick 1", "tap 提交", "expect 已成功提交", "back", "expect [MenuPage]", "tap 质检登记", "expect [QCMainPage]",
-                    "expect 已连接服务", "tap 扫描", "expect 合肩", "tap 提交", "expect 已打印", "card 5E6F7082", "tap 扫描", "expect 扎号:2",
+                    "expect 已连接服务", "tap 扫描", "expect 合肩", "tap 提交", "expect 已打印", "card B2401002", "tap 扫描", "expect 扎号:2",
                     "tap 提交", "expect 已打印", "show");
-                Assert.Equal("10", backend.Store.WorkRecords.Single().ProcedureNo);
+                Assert.Equal("1", backend.Store.WorkRecords.Single().ProcedureNo);
                 Assert.Equal("9002", backend.Store.WorkRecords.Single().EmpNo);
                 Assert.Equal(new[] { "1", "2" }, backend.Store.Inspections.Select(i => i.BundleNo));
                 Assert.Contains("-- printer QL-BT printed:\n   制单:MO2401 扎号:1\n   颜色:红 尺码:M 数量:20\n   质检:演示质检 ", Screen.After(run, "show"));
@@ -46,7 +37,6 @@ namespace Brilenor.Tests
         {
             using (var backend = new TestBackend())
             {
-                NfcCards(backend);
                 var phone = TestPhone.Ems(backend).With(Package, ("IsPublicDevice", "True"), ("IsUsingBle", "True"));
                 string run = phone.Run("ems", "expect [LoginPage]", "expect 已连接服务", "card E9002000", "tap 扫码", "expect 读卡失败");
                 Assert.Contains("-- dialog: 错误: 读卡失败，请重试。", Screen.After(run, "expect 读卡失败"));
@@ -60,9 +50,8 @@ namespace Brilenor.Tests
         {
             using (var backend = new TestBackend())
             {
-                NfcCards(backend);
                 var phone = TestPhone.Ems(backend).LoggedIn("9002").With(Package, ("IsUsingBle", "True"), ("BleNo", ReaderMac));
-                string[] read = { "expect 已连接服务", "tap 普通登记", "expect [MainPage]", "expect 已连接服务", "card 5E6F7081", "tap 扫描" };
+                string[] read = { "expect 已连接服务", "tap 普通登记", "expect [MainPage]", "expect 已连接服务", "card B2401001", "tap 扫描" };
                 phone.Options = "--reader 112233445566";
                 string screen = Screen.After(phone.Run("ems", read.Concat(new[] { "expect 读卡失败", "show" }).ToArray()), "show");
                 Assert.Contains("-- dialog: 错误: 读卡失败，请重试。", screen);

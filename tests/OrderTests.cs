@@ -81,6 +81,9 @@ namespace Brilenor.Tests
             {
                 var mo = Order(backend, "MO2601");
                 backend.Store.WorkRecords.Add(new Server.WorkRecordRow { ManOrder = "MO2601", BundleNo = "1", ProcedureNo = "1", ProcedureName = "裁片", EmpNo = "9001" });
+                backend.Store.Assignments.Add(new Server.Assignment { ManOrder = "MO2601", ProcedureNo = "1", EmpNo = "9001" });
+                backend.Store.Inspections.Add(new Server.Inspection { ManOrder = "MO2601", BundleNo = "1", Defects = { ["1"] = 2 } });
+                backend.Store.Attached["MO2601,1"] = new List<string> { "1" };
                 // A blank number adds before the last row; an edit moves its row; a delete and an add at 1 shift the rest.
                 string run = Run(TestPhone.Ems(backend).LoggedIn("9003"), Open("MO2601", "P9").Concat(new[] {
                     "tap 设置工序", "expect 3. 3 | 包装", "type 名称 整烫", "tap 添加工序", "expect 4. 4 | 包装",
@@ -92,6 +95,9 @@ namespace Brilenor.Tests
                 Assert.Equal(backendRows, Rows(Screen.After(run, "expect 1. 1 | 验布")));
                 Assert.Equal(backendRows, Rows(Screen.After(run, "wait 1")));
                 Assert.Equal("3", backend.Store.WorkRecords.Single().ProcedureNo);
+                Assert.Equal("3", backend.Store.Assignments.Single().ProcedureNo);
+                Assert.Equal(new[] { "3" }, backend.Store.Inspections.Single().Defects.Keys);
+                Assert.Equal(new[] { "3" }, backend.Store.Attached["MO2601,1"]);
                 Assert.Equal(("裁剪", "包装"), (mo.QCProcedureName, mo.FinishProcedureName));
                 Assert.Contains("质检:\n裁剪\n产出:\n包装", Screen.After(run, "wait 1"));
             }

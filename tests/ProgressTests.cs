@@ -24,7 +24,7 @@ namespace Brilenor.Tests
             {
                 TestPhone.Ems(backend).LoggedIn("9001").Run("ems", "expect 已连接服务", "tap 普通登记", "expect 已连接服务", "tap 扫描", "scan B24010001",
                     "expect 合肩", "pick 1", "pick 2", "tap 提交", "expect 已成功提交");
-                Register(backend, "2", "40", "9002");
+                Register(backend, "2", "4", "9002");
                 string run = TestPhone.Ems(backend).LoggedIn("9003").Run("ems", OpenOrder);
                 Assert.Contains("1. MO2401 | T100 | 38 | 38 | 18", Screen.After(run, "expect MO2401"));
                 string order = Screen.After(run, "expect 锁边");
@@ -38,9 +38,9 @@ namespace Brilenor.Tests
         {
             using (var backend = new TestBackend())
             {
-                Register(backend, "1", "10", "9001");
-                Register(backend, "1", "20", "9002");
-                Register(backend, "2", "10", "9002");
+                Register(backend, "1", "1", "9001");
+                Register(backend, "1", "2", "9002");
+                Register(backend, "2", "1", "9002");
                 string run = TestPhone.Ems(backend).LoggedIn("9003").Run("ems", OpenOrder.Concat(new[] { "pick 1", "expect [ProcedureProgressPage]",
                     "expect 演示质检", "back", "expect [MOProgressPage]", "pick 1 BundleListView", "expect [BundleProgressPage]", "expect 上领" }).ToArray());
                 Assert.Contains("1. 1 | 红 | M | 20 | 2/4\n  2. 2 | 蓝 | L | 18 | 1/4\n  3. 3 |  |  | 0 | 0/4", Screen.After(run, "expect 锁边"));
@@ -60,14 +60,14 @@ namespace Brilenor.Tests
         {
             using (var backend = new TestBackend())
             {
-                Register(backend, "2", "40", "9002");
+                Register(backend, "2", "4", "9002");
                 string run = TestPhone.Ems(backend).LoggedIn("9001").Run("ems", "expect 已连接服务", "tap 普通登记", "expect 已连接服务", "tap 扫描",
                     "scan B24010002", "expect 合肩", "pick 1", "pick 3", "tap 提交", "expect 已成功提交", "back", "expect [MenuPage]", "tap 个人工作记录",
                     "expect [WorkRecordPage]", "expect 共2条");
                 string page = Screen.After(run, "expect 共2条");
                 Assert.Contains("演示工人：共2条，36件", page);
-                Assert.Contains("MO2401 2 10 合肩 18 ", page);
-                Assert.Contains("MO2401 2 30 上袖 18 ", page);
+                Assert.Contains("MO2401 2 1 合肩 18 ", page);
+                Assert.Contains("MO2401 2 3 上袖 18 ", page);
                 Assert.DoesNotContain("锁边", page);
             }
         }
@@ -98,14 +98,14 @@ namespace Brilenor.Tests
         {
             using (var backend = new TestBackend())
             {
-                Register(backend, "2", "30", "9001");
+                Register(backend, "2", "3", "9001");
                 string run = TestPhone.Ems(backend).LoggedIn("9003").Run("ems", OpenOrder.Concat(new[] { "pick 3", "expect [ProcedureProgressPage]",
                     "expect 演示工人" }).ToArray());
                 string order = Screen.After(run, "expect 锁边");
                 Assert.Contains("\n工序\n计划\n", order);
                 Assert.DoesNotContain("工序号", order);
                 Assert.Contains("3. 上袖 | 38 | 18 | 20", order);
-                Assert.DoesNotContain("30 |", order);
+                Assert.DoesNotContain("3 | 上袖", order);
                 string procedure = Screen.After(run, "expect 演示工人");
                 Assert.Contains("工序名称：上袖", procedure);
                 Assert.Contains("2. 2 | 18 | 18 | 演示工人", procedure);

@@ -55,9 +55,9 @@ namespace Brilenor.Tests
                 var phone = QCPhone(backend, "");
                 Run(phone, "tap 手动录入", "type 条码号 B24010002", "tap 确定", "expect 合肩", "pick 2", "type DefectsQtyInput 3", "tap 提交", "expect 已成功提交");
                 string run = Run(phone, "tap 手动录入", "type 条码号 B24010002", "tap 确定", "expect 合肩", "tap 修改", "answer 确定",
-                    "expect 2. 20 上领 3", "pick 2", "type DefectsQtyInput 1", "tap 提交", "expect 已成功提交", "tap 手动录入",
+                    "expect 2. 2 上领 3", "pick 2", "type DefectsQtyInput 1", "tap 提交", "expect 已成功提交", "tap 手动录入",
                     "type 条码号 B24010001", "tap 确定", "expect 合肩", "tap 放弃", "expect 已解锁");
-                Assert.Equal(1, backend.Store.Inspections.Single().Defects["20"]);
+                Assert.Equal(1, backend.Store.Inspections.Single().Defects["2"]);
             }
         }
 

@@ -133,7 +133,7 @@ namespace Brilenor.Tests
                 string run = TestPhone.Trm(backend).Run("trm", Login("1363", "13800000000", "1363", "质检登录").Concat(new[] { "tap 工厂设置",
                     "expect [QCMainPage]", "expect 已连接服务", "tap 扫描", "scan B24010001", "expect 合肩" }).ToArray());
                 Assert.Contains("[工厂设置]", Screen.After(run, "expect 条记录未上传"));
-                Assert.Contains("1. 10 合肩 0", Screen.After(run, "expect 合肩"));
+                Assert.Contains("1. 1 合肩 0", Screen.After(run, "expect 合肩"));
                 Assert.Contains("工厂管理员", Screen.After(run, "expect 合肩"));
             }
         }

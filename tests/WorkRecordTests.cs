@@ -15,12 +15,12 @@ namespace Brilenor.Tests
             using (var backend = new TestBackend())
             {
                 string run = Run(TestPhone.Ems(backend).LoggedIn("9001"), "tap 扫描", "scan B24010001", "expect 合肩", "pick 1", "pick 2",
-                    "tap 提交", "expect 已成功提交", "tap 扎工序", "expect 10 合肩 演示工人");
+                    "tap 提交", "expect 已成功提交", "tap 扎工序", "expect 1 合肩 演示工人");
                 Assert.Contains("[image BundleImage: picture]", Screen.After(run, "expect 合肩"));
                 Assert.Contains("MO2401\nT100\n夏季\n红\nM\n1\n20", Screen.After(run, "expect 合肩"));
-                string bundle = Screen.After(run, "expect 10 合肩 演示工人");
-                Assert.Contains("2. 20 上领 演示工人", bundle);
-                Assert.Contains("3. 30 上袖\n", bundle);
+                string bundle = Screen.After(run, "expect 1 合肩 演示工人");
+                Assert.Contains("2. 2 上领 演示工人", bundle);
+                Assert.Contains("3. 3 上袖\n", bundle);
             }
         }
 
@@ -34,7 +34,7 @@ namespace Brilenor.Tests
                     "expect 上领", "pick 3", "tap 提交", "expect 已成功提交");
                 var bundle = backend.Store.MOs[0].Bundles[2];
                 Assert.Equal(("蓝", "S", 12), (bundle.Color, bundle.Size, bundle.Qty));
-                Assert.Equal("30", backend.Store.WorkRecords.Single().ProcedureNo);
+                Assert.Equal("3", backend.Store.WorkRecords.Single().ProcedureNo);
             }
         }
 
@@ -46,7 +46,7 @@ namespace Brilenor.Tests
                 string run = Run(TestPhone.Ems(backend).LoggedIn("9001"), "tap 手动录入", "type 条码号 B24010002", "tap 确定", "expect 合肩",
                     "pick 1", "pick 2", "tap 提交", "expect 已成功提交", "tap 修改", "pick 1", "tap 提交", "expect 已成功提交",
                     "tap 手动录入", "type 条码号 B24010001", "tap 确定", "expect 合肩", "tap 放弃", "expect 已解锁");
-                Assert.Equal(new[] { "20" }, backend.Store.WorkRecords.Select(r => r.ProcedureNo));
+                Assert.Equal(new[] { "2" }, backend.Store.WorkRecords.Select(r => r.ProcedureNo));
                 Assert.All(backend.Store.MOs[0].Bundles, b => Assert.Equal("", b.LockedBy));
             }
         }

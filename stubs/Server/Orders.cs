@@ -2,7 +2,7 @@
 // editing a company's orders, adding and editing bundles in batches, and an order's procedures with
 // its QC and output steps (EditMOBundlesPage and the pages it opens). Procedure numbers are positions
 // from 1, as EditMOProceduresPage keeps them: an add or edit puts the procedure at its number and the
-// rest move along, a delete closes the gap, and the work records follow their procedure.
+// rest move along, a delete closes the gap, and what names a procedure by number follows it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -173,11 +173,18 @@ namespace Server
 
         public bool Registered(MO mo, string procedureNo) { return WorkRecords.Any(r => r.ManOrder == mo.ManOrder && r.ProcedureNo == procedureNo); }
 
-        /// <summary>Numbers the order's procedures 1, 2... in list order; their work records take the new numbers.</summary>
+        /// <summary>Numbers the order's procedures 1, 2... in list order; their work records, assignments, QC defects and
+        /// attached procedures take the new numbers (those of a deleted procedure go).</summary>
         public void Renumber(MO mo)
         {
             var now = mo.Procedures.Where(p => p.No != null).ToDictionary(p => p.No, p => (mo.Procedures.IndexOf(p) + 1).ToString());
             foreach (var r in WorkRecords.Where(r => r.ManOrder == mo.ManOrder && now.ContainsKey(r.ProcedureNo))) r.ProcedureNo = now[r.ProcedureNo];
+            Assignments.RemoveAll(x => x.ManOrder == mo.ManOrder && !now.ContainsKey(x.ProcedureNo));
+            foreach (var x in Assignments.Where(x => x.ManOrder == mo.ManOrder)) x.ProcedureNo = now[x.ProcedureNo];
+            foreach (var i in Inspections.Where(i => i.ManOrder == mo.ManOrder))
+                i.Defects = i.Defects.Where(d => now.ContainsKey(d.Key)).ToDictionary(d => now[d.Key], d => d.Value);
+            foreach (var key in Attached.Keys.Where(k => k.StartsWith(mo.ManOrder + ",")).ToList())
+                Attached[key] = Attached[key].Where(now.ContainsKey).Select(n => now[n]).ToList();
             for (int i = 0; i < mo.Procedures.Count; i++) mo.Procedures[i].No = (i + 1).ToString();
         }
 

@@ -19,6 +19,8 @@ namespace Server
     {
         public string BundleNo;
         public string CardNo;
+        /// <summary>The ID a card reader reads off the bundle's card (8 hex digits), where the card has one.</summary>
+        public string NfcCardNo;
         public string Color = "";
         public string Size = "";
         public int Qty;
@@ -65,14 +67,14 @@ namespace Server
         /// <summary>Product images and process sheets, by file name, as Base64.</summary>
         public Dictionary<string, string> Files = new Dictionary<string, string>();
 
-        /// <summary>The bundle a card names: its card number, or "MO,bundle number".</summary>
+        /// <summary>The bundle a card names: its card number, the ID a reader reads off it, or "MO,bundle number".</summary>
         public (MO mo, Bundle bundle) Card(string cardNo)
         {
             cardNo = (cardNo ?? "").Trim();
             string[] parts = cardNo.Split(',');
             foreach (var mo in MOs)
                 foreach (var b in mo.Bundles)
-                    if (b.CardNo == cardNo || parts.Length == 2 && mo.ManOrder == parts[0].Trim() && b.BundleNo == parts[1].Trim())
+                    if (b.CardNo == cardNo || b.NfcCardNo == cardNo || parts.Length == 2 && mo.ManOrder == parts[0].Trim() && b.BundleNo == parts[1].Trim())
                         return (mo, b);
             return (null, null);
         }
