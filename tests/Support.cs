@@ -21,11 +21,20 @@ namespace Brilenor.Tests
 
         public TestBackend(string host = "127.0.0.1", int httpsPort = 0)
         {
-            var probe = new TcpListener(IPAddress.Parse(host), 0);
-            probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            app = Server.Backend.Start(Port, Path.Combine(AppContext.BaseDirectory, "seed.json"), out Store, host, httpsPort);
+            // A port found free can be taken before the backend binds it (by a connection's own end); another is tried then.
+            for (int attempt = 1; ; attempt++)
+            {
+                var probe = new TcpListener(IPAddress.Parse(host), 0);
+                probe.Start();
+                Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                try
+                {
+                    app = Server.Backend.Start(Port, Path.Combine(AppContext.BaseDirectory, "seed.json"), out Store, host, httpsPort);
+                    return;
+                }
+                catch (AggregateException) when (attempt < 3) { Store.Storage.Stop(); }
+            }
         }
 
         public string WebApp { get { return "http://127.0.0.1:" + Port + "/jbk/"; } }
