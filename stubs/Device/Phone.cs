@@ -214,7 +214,7 @@ namespace Device
         public const string Help =
             "commands: tap <button, tile or label text, or element name> | type <entry name, placeholder or label>[#n] <text> | toggle <switch name>\n" +
             "          pick <row number> [list name] | answer <button of the open dialog> [text for a prompt] | link <number>\n" +
-            "          gps <latitude> <longitude> <accuracy in m> [seconds later] | go <address> (the web page navigates there) | file (taps the page's file input) | scan <code> | back | wait <seconds> | expect <text that should show> | show | help | quit\n" +
+            "          gps <latitude> <longitude> <accuracy in m> [seconds later] | go <address> (the web page navigates there) | file (taps the page's file input) | scan <code> | back (dismisses an open dialog) | wait <seconds> | expect <text that should show> | show | help | quit\n" +
             "          card <8 hex digits> (lays a card on the reader; no number takes it away) | away <Bluetooth device> | near <Bluetooth device>";
 
         static string Main(Func<string> action) { return MainLoop.Instance.Invoke(action); }
@@ -384,6 +384,9 @@ namespace Device
 
         string Back()
         {
+            // An open dialog is dismissed, as the back key does on a phone: an action sheet or prompt answers null.
+            var d = Screen.Dialogs.LastOrDefault();
+            if (d != null) { d.Answer(null); return null; }
             var app = Screen.Application;
             var modal = app.MainPage.Navigation.ModalStack;
             if (modal.Count > 0)
