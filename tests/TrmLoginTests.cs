@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xunit;
 
 namespace Brilenor.Tests
@@ -94,6 +95,44 @@ namespace Brilenor.Tests
                     "tap LoginButton", "expect [退出]", "tap 退出", "expect [LoginPage]");
                 Assert.Contains("[自助登记]", Screen.After(run, "expect [退出]"));
                 Assert.Equal("False", phone.Preference("com.brilenor.trm.mobile", "IsLogin"));
+            }
+        }
+
+        [Fact]
+        public void APasswordWithAPlusLogsInOnLoginPage()
+        {
+            using (var backend = new TestBackend())
+            {
+                backend.Store.Employees.Single(e => e.No == "1001").Password = "12+3";
+                var phone = TestPhone.Trm(backend).With("com.brilenor.trm.mobile", ("IsPublicDevice", "True"));
+                string run = phone.Run("trm", "expect [LoginPage]", "type EmployeeNoInput 1001", "type CardNoInput 12+3", "type CompanyNoInput C01",
+                    "tap LoginButton", "expect [退出]");
+                Assert.Contains("[自助登记]", Screen.After(run, "expect [退出]"));
+            }
+        }
+
+        [Fact]
+        public void AScanLeftWithBackAfterARefusedCardLogsNoOneIn()
+        {
+            using (var backend = new TestBackend())
+            {
+                var phone = TestPhone.Trm(backend).With("com.brilenor.trm.mobile", ("IsPublicDevice", "True"));
+                string run = phone.Run("trm", "expect 已连接服务", "tap 扫码", "scan EFFFF000", "expect 卡号无效", "answer 关闭",
+                    "tap 扫码", "expect [ZXingScannerPage]", "back", "wait 2", "show");
+                Assert.DoesNotContain("-- dialog", Screen.After(run, "show"));
+            }
+        }
+
+        [Fact]
+        public void TheReaderLogsInAfterARefusedCard()
+        {
+            using (var backend = new TestBackend())
+            {
+                var phone = TestPhone.Trm(backend).With("com.brilenor.trm.mobile", ("IsPublicDevice", "True"), ("IsUsingBle", "True"));
+                phone.Options = "--reader A1B2C3D4E5F6";
+                string run = phone.Run("trm", "expect 已连接服务", "card EFFFF000", "tap 扫码", "expect 卡号无效", "answer 关闭",
+                    "card E1001000", "tap 扫码", "expect [退出]");
+                Assert.Contains("[自助登记]", Screen.After(run, "expect [退出]"));
             }
         }
     }

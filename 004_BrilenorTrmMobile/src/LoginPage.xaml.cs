@@ -105,8 +105,8 @@ namespace Brilenor.Trm.Mobile
 					{
 						this.Navigation.PopAsync();
 						// EmpCardNo is set on the main thread after PopAsync is queued. The login
-						// after the wait reads it only if it is non-empty. It is never cleared
-						// here, so a later cancelled scan reuses the previous card number.
+						// after the wait reads it only if it is non-empty. ScanButton_Clicked
+						// clears it before each push, so a cancelled scan logs no one in.
 						this.EmpCardNo = result.Text;
 					});
 				}
@@ -437,10 +437,10 @@ namespace Brilenor.Trm.Mobile
 				try
 				{
 					var client = new HttpClient();
-					var url = Global.ServiceBaseAddress + "SetQCPrinterAddress?employeeNo=" + Global.EmployeeNo +
-						"&deviceId=" + Global.DeviceId.ToString() + "&printerAddress=" + this.QCPrinterAddress;
+					var url = Global.ServiceBaseAddress + "SetQCPrinterAddress?employeeNo=" + Uri.EscapeDataString(Global.EmployeeNo ?? "") +
+						"&deviceId=" + Global.DeviceId.ToString() + "&printerAddress=" + Uri.EscapeDataString(this.QCPrinterAddress ?? "");
 
-					string response = client.GetStringAsync(url).Result;
+					string response = await client.GetStringAsync(url);
 
 					var ret = JsonConvert.DeserializeObject<Result>(response);
 					if (ret.Value == 0)
@@ -544,8 +544,8 @@ namespace Brilenor.Trm.Mobile
 			if (Global.IsUsingBle)
 			{
 				this.ScanButton.IsEnabled = false;
-				// In BLE mode a card number must already be in EmpCardNo. The button stays
-				// disabled afterwards.
+				// An empty string from the reader counts as a failed read.
+				this.EmpCardNo = await Brilenor.Mobile.Device.BleNfc.CreateInstance().Read();
 				if (this.EmpCardNo != "")
 				{
 					CommonLogin("", "", this.EmpCardNo, "");
@@ -554,9 +554,12 @@ namespace Brilenor.Trm.Mobile
 				{
 					await this.DisplayAlert("错误", "读卡失败，请重试。", "关闭");
 				}
+
+				this.ScanButton.IsEnabled = true;
 			}
 			else
 			{
+				this.EmpCardNo = "";
 				this.ExecCount = 0;
 				this.IsShowingScannPage = true;
 				this.scanPage.IsScanning = true;
@@ -597,10 +600,10 @@ namespace Brilenor.Trm.Mobile
 			try
 			{
 				var client = new HttpClient();
-				var url = Global.ServiceBaseAddress + "CommonLogin?employeeNo=" + employeeNo + "&userName=" + 
-					"&password=" + password + "&cardNo=" + cardNo + "&loginType=" + loginType + "&companyNo=" + this.CompanyNo + "&deviceId=" + Global.DeviceId.ToString();
+				var url = Global.ServiceBaseAddress + "CommonLogin?employeeNo=" + Uri.EscapeDataString(employeeNo ?? "") + "&userName=" + 
+					"&password=" + Uri.EscapeDataString(password ?? "") + "&cardNo=" + Uri.EscapeDataString(cardNo ?? "") + "&loginType=" + Uri.EscapeDataString(loginType ?? "") + "&companyNo=" + Uri.EscapeDataString(this.CompanyNo) + "&deviceId=" + Global.DeviceId.ToString();
 
-				string response = client.GetStringAsync(url).Result;
+				string response = await client.GetStringAsync(url);
 
 				var ret = JsonConvert.DeserializeObject<CommonLoginResult>(response);
 
