@@ -139,6 +139,34 @@ namespace Brilenor.Tests
         }
 
         [Fact]
+        public void AFailedRecordLoadLeavesTransferAndDeleteHarmless()
+        {
+            using (var backend = new TestBackend())
+            {
+                // The backend fails every work record request, as a dropped network would.
+                backend.Store.WorkRecords = null;
+                string run = Admin(backend, OpenCard("B24010001"), "expect 无法获取数据", "answer 关闭", "tap 过数", "tap 删除记录", "wait 1", "show");
+                Assert.DoesNotContain("the app crashed", run);
+                Assert.DoesNotContain("[AuthorizePage]", run);
+            }
+        }
+
+        [Fact]
+        public void AnEmptyQuantityTransfersNoCountAndTheScannerOpensAfterManualInput()
+        {
+            using (var backend = new TestBackend())
+            {
+                Record(backend, "1", "合肩", "9001", "演示工人");
+                string run = Admin(backend, OpenCard("B24010001"), "type 新扎数量：", "pick 1", "tap 过数", "expect 请扫员工授权码", "tap 取消",
+                    "expect [AdminMainPage]", "tap 扫描", "expect [ZXingScannerPage]", "scan B24010002", "expect entry : 18");
+                Assert.DoesNotContain("the app crashed", run);
+                Assert.Contains("转出数量：\r\n", Screen.After(run, "expect 请扫员工授权码"));
+                Assert.Contains("[ZXingScannerPage]", Screen.After(run, "tap 扫描"));
+                Assert.Equal(20, backend.Store.WorkRecords.Single().Qty);
+            }
+        }
+
+        [Fact]
         public void TheAdminPageOpensTheProgressOfTheBundleTypedIn()
         {
             using (var backend = new TestBackend())

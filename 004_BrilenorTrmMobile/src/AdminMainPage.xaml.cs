@@ -136,7 +136,7 @@ namespace Brilenor.Trm.Mobile
 
         /// <summary>
         /// Appearing fires again each time a pushed page (scanner, authorize, progress) returns.
-        /// IsLoaded limits this setup to the first appearance only.
+        /// IsLoaded limits this setup to the first appearance with a login.
         /// </summary>
         private async void MainPage_Appearing(object sender, EventArgs e)
         {
@@ -144,7 +144,6 @@ namespace Brilenor.Trm.Mobile
             {
                 return;
             }
-            IsLoaded = true;
             IsPublicDevice = Global.IsPublicDevice;
             // Without a login, public devices go to the login page and others to the settings
             // page. The rest of the setup is skipped.
@@ -163,6 +162,7 @@ namespace Brilenor.Trm.Mobile
                 await Navigation.PushAsync(p);
                 return;
             }
+            IsLoaded = true;
 
             LoginInfo = Global.LoginInfo;
             Password = Global.AdminPassword;
@@ -276,7 +276,7 @@ namespace Brilenor.Trm.Mobile
         /// </summary>
         private async void ModifyButton_OnClicked(object sender, EventArgs e)
         {
-            if (ProductCardNo == "")
+            if (ProductCardNo == "" || this.EmployeeWorkRecord == null || this.EmployeeWorkRecord.Procedures == null)
             {
                 return;
             }
@@ -337,9 +337,9 @@ namespace Brilenor.Trm.Mobile
                 return;
             }
             // The transfer quantity is capped at the smallest selected step quantity. For example,
-            // a bundle quantity of "30" with a minimum of 25 sends 25. NewBundleQty must hold
-            // integer text, because int.Parse throws otherwise.
-            if (int.Parse(NewBundleQty) > minQty)
+            // a bundle quantity of "30" with a minimum of 25 sends 25. Text that is not an integer
+            // is sent as it is, and the server refuses it.
+            if (int.TryParse(NewBundleQty, out qty) && qty > minQty)
             {
                 NewBundleQty = minQty.ToString();
             }
@@ -387,10 +387,10 @@ namespace Brilenor.Trm.Mobile
                 HttpContent hc = new StringContent(JsonConvert.SerializeObject(param));
                 hc.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
 
-                HttpResponseMessage response = httpClient.PostAsync(Global.ServiceBaseAddress + "TransWorkRecordPost", hc).Result;
+                HttpResponseMessage response = await httpClient.PostAsync(Global.ServiceBaseAddress + "TransWorkRecordPost", hc);
                 if (response.IsSuccessStatusCode)
                 {
-                    contentStr = response.Content.ReadAsStringAsync().Result;
+                    contentStr = await response.Content.ReadAsStringAsync();
                     Result result = JsonConvert.DeserializeObject<Result>(contentStr);
                     if (result.Value == 0)
                     {
@@ -603,6 +603,8 @@ namespace Brilenor.Trm.Mobile
             if (Global.IsUsingBle)
             {
                 ScannButton.IsEnabled = false;
+                // An empty string from the reader means the read failed.
+                ProductCardNo = await Brilenor.Mobile.Device.BleNfc.CreateInstance().Read();
                 if (ProductCardNo != "")
                 {
                     ListView.IsEnabled = false;
@@ -762,7 +764,7 @@ namespace Brilenor.Trm.Mobile
             ModifyButton.IsEnabled = true;
             DelRecButton.IsEnabled = true;
             ListView.IsEnabled = true;
-            IsShowingScannPage = true;
+            IsShowingScannPage = false;
         }
         public string Barcode
         {
@@ -853,7 +855,7 @@ namespace Brilenor.Trm.Mobile
         /// </summary>
         private async void DelRecButton_Clicked(object sender, EventArgs e)
         {
-            if (ProductCardNo == "")
+            if (ProductCardNo == "" || this.EmployeeWorkRecord == null || this.EmployeeWorkRecord.Procedures == null)
             {
                 return;
             }
@@ -934,10 +936,10 @@ namespace Brilenor.Trm.Mobile
                 HttpContent hc = new StringContent(JsonConvert.SerializeObject(param));
                 hc.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
 
-                HttpResponseMessage response = httpClient.PostAsync(Global.ServiceBaseAddress + "DelWorkRecordPost", hc).Result;
+                HttpResponseMessage response = await httpClient.PostAsync(Global.ServiceBaseAddress + "DelWorkRecordPost", hc);
                 if (response.IsSuccessStatusCode)
                 {
-                    contentStr = response.Content.ReadAsStringAsync().Result;
+                    contentStr = await response.Content.ReadAsStringAsync();
                     Result result = JsonConvert.DeserializeObject<Result>(contentStr);
                     if (result.Value == 0)
                     {
@@ -1086,7 +1088,7 @@ namespace Brilenor.Trm.Mobile
                 ModifyButton.IsEnabled = true;
                 DelRecButton.IsEnabled = true;
                 ListView.IsEnabled = true;
-                IsShowingScannPage = true;
+                IsShowingScannPage = false;
                 Barcode = "";
             }
         }
@@ -1213,7 +1215,7 @@ namespace Brilenor.Trm.Mobile
                 param.Add("deviceId", Global.DeviceId.ToString());
                 HttpContent hc = new StringContent(JsonConvert.SerializeObject(param));
                 hc.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
-                HttpResponseMessage response = httpClient.PostAsync(Global.ServiceBaseAddress + "GetBundleInfo", hc).Result;
+                HttpResponseMessage response = await httpClient.PostAsync(Global.ServiceBaseAddress + "GetBundleInfo", hc);
                 if (response.IsSuccessStatusCode)
                 {
                     string contentStr = await response.Content.ReadAsStringAsync();
@@ -1248,10 +1250,10 @@ namespace Brilenor.Trm.Mobile
 
                         hc = new StringContent(JsonConvert.SerializeObject(param2));
                         hc.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
-                        response = httpClient.PostAsync(Global.ServiceBaseAddress + "SetBundleInfo", hc).Result;
+                        response = await httpClient.PostAsync(Global.ServiceBaseAddress + "SetBundleInfo", hc);
                         if (response.IsSuccessStatusCode)
                         {
-                            contentStr = response.Content.ReadAsStringAsync().Result;
+                            contentStr = await response.Content.ReadAsStringAsync();
                             Result result = JsonConvert.DeserializeObject<Result>(contentStr);
                             if (result.Value == 0)
                             {
@@ -1264,7 +1266,7 @@ namespace Brilenor.Trm.Mobile
                                 ModifyButton.IsEnabled = true;
                                 DelRecButton.IsEnabled = true;
                                 ListView.IsEnabled = true;
-                                IsShowingScannPage = true;
+                                IsShowingScannPage = false;
                             }
                             else
                             {
