@@ -167,6 +167,34 @@ namespace Brilenor.Tests
         }
 
         [Fact]
+        public void TheReaderReadsTheBundleOnTheAdminPageAndTheWorkerOnAssignProcedures()
+        {
+            using (var backend = new TestBackend())
+            {
+                Record(backend, "1", "合肩", "9001", "演示工人");
+                var phone = TestPhone.Ems(backend).LoggedIn("9003").With("com.brilenor.ems.mobile", ("IsUsingBle", "True"));
+                phone.Options = "--reader A1B2C3D4E5F6";
+                string run = phone.Run("ems", "expect 已连接服务", "tap 修改工作记录", "expect [AdminMainPage]", "expect 已连接服务", "card B2401001",
+                    "tap 扫描", "expect 合肩", "tap 退出", "expect [MenuPage]", "tap 分配工序", "expect 请获取员工信息", "card E9001000", "tap 扫描",
+                    "expect 工号：9001");
+                Assert.Contains("1. (Image_Unchecked.png) 9001 演示工人 1 合肩 20", Screen.After(run, "expect 合肩"));
+                Assert.Contains("工号：9001,  姓名：演示工人", Screen.After(run, "expect 工号：9001"));
+            }
+        }
+
+        [Fact]
+        public void TheScanButtonOnAssignProceduresReadsTheWorkerAndTheOrder()
+        {
+            using (var backend = new TestBackend())
+            {
+                string run = TestPhone.Ems(backend).LoggedIn("9003").Run("ems", "expect 已连接服务", "tap 修改工作记录", "expect 已连接服务", "tap 退出",
+                    "expect [MenuPage]", "tap 分配工序", "expect 请获取员工信息", "tap 扫描", "scan E9001000", "expect 工号：9001",
+                    "tap 扫描", "scan MO2401", "expect 制单：MO2401");
+                Assert.Contains("4. (off) 4 锁边", Screen.After(run, "expect 制单：MO2401"));
+            }
+        }
+
+        [Fact]
         public void TheAdminPageOpensTheProgressOfTheBundleTypedIn()
         {
             using (var backend = new TestBackend())

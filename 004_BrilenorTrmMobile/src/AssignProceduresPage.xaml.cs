@@ -192,11 +192,10 @@ namespace Brilenor.Trm.Mobile
 
         private async void MainPage_Appearing(object sender, EventArgs e)
         {
-            // The appearing work runs once per page instance. Returning from the login or settings
-            // page does not run it again.
+            // The appearing work runs once per page instance, on the first appearance with a login.
+            // Returning from the login or settings page after a login runs it.
             if (IsLoaded)
                 return;
-            IsLoaded = true;
             IsPublicDevice = Global.IsPublicDevice;
             if (!Global.IsLogin)
             {
@@ -210,6 +209,7 @@ namespace Brilenor.Trm.Mobile
                 await Navigation.PushAsync(p);
                 return;
             }
+            IsLoaded = true;
             LoginInfo = Global.LoginInfo;
             //竖屏模式
             if (Global.IsReverseOrientation)
@@ -507,6 +507,17 @@ namespace Brilenor.Trm.Mobile
                     return;
                 }
 
+                execCount = 0;
+                IsShowingScannPage = true;
+                scanPage.IsScanning = true;
+                await Navigation.PushAsync(scanPage);
+                // Waits until the scanner page disappears, whether a card was scanned or not.
+                await Task.Run(() => waitHandle.WaitOne());
+            }
+            else
+            {
+                // An empty string from the reader means the read failed.
+                ProductCardNo = await Brilenor.Mobile.Device.BleNfc.CreateInstance().Read();
             }
 
 
@@ -745,11 +756,11 @@ namespace Brilenor.Trm.Mobile
                 // are set, not tied to the request.
                 ProgressBar.ProgressTo(0.98, progressMsec, Easing.CubicOut);
                 ProductCardNo = Barcode.Trim();
-                this.EmployeeWorkRecord = GetManOrderProcedures();
+                DealCardNo(ProductCardNo);
                 SubmitText = "";
                 SubmitButton.IsEnabled = true;
                 ListView.IsEnabled = true;
-                IsShowingScannPage = true;
+                IsShowingScannPage = false;
                 // Clearing Barcode after handling keeps the same code from being processed twice.
                 Barcode = "";
             }
