@@ -118,13 +118,12 @@ namespace Brilenor.Trm.Mobile
 
         private async void MainPage_Appearing(object sender, EventArgs e)
         {
-            // The flag is set before the login check, so the rest of this method runs on the first
-            // appearance only.
+            // The flag is set after the login check, so the rest of this method runs on the first
+            // appearance with a login.
             if (IsLoaded) //只加载一次
             {
                 return;
             }
-            IsLoaded = true;
             // Stays disabled until the required employees have approved.
             AcceptButton.IsEnabled = false;
 
@@ -146,6 +145,7 @@ namespace Brilenor.Trm.Mobile
 
                 return;
             }
+            IsLoaded = true;
 
             if (Global.IsReverseOrientation)
             {
@@ -203,6 +203,17 @@ namespace Brilenor.Trm.Mobile
                 {
                     await DisplayAlert("没有访问相机的权限", "请到手机设置里面授权<聚宝库系统>访问相机。", "关闭");
                     return;
+                }
+
+                this.execCount = 0;
+                IsShowingScannPage = true;
+                scanPage.IsScanning = true;
+                await Navigation.PushAsync(scanPage);
+                // Waits off the main thread until the scanner page disappears, by scan or by back.
+                await System.Threading.Tasks.Task.Run(() => waitHandle.WaitOne());
+                if (ProductCardNo != "")
+                {
+                    result = Verificate(ProductCardNo);
                 }
             }
 
