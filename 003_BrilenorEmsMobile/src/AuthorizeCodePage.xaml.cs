@@ -91,10 +91,10 @@ namespace Brilenor.Ems.Mobile
                 StringContent content = new StringContent(JsonConvert.SerializeObject(dataset));
                 content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                 var post = client.PostAsync(Global.ServiceBaseAddress + "GetAuthorizeCode", content);
-                var response = post.Result;
+                var response = await post;
                 if (response.IsSuccessStatusCode)
                 {
-                    string jsonString = response.Content.ReadAsStringAsync().Result;
+                    string jsonString = await response.Content.ReadAsStringAsync();
                     Result result = JsonConvert.DeserializeObject<Result>(jsonString);
                     // Value 0 means success and Data holds the barcode text. A non-empty Message
                     // is still shown, as a notice.

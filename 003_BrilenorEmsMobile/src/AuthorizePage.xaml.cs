@@ -91,14 +91,13 @@ namespace Brilenor.Ems.Mobile
         }
         private async void MainPage_Appearing(object sender, EventArgs e)
         {
-            // This runs only once. Coming back from the scanner page fires Appearing again and
-            // must not reset the guide text or the Accept button.
+            // This runs only once with a login. Coming back from the scanner page fires Appearing
+            // again and must not reset the guide text or the Accept button.
             if (IsLoaded)
             {
                 return;
             }
 
-            IsLoaded = true;
             // Accept stays disabled until the required workers are verified.
             AcceptButton.IsEnabled = false;
 
@@ -119,6 +118,7 @@ namespace Brilenor.Ems.Mobile
                 await Navigation.PushAsync(page);
                 return;
             }
+            IsLoaded = true;
 
 
             if (Global.IsReverseOrientation)
