@@ -190,7 +190,7 @@ namespace Brilenor.Ems.Mobile
                 ProductCardNo = Exec;
                 if (ProductCardNo != "")
                 {
-                    commonLoginResult = Verificate(ProductCardNo);
+                    commonLoginResult = await Verificate(ProductCardNo);
                 }
                 else
                 {
@@ -211,7 +211,7 @@ namespace Brilenor.Ems.Mobile
                 });
                 if (ProductCardNo != "")
                 {
-                    commonLoginResult = Verificate(ProductCardNo);
+                    commonLoginResult = await Verificate(ProductCardNo);
                     IsShowingScannPage = false;
                 }
             }
@@ -432,7 +432,7 @@ namespace Brilenor.Ems.Mobile
         /// Returns null on any failure. It returns a result only when Value is 0 and the company
         /// number matches Global.CompanyNo.
         /// </summary>
-        private CommonLoginResult Verificate(string cardNo)
+        private async Task<CommonLoginResult> Verificate(string cardNo)
         {
             CommonLoginResult commonLoginResult = null;
             try
@@ -441,7 +441,7 @@ namespace Brilenor.Ems.Mobile
                 // Only the card number and device id carry values. The other identity parameters
                 // are sent empty.
                 string queryString = Global.ServiceBaseAddress + "Verificate?employeeNo=&userName=&password=&cardNo=" + cardNo + "&companyNo=&deviceId=" + Global.DeviceId.ToString();
-                string jsonString = client.GetStringAsync(queryString).Result;
+                string jsonString = await client.GetStringAsync(queryString);
                 CommonLoginResult loginResult = JsonConvert.DeserializeObject<CommonLoginResult>(jsonString);
                 if (loginResult.Result.Value == 0)
                 {
