@@ -65,6 +65,18 @@ namespace Brilenor.Tests
         }
 
         [Fact]
+        public void WhereTheUploadHostCannotBeReachedAPhotoUploadShowsAnError()
+        {
+            using (var backend = new TestBackend())
+            {
+                string run = TestPhone.Ems(backend).LoggedIn("9003").Run("ems", "expect 已连接服务", "tap 其他功能", "expect link 2: 上传照片",
+                    "link 2", "answer 拍照", "expect emscomm.example");
+                Assert.Contains("-- dialog: 错误:", Screen.After(run, "expect emscomm.example"));
+                Assert.DoesNotContain("the app crashed", run);
+            }
+        }
+
+        [Fact]
         public void APagesFileInputReceivesThePickedPhoto()
         {
             using (var backend = new TestBackend())

@@ -203,21 +203,28 @@ public partial class FreeRegPage : ContentPage
 			{
 				if (w == "UploadFile")
 				{
-					string host = "emscomm.example";
-					string url2 = "https://" + host + "/jbk/Home/UploadFile";
-					System.IO.Stream ms = media.GetStream();
-					byte[] b = new byte[ms.Length];
-					ms.Read(b, 0, (int)ms.Length);
-					string md5 = Global.GetMd5(b);
-					System.Net.WebClient wc = new System.Net.WebClient();
-					wc.Credentials = System.Net.CredentialCache.DefaultCredentials;
-					wc.Headers.Add("Content-Type", "application/form-data");
-					wc.QueryString["fileName"] = md5;
-					wc.QueryString["userId"] = Global.GetUserToken(this).ToString();
-					byte[] rb = wc.UploadData(new Uri(url2), "POST", b);
-					string result = System.Text.Encoding.UTF8.GetString(rb);
-					string js = "FileUploadEvent('" + JsString(func) + "','" + JsString(result) + "')";
-					this.WebView.Eval(js);
+					try
+					{
+						string host = "emscomm.example";
+						string url2 = "https://" + host + "/jbk/Home/UploadFile";
+						System.IO.Stream ms = media.GetStream();
+						byte[] b = new byte[ms.Length];
+						ms.Read(b, 0, (int)ms.Length);
+						string md5 = Global.GetMd5(b);
+						System.Net.WebClient wc = new System.Net.WebClient();
+						wc.Credentials = System.Net.CredentialCache.DefaultCredentials;
+						wc.Headers.Add("Content-Type", "application/form-data");
+						wc.QueryString["fileName"] = md5;
+						wc.QueryString["userId"] = Global.GetUserToken(this).ToString();
+						byte[] rb = wc.UploadData(new Uri(url2), "POST", b);
+						string result = System.Text.Encoding.UTF8.GetString(rb);
+						string js = "FileUploadEvent('" + JsString(func) + "','" + JsString(result) + "')";
+						this.WebView.Eval(js);
+					}
+					catch (Exception ex)
+					{
+						await DisplayAlert("错误", ex.Message, "关闭");
+					}
 					media = null;
 				}
 				else if (w == "UploadFileL")
@@ -266,7 +273,7 @@ public partial class FreeRegPage : ContentPage
 								wc.QueryString["userId"] = Global.GetUserToken(this).ToString();
 								wc.QueryString["fileName"] = md5;
 								wc.QueryString["proType"] = "https";
-								fileName = wc.DownloadString("https://emscomm.example/jbkDev/Home/GetFileUrl");
+								fileName = wc.DownloadString("https://emscomm.example/jbk/Home/GetFileUrl");
 								string js = "FileUploadEvent('" + JsString(func) + "','" + JsString(etag) + "','" + JsString(fileName) + "')";
 								this.WebView.Eval(js);
 							}
