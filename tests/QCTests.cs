@@ -84,6 +84,33 @@ namespace Brilenor.Tests
         }
 
         [Fact]
+        public void AfterAManualEntryTheScanButtonStillScans()
+        {
+            using (var backend = new TestBackend())
+            {
+                string run = Run(QCPhone(backend, ""), "tap 手动录入", "type 条码号 B24010001", "tap 确定", "expect 合肩", "tap 扫描",
+                    "scan B24010002", "expect 18");
+                Assert.DoesNotContain("nothing is scanning", run);
+                Assert.Contains("蓝\nL\n2\n18\n", Screen.After(run, "expect 18"));
+            }
+        }
+
+        [Fact]
+        public void ALabelThatCannotBePrintedIsNotReportedAsPrinted()
+        {
+            using (var backend = new TestBackend())
+            {
+                // QL-BT names a Bluetooth printer that is not paired with the phone.
+                string run = Run(QCPhone(backend, "QL-BT"), "tap 扫描", "scan B24010001", "expect 合肩", "pick 1", "type DefectsQtyInput 1",
+                    "tap 提交", "expect 未配对");
+                string screen = Screen.After(run, "expect 未配对");
+                Assert.Contains("-- dialog: 错误: QL-BT：未配对，请在蓝牙设置里配对打印机，PIN码0000。", screen);
+                Assert.DoesNotContain("已打印", screen);
+                Assert.Single(backend.Store.Inspections);
+            }
+        }
+
+        [Fact]
         public void AttachedProceduresShowOnTheNextScan()
         {
             using (var backend = new TestBackend())

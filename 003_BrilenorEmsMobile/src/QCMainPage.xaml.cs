@@ -295,7 +295,7 @@ namespace Brilenor.Ems.Mobile
                 if (ProductCardNo != "")
                 {
                     QCWorkRecord = GetMyWorkRecord(ProductCardNo, true);
-                    if (QCWorkRecord.Result.Value == 0)
+                    if (QCWorkRecord != null && QCWorkRecord.Result.Value == 0)
                     {
                         IsForModify = true;
                     }
@@ -307,7 +307,7 @@ namespace Brilenor.Ems.Mobile
         /// The caption of SubmitButton doubles as the page state. "重打印" means this card is already
         /// submitted, so a press only reprints it.
         /// </summary>
-        private void SubmitButton_OnClicked(object sender, EventArgs e)
+        private async void SubmitButton_OnClicked(object sender, EventArgs e)
         {
             if (ProductCardNo == "")
             {
@@ -430,11 +430,11 @@ namespace Brilenor.Ems.Mobile
                                 {
                                     if (Global.QCPrinterAddress.Split('.').Length==4)
                                     {
-                                        GPPrinter.Print(Global.QCPrinterAddress, b);
+                                        await GPPrinter.Print(Global.QCPrinterAddress, b);
                                     }
                                     else
                                     {
-                                        Printer.Write(b);
+                                        await Printer.Write(b);
                                        
                                     }
                                     SubmitText = "已打印。";
@@ -749,7 +749,7 @@ namespace Brilenor.Ems.Mobile
             QCWorkRecord = GetMyWorkRecord(ProductCardNo, false);
             if (QCWorkRecord != null)
             {
-                IsShowingScannPage = true;
+                IsShowingScannPage = false;
             }
         }
 
