@@ -78,6 +78,34 @@ namespace Brilenor.Tests
         }
 
         [Fact]
+        public void ABlePrinterOutOfRangeFailsTheTestLabelInsteadOfReportingSuccess()
+        {
+            using (var backend = new TestBackend())
+            {
+                var phone = TestPhone.Ems(backend).With(Package, ("IsPublicDevice", "True"), ("IsBlePrinter", "True"));
+                phone.Options = "--ble-printer QL-BLE";
+                string run = phone.Run("ems", "expect [LoginPage]", "away QL-BLE", "toggle QCSwitch", "type QCPrinterAddressInput QL-BLE",
+                    "tap SetPrinterButton", "expect 连接打印机失败");
+                Assert.Contains("-- dialog: 错误: QL-BLE：连接打印机失败。", Screen.After(run, "expect 连接打印机失败"));
+                Assert.DoesNotContain("设置打印机成功", run);
+            }
+        }
+
+        [Fact]
+        public void OnceTheReaderIsConnectedTheQCLabelStillPrintsOnTheBlePrinter()
+        {
+            using (var backend = new TestBackend())
+            {
+                var phone = TestPhone.Ems(backend).LoggedIn("9002").With(Package, ("IsUsingBle", "True"), ("BleNo", ReaderMac),
+                    ("IsBlePrinter", "True"), ("QCPrinterAddress", "QL-BLE"));
+                phone.Options = "--ble-printer QL-BLE --reader " + ReaderMac;
+                string run = phone.Run("ems", "expect 已连接服务", "tap 质检登记", "expect [QCMainPage]", "expect 已连接服务", "card B2401001",
+                    "tap 扫描", "expect 合肩", "pick 1", "type DefectsQtyInput 1", "tap 提交", "expect printer QL-BLE (BLE) printed");
+                Assert.Equal(1, Labels(Screen.After(run, "expect printer QL-BLE (BLE) printed")));
+            }
+        }
+
+        [Fact]
         public void AWebPagesCpclLabelAsksForBluetoothAndPrintsOnTheNamedPrinter()
         {
             using (var backend = new TestBackend())

@@ -99,13 +99,20 @@ namespace Brilenor.Mobile.Device
             if (this.Device == null || Device.State == Plugin.BLE.Abstractions.DeviceState.Disconnected)
             {
                 Characteristic = null;
-                await this.Adapter.StartScanningForDevicesAsync();
+                try
+                {
+                    await this.Adapter.StartScanningForDevicesAsync();
+                }
+                catch (Exception ex)
+                {
+                }
             }
         }
 
         private async void BluetoothAdapter_DeviceConnected(object sender, Plugin.BLE.Abstractions.EventArgs.DeviceEventArgs e)
         {
-            // Takes the characteristic from whichever connected device offers service 18F0 while
+            if (e.Device.Name != Name) return;
+            // Takes the characteristic from the connected printer if it offers service 18F0 while
             // none is cached.
             if (this.Characteristic == null)
             {
@@ -191,6 +198,7 @@ namespace Brilenor.Mobile.Device
                 }
                 catch (Exception ex)
                 {
+                    throw;
                 }
             }
             else

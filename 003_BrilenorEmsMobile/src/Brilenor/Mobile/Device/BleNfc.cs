@@ -82,7 +82,13 @@ namespace Brilenor.Mobile.Device
 			if 	( this.Device == null || Device.State == Plugin.BLE.Abstractions.DeviceState.Disconnected)
 			{
 				Characteristic = null;
-				await this.Adapter.StartScanningForDevicesAsync();
+				try
+				{
+					await this.Adapter.StartScanningForDevicesAsync();
+				}
+				catch (Exception ex)
+				{
+				}
 			}
 		}
 
@@ -149,6 +155,7 @@ namespace Brilenor.Mobile.Device
 
 		private void BluetoothAdapter_DeviceDiscovered(object sender, Plugin.BLE.Abstractions.EventArgs.DeviceEventArgs e)
         {
+			if (e.Device.Name != "BLE_NFC") return;
 			string mac=GetMacAddress(e.Device);
 			if (mac == "") return;
 			// In registration mode with no stored reader, the first MAC seen is reported instead
