@@ -688,7 +688,7 @@ namespace Brilenor.Ems.Mobile
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         ScanButton.IsEnabled = true;
-
+                        IsShowingScannPage = false;
                     });
 
                 });
@@ -717,8 +717,8 @@ namespace Brilenor.Ems.Mobile
         }
         /// <summary>
         /// Global.CompanyNo is set from the entry before the request and may then be replaced by
-        /// the server's company number. The call blocks on .Result inside an async method, so the
-        /// UI thread waits for the HTTP response. Callers do not await the returned task.
+        /// the server's company number. The HTTP response is awaited, so the UI thread stays free
+        /// meanwhile. Callers do not await the returned task.
         /// </summary>
         private async Task CommonLogin(string employeeNo, string password, string cardNo, string loginType)
         {
@@ -735,7 +735,7 @@ namespace Brilenor.Ems.Mobile
                     "CommonLogin?employeeNo=" + Uri.EscapeDataString(employeeNo ?? "") + "&userName=" + "&password=" + Uri.EscapeDataString(password ?? "") +
                     "&cardNo=" + Uri.EscapeDataString(cardNo ?? "") + "&loginType=" + Uri.EscapeDataString(loginType ?? "") + "&companyNo="+Uri.EscapeDataString(CompanyNo)+"&deviceId="+Uri.EscapeDataString(Global.DeviceId.ToString());
 
-                var responsebody = client.GetStringAsync(url).Result;
+                var responsebody = await client.GetStringAsync(url);
 
                 CommonLoginResult ret = new CommonLoginResult();
 
