@@ -272,7 +272,7 @@ namespace Brilenor.Ems.Mobile
 			{
 				bool ok = true;
 				ok = Global.CheckConnection(out err, Global.ServerAddress, Global.ServerPort, Global.CompanyNo);
-				Device.BeginInvokeOnMainThread(() =>
+				Device.BeginInvokeOnMainThread(async () =>
 				{
 					if (ok)
 					{
@@ -281,7 +281,7 @@ namespace Brilenor.Ems.Mobile
 						// list is fetched again on the next appearance.
 						if (Global.RightList == null || Global.RightList.Count == 0)
 						{
-							Global.RightList = GetUserRights().Result;
+							Global.RightList = await GetUserRights();
 						}
 						// A null result means the service is older than 1.5. The fallback rights
 						// then come from EmployeeType "1" to "4". Any other type leaves an empty
@@ -390,7 +390,7 @@ namespace Brilenor.Ems.Mobile
 				Guid userId = Global.GetUserToken(this);
 				HttpClient client = new HttpClient();
 				string url = Global.WebAppAddress + "Home/GetOtherSetting?userid=" + userId.ToString();
-				string str = client.GetStringAsync(url).Result;
+				string str = await client.GetStringAsync(url);
 				if (str != "")
 				{
 					var jObject = Newtonsoft.Json.Linq.JObject.Parse(str);
@@ -462,7 +462,7 @@ namespace Brilenor.Ems.Mobile
 			{
 				HttpClient client = new HttpClient();
 				string url = Global.ServiceBaseAddress + "GetUserRights?employeeNo=" + Global.EmployeeNo + "&deviceId=" + Global.DeviceId.ToString();
-				string str = client.GetStringAsync(url).Result;
+				string str = await client.GetStringAsync(url);
 				Result result = Newtonsoft.Json.JsonConvert.DeserializeObject<Result>(str);
 				if (result != null)
 				{
