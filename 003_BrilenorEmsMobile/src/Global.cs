@@ -1287,6 +1287,9 @@ namespace Brilenor.Ems.Mobile
                 }
             }
 
+            if (strFileCache == null)
+                return;
+
             var imgStr = Convert.FromBase64String(strFileCache);
             string type = fileName.Split('.')[1];
         }
