@@ -96,6 +96,23 @@ namespace Brilenor.Tests
         }
 
         [Fact]
+        public void AfterAPackageFailsItsCheckTheNextStartFetchesItAfresh()
+        {
+            using (var backend = new TestBackend())
+            {
+                byte[] package = Package(backend, 2);
+                backend.Store.PublishedMd5 = "00000000000000000000000000000000";
+                var phone = UpdatingPhone(backend);
+                phone.Run("ems", "expect 已连接服务", "wait 6");
+                // Three parts and the empty end, after which the package was checked.
+                Assert.Equal(4, backend.Store.Calls.Count(c => c == "GetFileBytes"));
+                backend.Store.PublishedMd5 = null;
+                phone.Run("ems", "expect application/vnd.android.package-archive");
+                Assert.Equal(package, File.ReadAllBytes(Installed(phone)));
+            }
+        }
+
+        [Fact]
         public void AnOppoPhonesTokenReachesTheWebAppAndTheChannelIsCreated()
         {
             using (var backend = new TestBackend())

@@ -97,6 +97,7 @@ namespace Brilenor.Ems.Mobile
                                         UpdateFile.IsValid = await UpdateFile.ValidateAndBuild(data.Verify);
                                         if (UpdateFile.IsValid == false)
                                         {
+                                            UpdateFile.SaveInfo();
                                             break;
                                         }
 
