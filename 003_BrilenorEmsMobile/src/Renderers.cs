@@ -107,8 +107,8 @@ namespace Brilenor.Ems.Mobile
         }
 
         /// <summary>
-        /// Returning true tells the WebView the result will come through uploadMsg. It is returned
-        /// even if the callback throws.
+        /// Returning true tells the WebView the result will come through uploadMsg. If the callback
+        /// throws, the request is cancelled through uploadMsg at once.
         /// </summary>
         public override bool OnShowFileChooser(Android.Webkit.WebView webView, IValueCallback uploadMsg, FileChooserParams fileChooserParams)
         {
@@ -117,7 +117,7 @@ namespace Brilenor.Ems.Mobile
                 FileCallback.Invoke(uploadMsg, null, null);
             }catch(Exception ex)
             {
-
+                uploadMsg.OnReceiveValue(null);
             }
 
             return true;
