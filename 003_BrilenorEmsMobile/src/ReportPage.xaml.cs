@@ -25,7 +25,7 @@ public partial class ReportPage : global::Xamarin.Forms.ContentPage
     void Pinch_PinchUpdated(object sender, PinchGestureUpdatedEventArgs e)
     {
         string script = @"OnPinch(" + e.Scale.ToString() + ","
-                                    + e.ScaleOrigin.ToString() + ",'"
+                                    + e.ScaleOrigin.X.ToString() + "," + e.ScaleOrigin.Y.ToString() + ",'"
                                     + e.Status.ToString() + "')";
         WebView.Eval(script);
     }
@@ -37,18 +37,17 @@ public partial class ReportPage : global::Xamarin.Forms.ContentPage
     void Page_Appearing(object sender, EventArgs e)
     {
         // Appearing fires each time the page comes back into view; this flag limits setup and the
-        // page load to the first time, so the web view keeps its history.
+        // page load to the first time it loads, so the web view keeps its history.
         if (IsLoaded) return;
 
 
-        IsLoaded = true;
         DependencyService.Get<IOrientationHandler>().AutoOrientation();
 
 
         Guid uid = Global.GetUserToken(this);
-        // IsLoaded is already set, so without a user token the page stays blank on later
-        // appearances too.
+        // Without a user token the page stays blank until a later appearance finds one.
         if (uid == Guid.Empty) return;
+        IsLoaded = true;
         WebView.Source = new UrlWebViewSource
         {
             Url = Global.WebAppAddress + "Home/ReportList?userid=" + uid.ToString(),

@@ -45,21 +45,22 @@ namespace Brilenor.Ems.Mobile
         {
             // Appearing fires again whenever this page becomes visible after a pushed or modal
             // page closes; the flag keeps orientation setup and the web page load to the first
-            // appearance, so a reload doesn't lose the browser history.
+            // appearance that loads it, so a reload doesn't lose the browser history.
             if (this.IsLoaded)
             {
                 return;
             }
-            this.IsLoaded = true;
 
             //自动旋转
             IOrientationHandler s0 = DependencyService.Get<IOrientationHandler>();
             s0.AutoOrientation();
 
             Guid userid = Global.GetUserToken(this);
-            // With an empty token no address is set and the web view stays blank.
+            // With an empty token no address is set and the web view stays blank until a later
+            // appearance finds one.
             if (userid != Guid.Empty)
             {
+                this.IsLoaded = true;
                 this.WebView.Source = new UrlWebViewSource() { Url = Global.WebAppAddress + "Home/FindManOrder?userid=" + userid.ToString() };
             }
 
