@@ -153,5 +153,20 @@ namespace Brilenor.Tests
                 Assert.DoesNotContain("CopyMOProcudures", backend.Store.Calls);
             }
         }
+
+        [Fact]
+        public void AddingWhileTheProceduresFailedToLoadDoesNothing()
+        {
+            using (var backend = new TestBackend())
+            {
+                // The backend fails (500) on this order's procedures, which it keeps no list of.
+                backend.Store.MOs.Add(new Server.MO { ManOrder = "MO2609", StyleNo = "P9", Procedures = null });
+                string run = Run(TestPhone.Ems(backend).LoggedIn("9003"), Open("MO2609", "P9").Concat(new[] {
+                    "tap 设置工序", "expect 无法获取数据", "answer 关闭", "type 名称 验布", "tap 添加工序", "wait 1" }).ToArray());
+                Assert.DoesNotContain("the app crashed", run);
+                Assert.Contains("[EditMOProceduresPage]", Screen.After(run, "wait 1"));
+                Assert.DoesNotContain("AddMOProcudure", backend.Store.Calls);
+            }
+        }
     }
 }

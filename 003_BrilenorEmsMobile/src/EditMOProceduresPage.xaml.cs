@@ -69,6 +69,11 @@ namespace Brilenor.Ems.Mobile
                 return;
             }
 
+            if (this.ProceduresTable == null)
+            {
+                return;
+            }
+
             int idx;
             if (this.NewProcedureNo == "")
             {
@@ -76,13 +81,13 @@ namespace Brilenor.Ems.Mobile
             }
             else
             {
-                idx = Int32.Parse(this.NewProcedureNo);
+                Int32.TryParse(this.NewProcedureNo, out idx);
             }
 
             // Clamp the position to 1..Count+1, so a new step can go anywhere from the first slot
-            // to just after the last. With 5 rows, an entry of 9 becomes 6 and an entry of 0
-            // becomes 1. A blank number gives Count, so with 5 rows the step goes in at position
-            // 5.
+            // to just after the last. With 5 rows, an entry of 9 becomes 6 and an entry of 0 or a
+            // non-number becomes 1. A blank number gives Count, so with 5 rows the step goes in at
+            // position 5.
             idx = Math.Max(Math.Min(this.ProceduresTable.Rows.Count + 1, idx), 1);
 
             try
@@ -168,7 +173,7 @@ namespace Brilenor.Ems.Mobile
             }
             else
             {
-                idx = Int32.Parse(this.SelectedProcedureNo);
+                Int32.TryParse(this.SelectedProcedureNo, out idx);
             }
 
             // Unlike adding, an edit moves a row that already exists, so the upper bound is Count,

@@ -115,6 +115,10 @@ namespace Brilenor.Trm.Mobile
                 await DisplayAlert("错误", "必须填写工序名称", "关闭");
                 return;
             }
+            if (ProceduresTable == null)
+            {
+                return;
+            }
             int newProcedureNo;
             int.TryParse(NewProcedureNo, out newProcedureNo);
             if (NewProcedureNo == "")
