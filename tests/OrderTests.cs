@@ -168,5 +168,35 @@ namespace Brilenor.Tests
                 Assert.DoesNotContain("AddMOProcudure", backend.Store.Calls);
             }
         }
+
+        [Fact]
+        public void ADismissedDeleteKeepsTheProcedureAndANumberThatIsNoNumberAddsFirst()
+        {
+            using (var backend = new TestBackend())
+            {
+                var mo = Order(backend, "MO2601");
+                string run = Run(TestPhone.Ems(backend).LoggedIn("9003"), Open("MO2601", "P9").Concat(new[] {
+                    "tap 设置工序", "expect 3. 3 | 包装", "pick 2", "tap 删除", "back", "type 名称 验布", "type 序号 1.5", "tap 添加工序", "expect 1. 1 | 验布" }).ToArray());
+                Assert.Equal(new[] { "验布", "裁片", "合缝", "包装" }, mo.Procedures.Select(p => p.Name));
+                Assert.DoesNotContain("DelMOProcudure", backend.Store.Calls);
+                Assert.DoesNotContain("the app crashed", run);
+            }
+        }
+
+        [Fact]
+        public void ADismissedColourOrSizeSheetKeepsTheChoiceOnTheBatchPages()
+        {
+            using (var backend = new TestBackend())
+            {
+                string run = Run(TestPhone.Ems(backend).LoggedIn("9003"), Open("MO2401", "B24010003").Concat(new[] {
+                    "tap 批量添加扎", "expect [CreateBundleBatchPage]", "tap 选择颜色", "answer 红", "tap 选择颜色", "back", "tap 选择尺码", "answer L",
+                    "tap 选择尺码", "back", "type 扎数 1", "type 装件数量 10", "tap 确定", "expect B24010004",
+                    "tap 批量修改", "expect [EditBundleBatchPage]", "type 扎号从 4", "tap 选择颜色", "answer 蓝", "tap 选择颜色", "back", "tap 选择尺码",
+                    "answer M", "tap 选择尺码", "back", "type 装件数量 12", "tap 确定", "expect 4. 4 | B24010004 | 蓝 | M | 12" }).ToArray());
+                Assert.Contains("4. 4 | B24010004 | 红 | L | 10", Screen.After(run, "expect B24010004"));
+                var bundle = backend.Store.MOs[0].Bundles[3];
+                Assert.Equal(("蓝", "M", 12), (bundle.Color, bundle.Size, bundle.Qty));
+            }
+        }
     }
 }

@@ -93,5 +93,18 @@ namespace Brilenor.Tests
                 Assert.Contains("-- dialog: 错误: 没有选择工序。", Screen.After(run, "expect 没有选择工序"));
             }
         }
+
+        [Fact]
+        public void ADismissedColourOrSizeSheetKeepsWhatWasChosen()
+        {
+            using (var backend = new TestBackend())
+            {
+                Run(TestPhone.Ems(backend).LoggedIn("9001"), "tap 手动录入", "type 单号 MO2401", "type 扎号 3", "tap 确定",
+                    "expect CreateBundlePage", "tap 选择颜色", "answer 蓝", "tap 选择颜色", "back", "tap 选择尺码", "answer S", "tap 选择尺码", "back",
+                    "type BundleQtyInput 12", "tap 确定", "expect 上领", "pick 3", "tap 提交", "expect 已成功提交");
+                var bundle = backend.Store.MOs[0].Bundles[2];
+                Assert.Equal(("蓝", "S", 12), (bundle.Color, bundle.Size, bundle.Qty));
+            }
+        }
     }
 }

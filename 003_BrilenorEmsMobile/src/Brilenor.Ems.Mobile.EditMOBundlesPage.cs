@@ -155,9 +155,9 @@ namespace Brilenor.Ems.Mobile
                         {
                             string strR = await DisplayActionSheet("请选择制单：", "取消", null, MOList.ToArray());
 
-                            // If the sheet is dismissed without a choice, strR is null rather than
-                            // "取消", so null is what reaches GetMOInfo.
-                            if (strR != "取消")
+                            // A sheet dismissed without a choice returns null, which leaves strMO
+                            // empty as "取消" does.
+                            if (strR != null && strR != "取消")
                             {
                                 strMO = strR;
                             }

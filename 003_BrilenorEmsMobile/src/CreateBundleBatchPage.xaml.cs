@@ -172,9 +172,9 @@ namespace Brilenor.Ems.Mobile
             string ActionSheetDestruction = null;
             string[] ActionSheetButtons = this.MOInfoExtList[1];
             string resp = await this.DisplayActionSheet(ActionSheetTitle, ActionSheetCancel, ActionSheetDestruction, ActionSheetButtons);
-            // DisplayActionSheet returns the cancel text for cancel or dismissal, which leaves the
-            // current value unchanged.
-            if (resp != ActionSheetCancel)
+            // DisplayActionSheet returns the cancel text for cancel and null for a dismissal, which
+            // leave the current value unchanged.
+            if (resp != null && resp != ActionSheetCancel)
             {
                 this.BundleColor = resp;
             }
@@ -186,7 +186,7 @@ namespace Brilenor.Ems.Mobile
             string ActionSheetDestruction = null;
             string[] ActionSheetButtons = this.MOInfoExtList[2];
             string resp = await this.DisplayActionSheet(ActionSheetTitle, ActionSheetCancel, ActionSheetDestruction, ActionSheetButtons);
-            if (resp != ActionSheetCancel)
+            if (resp != null && resp != ActionSheetCancel)
             {
                 this.BundleSize = resp;
             }

@@ -168,9 +168,10 @@ namespace Brilenor.Ems.Mobile
         {
 
             // ColorAndSizeList must hold colours at index 0 and sizes at index 1. The cancel
-            // button returns its own text, so the choice is compared with that string.
+            // button returns its own text, so the choice is compared with that string; a sheet
+            // dismissed without a choice returns null and keeps the colour too.
             var choice = await DisplayActionSheet("请选择颜色：", "取消", null, ColorAndSizeList[0]);
-            if (choice != "取消")
+            if (choice != null && choice != "取消")
             {
                 BundleColor = choice;
             }
@@ -180,7 +181,7 @@ namespace Brilenor.Ems.Mobile
         {
 
             var choice = await DisplayActionSheet("请选择尺码：", "取消", null, ColorAndSizeList[1]);
-            if (choice != "取消")
+            if (choice != null && choice != "取消")
             {
                 BundleSize = choice;
             }

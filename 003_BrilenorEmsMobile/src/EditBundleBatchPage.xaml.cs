@@ -125,16 +125,16 @@ namespace Brilenor.Ems.Mobile
         private async void PickColorButton_Clicked(object sender, EventArgs e)
         {
             string action = await DisplayActionSheet("请选择颜色：", "取消", null, MOInfoExtList[1]);
-            // Tapping the cancel entry returns its caption, which is filtered here so the current
-            // colour is kept.
-            if (action != "取消")
+            // Tapping the cancel entry returns its caption and dismissing the sheet null, which are
+            // filtered here so the current colour is kept.
+            if (action != null && action != "取消")
                 BundleColor = action;
         }
 
         private async void PickSizeButton_Clicked(object sender, EventArgs e)
         {
             string action = await DisplayActionSheet("请选择尺码：", "取消", null, this.MOInfoExtList[2]);
-            if (action != "取消")
+            if (action != null && action != "取消")
                 BundleSize = action;
         }
     }

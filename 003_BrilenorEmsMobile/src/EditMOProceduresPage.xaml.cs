@@ -282,10 +282,10 @@ namespace Brilenor.Ems.Mobile
                             else
                             {
                                 // DisplayActionSheet returns the text of the button that was
-                                // tapped. A cancel tap returns "取消", which leaves strMO empty so
-                                // that nothing is copied.
+                                // tapped. A cancel tap returns "取消" and a dismissal null, which
+                                // leave strMO empty so that nothing is copied.
                                 string action = await DisplayActionSheet("请选择制单：", "取消", null, mos.ToArray());
-                                if (action != "取消")
+                                if (action != null && action != "取消")
                                 {
                                     strMO = action;
                                 }
@@ -435,10 +435,10 @@ namespace Brilenor.Ems.Mobile
                 return;
             }
 
-            // The second argument is the cancel button's text, so only an explicit cancel stops
-            // the delete.
+            // The second argument is the cancel button's text; a sheet dismissed without a choice
+            // returns null, which stops the delete as cancel does.
             string action = await DisplayActionSheet("确定要删除工序吗？", "取消", null, new string[] { "确定" });
-            if (action == "取消")
+            if (action == null || action == "取消")
             {
                 return;
             }

@@ -149,8 +149,9 @@ namespace Brilenor.Trm.Mobile
                await DisplayActionSheet("请选择颜色：", "取消", null, ColorAndSizeList[0]);
 
             // The cancel text is compared because DisplayActionSheet returns the tapped button's
-            // text. A colour named the same as the cancel text could never be picked.
-            if (selectedColor != "取消")
+            // text, and null when the sheet is dismissed without a choice. A colour named the same
+            // as the cancel text could never be picked.
+            if (selectedColor != null && selectedColor != "取消")
             {
                 BundleColor = selectedColor;
             }
@@ -161,7 +162,7 @@ namespace Brilenor.Trm.Mobile
             string selectedSize =
                await DisplayActionSheet("请选择尺码：", "取消", null, ColorAndSizeList[1]);
 
-            if (selectedSize != "取消")
+            if (selectedSize != null && selectedSize != "取消")
             {
                 BundleSize = selectedSize;
             }

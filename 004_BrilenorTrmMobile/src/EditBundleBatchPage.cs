@@ -163,16 +163,15 @@ namespace Brilenor.Trm.Mobile {
             // The cancel text is compared by value below, so an option equal to it would be
             // ignored.
             string mstr_result = await DisplayActionSheet("请选择颜色：", "取消", null, this.MOInfoExtList[1]);
-            // Tapping outside the sheet returns null, which passes this check and clears the
-            // colour.
-            if (mstr_result != "取消")
+            // Tapping outside the sheet returns null, which keeps the colour as cancel does.
+            if (mstr_result != null && mstr_result != "取消")
                 this.BundleColor = mstr_result;
         }
 
         private async void PickSizeButton_Clicked(object sender, EventArgs e) {
-            // A null result here likewise clears the size.
+            // A null result here likewise keeps the size.
             string mstr_result = await DisplayActionSheet("请选择尺码：", "取消", null, this.MOInfoExtList[2]);
-            if (mstr_result != "取消")
+            if (mstr_result != null && mstr_result != "取消")
                 this.BundleSize = mstr_result;
         }
     }

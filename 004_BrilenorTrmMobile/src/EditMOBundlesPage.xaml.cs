@@ -62,8 +62,8 @@ namespace Brilenor.Trm.Mobile
                         {
                             var selMO = "";
                             // With no match nothing is loaded, and one match is loaded without
-                            // asking. Several matches let the user pick, and the cancel text
-                            // leaves selMO empty.
+                            // asking. Several matches let the user pick, and the cancel text or a
+                            // dismissed sheet (null) leaves selMO empty.
                             if (data.Count == 0)
                             {
                                 await DisplayAlert("注意", "没有找到匹配的制单。", "关闭");
@@ -76,7 +76,7 @@ namespace Brilenor.Trm.Mobile
                             {
                                 var action = await DisplayActionSheet("请选择制单：", "取消", null,
                                     data.ToArray());
-                                if (action != "取消")
+                                if (action != null && action != "取消")
                                 {
                                     selMO = action;
                                 }

@@ -332,9 +332,9 @@ namespace Brilenor.Trm.Mobile
                         else
                         {
                             // With several matches the user picks one; pressing the cancel text
-                            // leaves strMO empty and nothing is copied.
+                            // or dismissing the sheet leaves strMO empty and nothing is copied.
                             string selectMO = await DisplayActionSheet("请选择制单：", "取消", null, mos.ToArray());
-                            if (selectMO != "取消")
+                            if (selectMO != null && selectMO != "取消")
                             {
                                 strMO = selectMO;
                             }
@@ -474,10 +474,10 @@ namespace Brilenor.Trm.Mobile
             {
                 return;
             }
-            // Only the cancel text aborts; any other result from the sheet, including dismissing
-            // it by other means, goes on to delete.
+            // The cancel text aborts, and so does null, which the sheet returns when it is
+            // dismissed by other means.
             string decide = await DisplayActionSheet("确定要删除工序吗？", "取消", null, "确定");
-            if (decide == "取消")
+            if (decide == null || decide == "取消")
             {
                 return;
             }
