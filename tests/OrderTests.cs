@@ -198,5 +198,21 @@ namespace Brilenor.Tests
                 Assert.Equal(("蓝", "M", 12), (bundle.Color, bundle.Size, bundle.Qty));
             }
         }
+
+        [Fact]
+        public void ARefusedNewOrderLeavesTheLoadedOrderAndItsBundles()
+        {
+            using (var backend = new TestBackend())
+            {
+                // MO2402 belongs to company C01, so 9003's new order of that number is refused.
+                string run = Run(TestPhone.Ems(backend).LoggedIn("9003"), Open("MO2401", "B24010003").Concat(new[] {
+                    "tap 新建制单", "expect [CreateMOPage]", "type 款号： K300", "type 制单： MO2402", "tap 确定", "expect 制单号已被使用", "answer 关闭",
+                    "tap 批量添加扎", "expect [CreateBundleBatchPage]", "tap 选择颜色" }).ToArray());
+                string page = Screen.After(run, "answer 关闭");
+                Assert.Contains("制单:\nMO2401", page);
+                Assert.Contains("3. 3 | B24010003", page);
+                Assert.Contains("红 | 蓝", Screen.After(run, "tap 选择颜色"));
+            }
+        }
     }
 }

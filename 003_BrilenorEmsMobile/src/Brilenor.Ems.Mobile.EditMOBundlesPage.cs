@@ -245,7 +245,7 @@ namespace Brilenor.Ems.Mobile
             }
         }
 
-        private async Task SetMOInfo(string styleNo, string moNo, string seriesNo, string client, bool isAllowEditMO)
+        private async Task<bool> SetMOInfo(string styleNo, string moNo, string seriesNo, string client, bool isAllowEditMO)
         {
             try
             {
@@ -278,6 +278,7 @@ namespace Brilenor.Ems.Mobile
                         this.SeriesNo = seriesNo;
                         this.Client = client;
                         this.IsAllowEditMO = isAllowEditMO;
+                        return true;
                     }
                     else
                     {
@@ -293,6 +294,7 @@ namespace Brilenor.Ems.Mobile
             {
                 await DisplayAlert("错误", "无法获取数据，请检查网络是否连通。", "关闭");
             }
+            return false;
         }
         
         private async void NewMOButton_Clicked(object sender, EventArgs e)
@@ -309,10 +311,9 @@ namespace Brilenor.Ems.Mobile
 
             if (dataPage.IsAccepted)
             {
-                // The local cache is rebuilt from the dialog values whether or not the save
-                // succeeded; SetMOInfo only shows an alert on failure, so a failed create still
-                // leaves a new-looking order on screen.
-                await SetMOInfo(dataPage.StyleNo, dataPage.MONo, dataPage.SeriesNo, dataPage.Client, dataPage.IsAllowEditMO);
+                // The local cache is rebuilt from the dialog values only once the save succeeded;
+                // on failure SetMOInfo has shown an alert and the loaded order stays as it was.
+                if (!await SetMOInfo(dataPage.StyleNo, dataPage.MONo, dataPage.SeriesNo, dataPage.Client, dataPage.IsAllowEditMO)) return;
 
                 MOInfoExtList = new List<string[]>();
                 MOInfoExtList.Add(new string[] { dataPage.StyleNo, dataPage.MONo, dataPage.SeriesNo, dataPage.Client, dataPage.IsAllowEditMO.ToString() });

@@ -161,7 +161,7 @@ namespace Brilenor.Trm.Mobile
             }
         }
 
-        private async Task SetMOInfo(string styleNo, string moNo, string seriesNo, string client, bool isAllowEditMO)
+        private async Task<bool> SetMOInfo(string styleNo, string moNo, string seriesNo, string client, bool isAllowEditMO)
         {
             try
             {
@@ -193,6 +193,7 @@ namespace Brilenor.Trm.Mobile
                         this.SeriesNo = seriesNo;
                         this.Client = client;
                         this.IsAllowEditMO = isAllowEditMO;
+                        return true;
                     }
                     else
                     {
@@ -208,6 +209,7 @@ namespace Brilenor.Trm.Mobile
             {
                 await DisplayAlert("错误", "无法获取数据，请检查网络是否连通。", "关闭");
             }
+            return false;
         }
 
         private async void NewMOButton_Clicked(object sender, EventArgs e)
@@ -221,7 +223,12 @@ namespace Brilenor.Trm.Mobile
             await Global.ShowModal(this, page);
             if (page.IsAccepted)
             {
-                await SetMOInfo(page.StyleNo, page.MONo, page.SeriesNo, page.Client, page.IsAllowEditMO);
+                // A save the server refused or that failed has shown its alert; the loaded order
+                // stays as it was.
+                if (!await SetMOInfo(page.StyleNo, page.MONo, page.SeriesNo, page.Client, page.IsAllowEditMO))
+                {
+                    return;
+                }
                 // This rebuilds the list locally in the same layout the server returns: row 0 with
                 // the entered info, then two empty rows so the list still has three entries for
                 // the batch pages.
