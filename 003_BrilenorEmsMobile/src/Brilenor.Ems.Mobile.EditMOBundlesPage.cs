@@ -111,9 +111,9 @@ namespace Brilenor.Ems.Mobile
 
                 string RequestUri = Global.ServiceBaseAddress + "GetMOList?employeeNo=" + Global.EmployeeNo + "&deviceId=" + Global.DeviceId.ToString() + "&keyword=" + Uri.EscapeDataString(this.Keyword ?? "");
 
-                // .Result blocks the UI thread until the reply arrives; any HTTP or socket failure
-                // lands in the catch and is reported as a network problem.
-                string JsonResult = Client.GetStringAsync(RequestUri).Result;
+                // The reply is awaited; any HTTP or socket failure lands in the catch and is
+                // reported as a network problem.
+                string JsonResult = await Client.GetStringAsync(RequestUri);
 
                 Result result = Newtonsoft.Json.JsonConvert.DeserializeObject<Result>(JsonResult);
                 
@@ -184,7 +184,7 @@ namespace Brilenor.Ems.Mobile
 
                 string RequestUri = Global.ServiceBaseAddress + "GetMOInfo?employeeNo=" + Global.EmployeeNo + "&deviceId=" + Global.DeviceId.ToString() + "&mo=" + Uri.EscapeDataString(strMO ?? "");
 
-                string JsonResult = Client.GetStringAsync(RequestUri).Result;
+                string JsonResult = await Client.GetStringAsync(RequestUri);
 
                 MobileDataSet mds = Newtonsoft.Json.JsonConvert.DeserializeObject<MobileDataSet>(JsonResult);
 
@@ -264,11 +264,11 @@ namespace Brilenor.Ems.Mobile
                 StringContent Content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(jsonDictionary));
                 Content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
 
-                HttpResponseMessage response = Client.PostAsync(Global.ServiceBaseAddress + "SetMOInfo", Content).Result;
+                HttpResponseMessage response = await Client.PostAsync(Global.ServiceBaseAddress + "SetMOInfo", Content);
                 
                 if (response.IsSuccessStatusCode == true)
                 {
-                    Result result = Newtonsoft.Json.JsonConvert.DeserializeObject<Result>(response.Content.ReadAsStringAsync().Result);
+                    Result result = Newtonsoft.Json.JsonConvert.DeserializeObject<Result>(await response.Content.ReadAsStringAsync());
                     // The page fields change only after the server reports Value 0, so the display
                     // never shows an unsaved edit.
                     if (result.Value == 0)
@@ -357,11 +357,11 @@ namespace Brilenor.Ems.Mobile
                     StringContent Content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(jsonDictionary));
                     Content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
 
-                    HttpResponseMessage response = Client.PostAsync(Global.ServiceBaseAddress + "SetMOBundles", Content).Result;
+                    HttpResponseMessage response = await Client.PostAsync(Global.ServiceBaseAddress + "SetMOBundles", Content);
 
                     if (response.IsSuccessStatusCode == true)
                     {
-                        strResult = response.Content.ReadAsStringAsync().Result;
+                        strResult = await response.Content.ReadAsStringAsync();
                         
                         MobileDataSet mds = Newtonsoft.Json.JsonConvert.DeserializeObject<MobileDataSet>(strResult);
 
@@ -432,7 +432,7 @@ namespace Brilenor.Ems.Mobile
                 StringContent Content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(requestFields));
                 Content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
 
-                HttpResponseMessage response = Client.PostAsync(Global.ServiceBaseAddress + "EditMOBundles", Content).Result;
+                HttpResponseMessage response = await Client.PostAsync(Global.ServiceBaseAddress + "EditMOBundles", Content);
 
                 if (!response.IsSuccessStatusCode)
                 {
@@ -440,7 +440,7 @@ namespace Brilenor.Ems.Mobile
                     return;
                 }
 
-                MobileDataSet mds = Newtonsoft.Json.JsonConvert.DeserializeObject<MobileDataSet>(response.Content.ReadAsStringAsync().Result);
+                MobileDataSet mds = Newtonsoft.Json.JsonConvert.DeserializeObject<MobileDataSet>(await response.Content.ReadAsStringAsync());
 
                 // A null body ends silently without an alert.
                 if (mds == null) return;

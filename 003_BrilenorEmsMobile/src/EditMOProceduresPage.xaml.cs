@@ -106,11 +106,11 @@ namespace Brilenor.Ems.Mobile
                 // exact key name.
                 StringContent httpContent = new StringContent(JsonConvert.SerializeObject(postData));
                 httpContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-                System.Net.Http.HttpResponseMessage resp = httpClient.PostAsync(Global.ServiceBaseAddress + "AddMOProcudure", httpContent).Result;
+                System.Net.Http.HttpResponseMessage resp = await httpClient.PostAsync(Global.ServiceBaseAddress + "AddMOProcudure", httpContent);
 
                 if (resp.IsSuccessStatusCode)
                 {
-                    retStr = resp.Content.ReadAsStringAsync().Result;
+                    retStr = await resp.Content.ReadAsStringAsync();
                     Result retResult = JsonConvert.DeserializeObject<Result>(retStr);
                     // Value 0 means success. A non-empty Message on success is shown as a notice
                     // before the list changes.
@@ -199,11 +199,11 @@ namespace Brilenor.Ems.Mobile
                 postData.Add("fileds", foo);
                 StringContent httpContent = new StringContent(JsonConvert.SerializeObject(postData));
                 httpContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-                System.Net.Http.HttpResponseMessage resp = httpClient.PostAsync(Global.ServiceBaseAddress + "EditMOProcudure", httpContent).Result;
+                System.Net.Http.HttpResponseMessage resp = await httpClient.PostAsync(Global.ServiceBaseAddress + "EditMOProcudure", httpContent);
 
                 if (resp.IsSuccessStatusCode)
                 {
-                    string retStr = resp.Content.ReadAsStringAsync().Result;
+                    string retStr = await resp.Content.ReadAsStringAsync();
                     Result retResult = JsonConvert.DeserializeObject<Result>(retStr);
                     if (retResult.Value == 0)
                     {
@@ -250,7 +250,7 @@ namespace Brilenor.Ems.Mobile
                     + "employeeNo=" + Global.EmployeeNo
                     + "&deviceId=" + Global.DeviceId.ToString()
                     + "&keyword=" + this.Keyword;
-                string responseStr = httpClient.GetStringAsync(urlQuery).Result;
+                string responseStr = await httpClient.GetStringAsync(urlQuery);
                 Result result = JsonConvert.DeserializeObject<Result>(responseStr);
                 if (result != null)
                 {
@@ -324,11 +324,11 @@ namespace Brilenor.Ems.Mobile
                 postData.Add("fromMO", fromMO);
                 StringContent httpContent = new StringContent(JsonConvert.SerializeObject(postData));
                 httpContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-                System.Net.Http.HttpResponseMessage resp = httpClient.PostAsync(Global.ServiceBaseAddress + "CopyMOProcudures", httpContent).Result;
+                System.Net.Http.HttpResponseMessage resp = await httpClient.PostAsync(Global.ServiceBaseAddress + "CopyMOProcudures", httpContent);
 
                 if (resp.IsSuccessStatusCode)
                 {
-                    retStr = resp.Content.ReadAsStringAsync().Result;
+                    retStr = await resp.Content.ReadAsStringAsync();
                     MobileDataSet mds = JsonConvert.DeserializeObject<MobileDataSet>(retStr);
 
                     if (mds != null)
@@ -388,11 +388,11 @@ namespace Brilenor.Ems.Mobile
                 postData.Add("mo", mo);
                 StringContent httpContent = new StringContent(JsonConvert.SerializeObject(postData));
                 httpContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-                System.Net.Http.HttpResponseMessage resp = httpClient.PostAsync(Global.ServiceBaseAddress + "GetMOProcudures", httpContent).Result;
+                System.Net.Http.HttpResponseMessage resp = await httpClient.PostAsync(Global.ServiceBaseAddress + "GetMOProcudures", httpContent);
 
                 if (resp.IsSuccessStatusCode)
                 {
-                    retStr = resp.Content.ReadAsStringAsync().Result;
+                    retStr = await resp.Content.ReadAsStringAsync();
                     MobileDataSet mds = JsonConvert.DeserializeObject<MobileDataSet>(retStr);
 
                     if (mds != null)
@@ -459,11 +459,11 @@ namespace Brilenor.Ems.Mobile
                 postData.Add("fileds", foo);
                 StringContent httpContent = new StringContent(JsonConvert.SerializeObject(postData));
                 httpContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-                System.Net.Http.HttpResponseMessage resp = httpClient.PostAsync(Global.ServiceBaseAddress + "DelMOProcudure", httpContent).Result;
+                System.Net.Http.HttpResponseMessage resp = await httpClient.PostAsync(Global.ServiceBaseAddress + "DelMOProcudure", httpContent);
 
                 if (resp.IsSuccessStatusCode)
                 {
-                    string retStr = resp.Content.ReadAsStringAsync().Result;
+                    string retStr = await resp.Content.ReadAsStringAsync();
                     Result retResult = JsonConvert.DeserializeObject<Result>(retStr);
                     if (retResult.Value == 0)
                     {
@@ -521,11 +521,11 @@ namespace Brilenor.Ems.Mobile
                 postData.Add("fileds", foo);
                 StringContent httpContent = new StringContent(JsonConvert.SerializeObject(postData));
                 httpContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-                System.Net.Http.HttpResponseMessage resp = httpClient.PostAsync(Global.ServiceBaseAddress + "SetQCProcudure", httpContent).Result;
+                System.Net.Http.HttpResponseMessage resp = await httpClient.PostAsync(Global.ServiceBaseAddress + "SetQCProcudure", httpContent);
 
                 if (resp.IsSuccessStatusCode)
                 {
-                    string retStr = resp.Content.ReadAsStringAsync().Result;
+                    string retStr = await resp.Content.ReadAsStringAsync();
                     Result retResult = JsonConvert.DeserializeObject<Result>(retStr);
                     if (retResult.Value == 0)
                     {
@@ -575,11 +575,11 @@ namespace Brilenor.Ems.Mobile
                 postData.Add("fileds", foo);
                 StringContent httpContent = new StringContent(JsonConvert.SerializeObject(postData));
                 httpContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-                System.Net.Http.HttpResponseMessage resp = httpClient.PostAsync(Global.ServiceBaseAddress + "SetFinishProcudure", httpContent).Result;
+                System.Net.Http.HttpResponseMessage resp = await httpClient.PostAsync(Global.ServiceBaseAddress + "SetFinishProcudure", httpContent);
 
                 if (resp.IsSuccessStatusCode)
                 {
-                    string retStr = resp.Content.ReadAsStringAsync().Result;
+                    string retStr = await resp.Content.ReadAsStringAsync();
                     Result retResult = JsonConvert.DeserializeObject<Result>(retStr);
                     if (retResult.Value == 0)
                     {

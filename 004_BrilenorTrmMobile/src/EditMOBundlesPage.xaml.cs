@@ -38,7 +38,7 @@ namespace Brilenor.Trm.Mobile
                 HttpClient httpClient = new HttpClient();
                 var url = Global.ServiceBaseAddress + "GetMOList" + "?employeeNo=" + Global.EmployeeNo + "&deviceId=" + Global.DeviceId.ToString() +
                                   "&keyword=" + Keyword;
-                var json = httpClient.GetStringAsync(url).Result;
+                var json = await httpClient.GetStringAsync(url);
                 var res = JsonConvert.DeserializeObject<Result>(json);
                 if (res != null)
                 {
@@ -104,7 +104,7 @@ namespace Brilenor.Trm.Mobile
                 HttpClient httpClient = new HttpClient();
                 var url = Global.ServiceBaseAddress + "GetMOInfo" + "?employeeNo=" + Global.EmployeeNo + "&deviceId=" + Global.DeviceId.ToString() +
                                   "&mo=" + strMO;
-                var json = httpClient.GetStringAsync(url).Result;
+                var json = await httpClient.GetStringAsync(url);
                 MobileDataSet mds = JsonConvert.DeserializeObject<MobileDataSet>(json);
                 if (mds != null)
                 {
@@ -180,10 +180,10 @@ namespace Brilenor.Trm.Mobile
                 // array nested as a string value.
                 StringContent content = new StringContent(JsonConvert.SerializeObject(postData));
                 content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-                var result = httpClient.PostAsync(Global.ServiceBaseAddress + "SetMOInfo", content).Result;
+                var result = await httpClient.PostAsync(Global.ServiceBaseAddress + "SetMOInfo", content);
                 if (result.IsSuccessStatusCode)
                 {
-                    Result res = JsonConvert.DeserializeObject<Result>(result.Content.ReadAsStringAsync().Result);
+                    Result res = JsonConvert.DeserializeObject<Result>(await result.Content.ReadAsStringAsync());
                     // The displayed fields change only when the server reports Value 0, so the
                     // screen keeps showing the last saved values on error.
                     if (res.Value == 0)
@@ -267,10 +267,10 @@ namespace Brilenor.Trm.Mobile
                         postData.Add("moBundlesString", strMOBundles);
                         StringContent content = new StringContent(JsonConvert.SerializeObject(postData));
                         content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-                        var result = httpClient.PostAsync(Global.ServiceBaseAddress + "SetMOBundles", content).Result;
+                        var result = await httpClient.PostAsync(Global.ServiceBaseAddress + "SetMOBundles", content);
                         if (result.IsSuccessStatusCode)
                         {
-                            jsonRes = result.Content.ReadAsStringAsync().Result;
+                            jsonRes = await result.Content.ReadAsStringAsync();
 
                             MobileDataSet mds = JsonConvert.DeserializeObject<MobileDataSet>(jsonRes);
                             if (mds != null)
@@ -423,10 +423,10 @@ namespace Brilenor.Trm.Mobile
                         postData.Add("moBundlesString", strMOBundles);
                         StringContent content = new StringContent(JsonConvert.SerializeObject(postData));
                         content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-                        var result = httpClient.PostAsync(Global.ServiceBaseAddress + "EditMOBundles", content).Result;
+                        var result = await httpClient.PostAsync(Global.ServiceBaseAddress + "EditMOBundles", content);
                         if (result.IsSuccessStatusCode)
                         {
-                            jsonRes = result.Content.ReadAsStringAsync().Result;
+                            jsonRes = await result.Content.ReadAsStringAsync();
 
                             MobileDataSet mds = JsonConvert.DeserializeObject<MobileDataSet>(jsonRes);
                             if (mds != null)

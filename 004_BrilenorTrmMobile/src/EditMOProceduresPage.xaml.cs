@@ -150,13 +150,13 @@ namespace Brilenor.Trm.Mobile
 
                 var task = httpClient.PostAsync(Global.ServiceBaseAddress + "AddMOProcudure", hc);
 
-                // Reading .Result blocks the calling thread until the response arrives; any
+                // Awaiting the task leaves the screen free until the response arrives; any
                 // transport failure surfaces as an exception and goes to the catch's network
                 // message.
-                HttpResponseMessage response = task.Result;
+                HttpResponseMessage response = await task;
                 if (response.IsSuccessStatusCode)
                 {
-                    resultString = response.Content.ReadAsStringAsync().Result;
+                    resultString = await response.Content.ReadAsStringAsync();
 
                     Result result = JsonConvert.DeserializeObject<Result>(resultString);
                     // A Value of 0 means success; a non-empty Message on success is still shown as
@@ -247,10 +247,10 @@ namespace Brilenor.Trm.Mobile
                 var task = httpClient.PostAsync(Global.ServiceBaseAddress + "EditMOProcudure", hc);
 
 
-                HttpResponseMessage response = task.Result;
+                HttpResponseMessage response = await task;
                 if (response.IsSuccessStatusCode)
                 {
-                    string resultString = response.Content.ReadAsStringAsync().Result;
+                    string resultString = await response.Content.ReadAsStringAsync();
 
                     Result result = JsonConvert.DeserializeObject<Result>(resultString);
                     if (result.Value == 0)
@@ -299,7 +299,7 @@ namespace Brilenor.Trm.Mobile
                 // The keyword is put into the query string as typed, without escaping.
                 string url = Global.ServiceBaseAddress + $"GetMOList?employeeNo={Global.EmployeeNo}&deviceId={Global.DeviceId.ToString()}&keyword={Keyword}";
                 var task = httpClient.GetStringAsync(url);
-                string resultString = task.Result;
+                string resultString = await task;
 
                 Result result = JsonConvert.DeserializeObject<Result>(resultString);
                 if (result != null)
@@ -372,10 +372,10 @@ namespace Brilenor.Trm.Mobile
                 dict.Add("fromMO", fromMO);
                 HttpContent hc = new StringContent(JsonConvert.SerializeObject(dict));
                 hc.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
-                var response = httpClient.PostAsync(Global.ServiceBaseAddress + "CopyMOProcudures", hc).Result;
+                var response = await httpClient.PostAsync(Global.ServiceBaseAddress + "CopyMOProcudures", hc);
                 if (response.IsSuccessStatusCode)
                 {
-                    returnStr = response.Content.ReadAsStringAsync().Result;
+                    returnStr = await response.Content.ReadAsStringAsync();
                     MobileDataSet mds = JsonConvert.DeserializeObject<MobileDataSet>(returnStr);
                     if (mds != null)
                     {
@@ -429,10 +429,10 @@ namespace Brilenor.Trm.Mobile
                 dict.Add("mo", mo);
                 HttpContent hc = new StringContent(JsonConvert.SerializeObject(dict));
                 hc.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
-                var response = httpClient.PostAsync(Global.ServiceBaseAddress + "GetMOProcudures", hc).Result;
+                var response = await httpClient.PostAsync(Global.ServiceBaseAddress + "GetMOProcudures", hc);
                 if (response.IsSuccessStatusCode)
                 {
-                    returnStr = response.Content.ReadAsStringAsync().Result;
+                    returnStr = await response.Content.ReadAsStringAsync();
                     MobileDataSet mds = JsonConvert.DeserializeObject<MobileDataSet>(returnStr);
                     if (mds != null)
                     {
@@ -500,10 +500,10 @@ namespace Brilenor.Trm.Mobile
 
                 var task = httpClient.PostAsync(Global.ServiceBaseAddress + "DelMOProcudure", hc);
 
-                HttpResponseMessage response = task.Result;
+                HttpResponseMessage response = await task;
                 if (response.IsSuccessStatusCode)
                 {
-                    string resultString = response.Content.ReadAsStringAsync().Result;
+                    string resultString = await response.Content.ReadAsStringAsync();
 
                     Result result = JsonConvert.DeserializeObject<Result>(resultString);
                     if (result.Value == 0)
@@ -563,10 +563,10 @@ namespace Brilenor.Trm.Mobile
 
                 var task = httpClient.PostAsync(Global.ServiceBaseAddress + "SetQCProcudure", hc);
 
-                HttpResponseMessage response = task.Result;
+                HttpResponseMessage response = await task;
                 if (response.IsSuccessStatusCode)
                 {
-                    string resultString = response.Content.ReadAsStringAsync().Result;
+                    string resultString = await response.Content.ReadAsStringAsync();
 
                     Result result = JsonConvert.DeserializeObject<Result>(resultString);
                     if (result.Value == 0)
@@ -618,10 +618,10 @@ namespace Brilenor.Trm.Mobile
                 hc.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
                 var task = httpClient.PostAsync(Global.ServiceBaseAddress + "SetFinishProcudure", hc);
 
-                HttpResponseMessage response = task.Result;
+                HttpResponseMessage response = await task;
                 if (response.IsSuccessStatusCode)
                 {
-                    string resultString = response.Content.ReadAsStringAsync().Result;
+                    string resultString = await response.Content.ReadAsStringAsync();
 
                     Result result = JsonConvert.DeserializeObject<Result>(resultString);
                     if (result.Value == 0)
