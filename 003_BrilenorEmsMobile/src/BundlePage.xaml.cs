@@ -49,7 +49,7 @@ namespace Brilenor.Ems.Mobile
                 {
                     queryString = Global.ServiceBaseAddress + "GetBundleProcedures_V1?bundleCardNo=" + BundleCarNo+"&employeeNo="+Global.EmployeeNo + "&deviceId=" + Global.DeviceId;
                 }
-                string jsonString = client.GetStringAsync(queryString).Result;
+                string jsonString = await client.GetStringAsync(queryString);
                 BundleProcedureSet set = JsonConvert.DeserializeObject<BundleProcedureSet>(jsonString);
                 // Any non-zero Value shows the message and closes the page.
                 if (set.Result.Value != 0)

@@ -52,12 +52,11 @@ namespace Brilenor.Trm.Mobile
                 // and device.
                 if (Global.ServiceVersion > 1.5f)
                 {
-                    url = Global.ServiceBaseAddress + "GetBundleProcedures_V1?" + "bundleCardNo=" + this.BundleCarNo + "&employeeNo="+Global.EmployeeNo+" &deviceId=" + Global.DeviceId;
+                    url = Global.ServiceBaseAddress + "GetBundleProcedures_V1?" + "bundleCardNo=" + this.BundleCarNo + "&employeeNo="+Global.EmployeeNo+"&deviceId=" + Global.DeviceId;
                 }
 
-                // Blocks until the response arrives. Any network or parse error lands in the catch
-                // below.
-                string ss = client.GetStringAsync(url).Result;
+                // Awaits the response. Any network or parse error lands in the catch below.
+                string ss = await client.GetStringAsync(url);
                 BundleProcedureSet result = JsonConvert.DeserializeObject<BundleProcedureSet>(ss);
                 if (result.Result.Value == 0)
                 {
