@@ -106,5 +106,37 @@ namespace Brilenor.Tests
                 Assert.Equal(("蓝", "S", 12), (bundle.Color, bundle.Size, bundle.Qty));
             }
         }
+
+        [Fact]
+        public void TheNextUserLoggedInFromThePageIsTheOneShown()
+        {
+            using (var backend = new TestBackend())
+            {
+                var phone = TestPhone.Ems(backend).With("com.brilenor.ems.mobile", ("IsPublicDevice", "True"));
+                string run = phone.Run("ems", "expect [LoginPage]", "type EmployeeNoInput 9001", "type CardNoInput 111", "tap LoginButton",
+                    "expect 已连接服务", "tap 普通登记", "expect [MainPage]", "expect 演示工人,演示组", "tap 退出登录", "expect [LoginPage]",
+                    "type EmployeeNoInput 9002", "type CardNoInput 222", "tap LoginButton", "expect [MainPage]", "expect 演示质检,演示组");
+                string page = Screen.After(run, "expect 演示质检,演示组");
+                Assert.Contains("[MainPage]", page);
+                Assert.Contains("\n演示质检,演示组\n", page);
+                Assert.DoesNotContain("演示工人", page);
+            }
+        }
+
+        [Fact]
+        public void TheImageStillOpensAfterARecordFailedToLoad()
+        {
+            using (var backend = new TestBackend())
+            {
+                // The backend fails (500) on this bundle's record: its order keeps no procedure list.
+                var broken = new Server.MO { ManOrder = "MO2409", Procedures = null };
+                broken.Bundles.Add(new Server.Bundle { BundleNo = "1", CardNo = "B24090001", Color = "红", Size = "M", Qty = 10 });
+                backend.Store.MOs.Add(broken);
+                string run = Run(TestPhone.Ems(backend).LoggedIn("9001"), "tap 手动录入", "type 条码号 B24010001", "tap 确定", "expect 合肩",
+                    "tap 手动录入", "type 条码号 B24090001", "tap 确定", "expect 无法获取数据", "answer 关闭", "tap BundleImage", "expect [ProcessPage]");
+                Assert.DoesNotContain("the app crashed", run);
+                Assert.Contains("[ProcessPage]\n", Screen.After(run, "expect [ProcessPage]"));
+            }
+        }
     }
 }

@@ -194,16 +194,15 @@ namespace Brilenor.Ems.Mobile
         {
 
             // Appearing fires again each time a pushed page is popped. IsLoaded makes the setup
-            // run only the first time.
+            // run only the first time the page appears logged in.
             if (IsLoaded)
                 return;
-            IsLoaded = true;
 
             IsPublicDevice = Global.IsPublicDevice;
             IsRememberSelection = Global.IsRememberSelection;
 
             // Without a login, shared devices go to the login page and personal devices go to
-            // settings. The rest of the setup waits until the next first-time run.
+            // settings. The rest of the setup runs when the page appears after the login.
             if (!Global.IsLogin)
             {
                 Page page;
@@ -214,6 +213,7 @@ namespace Brilenor.Ems.Mobile
                 await Navigation.PushAsync(page);
                 return;
             }
+            IsLoaded = true;
 
             LoginInfo = Global.LoginInfo;
 
@@ -391,7 +391,7 @@ namespace Brilenor.Ems.Mobile
         {
             ProcessPage processPage = new ProcessPage();
             processPage.ProductCardNo = ProductCardNo;
-            processPage.MONo = EmployeeWorkRecord.ManOrder;
+            processPage.MONo = EmployeeWorkRecord?.ManOrder;
             processPage.ImageName = imageName;
             processPage.ProcessFileName = processFileName;
             await Navigation.PushAsync(processPage);
@@ -650,11 +650,12 @@ namespace Brilenor.Ems.Mobile
             ModifyButton.IsEnabled = false;
             ListView.IsEnabled = false;
             // Logging out clears the reader, employee and card identity before showing the login
-            // page.
+            // page, and IsLoaded, so the page is set up again for the next login.
             Global.BleNo = "";
             Global.EmployeeNo = "";
             Global.CardNo = "";
             Global.IsLogin = false;
+            IsLoaded = false;
             Navigation.PushAsync(new LoginPage());
         }
 
