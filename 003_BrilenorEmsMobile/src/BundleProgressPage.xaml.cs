@@ -1,6 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Threading;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Brilenor.Mobile.Device;
@@ -57,10 +58,10 @@ namespace Brilenor.Ems.Mobile
             // ManOrder and BundleNo must be set before the first appearance, because later changes
             // are never reloaded.
             LabelText = "制单号：" + ManOrder + "      扎号：" + BundleNo;
-            Progress = GetProgress();
+            Progress = await GetProgress();
             Global.PushDataToListView(ListView, Progress);
         }
-        Table GetProgress()
+        async Task<Table> GetProgress()
         {
             Table Rdt = null;
 
@@ -71,8 +72,8 @@ namespace Brilenor.Ems.Mobile
                 string serviceUrl = Global.ServiceBaseAddress + "GetBundleProgress?" +
                        "employeeNo=" + Global.EmployeeNo + "&deviceId=" + Global.DeviceId +
                        "&manOrder=" + ManOrder + "&bundleNo=" + BundleNo;
-                // Blocks the calling thread until the whole response body is read.
-                string srv = client.GetStringAsync(serviceUrl).Result;
+                // Awaits the whole response body, so the main thread stays free meanwhile.
+                string srv = await client.GetStringAsync(serviceUrl);
                 Rdt = JsonConvert.DeserializeObject<Table>(srv);
                 // A non-zero Value rejects the request and yields null. A zero Value with a
                 // message is a warning, and the table is still returned.
