@@ -187,8 +187,7 @@ namespace Brilenor.Tests
         {
             using (var backend = new TestBackend())
             {
-                string run = TestPhone.Ems(backend).LoggedIn("9003").Run("ems", "expect 已连接服务", "tap 修改工作记录", "expect 已连接服务", "tap 退出",
-                    "expect [MenuPage]", "tap 分配工序", "expect 请获取员工信息", "tap 扫描", "scan E9001000", "expect 工号：9001",
+                string run = TestPhone.Ems(backend).LoggedIn("9003").Run("ems", "expect 已连接服务", "tap 分配工序", "expect 请获取员工信息", "tap 扫描", "scan E9001000", "expect 工号：9001",
                     "tap 扫描", "scan MO2401", "expect 制单：MO2401");
                 Assert.Contains("4. (off) 4 锁边", Screen.After(run, "expect 制单：MO2401"));
             }

@@ -424,6 +424,8 @@ namespace Brilenor.Ems.Mobile
             {
                 message = "无法访问服务，请检查网络或服务器是否正常。";
             }
+            // The sister app's pages that EMS opens (分配工序) read the connection from their own Global.
+            Brilenor.Trm.Mobile.Global.IsConnected = IsConnected;
             return IsConnected;
         }
 
