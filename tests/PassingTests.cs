@@ -117,5 +117,26 @@ namespace Brilenor.Tests
                 finally { camera.Stop(); }
             }
         }
+
+        [Fact]
+        public void ACameraWhoseIdIsShortDoesNotCloseTheApp()
+        {
+            using (var network = new StationNetwork())
+            using (var backend = new TestBackend(StationNetwork.Host))
+            {
+                string host = StationNetwork.Host;
+                var camera = new Server.Camera(IPAddress.Parse(host), "cam-7");
+                try
+                {
+                    var phone = new TestPhone().With("com.brilenor.trm.mobile", ("IsAcceptedPrivacyPolicy", "True"), ("ServerAddress", host),
+                        ("ServerPort", backend.Port.ToString()), ("WebAppAddress", "http://" + host + ":" + backend.Port + "/Trm/"), ("CameraIp", host));
+                    phone.Namespace = network.Name;
+                    string run = phone.Run("trm", Then("wait 3", "tap 获取摄像头照片", "wait 1"));
+                    Assert.Contains("[MainPage]", Screen.After(run, "wait 1"));
+                    Assert.DoesNotContain("crashed", run);
+                }
+                finally { camera.Stop(); }
+            }
+        }
     }
 }

@@ -123,7 +123,7 @@ namespace Brilenor.Trm.Mobile
                 string responseData = System.Text.Encoding.ASCII.GetString(data, 0, bytes);
                 ver = responseData;
                 var ss = responseData.Split('^');
-                if (ss.Length > 2)
+                if (ss.Length > 2 && ss[2].Length >= 36)
                 {
                     cameraId = ss[2].Substring(0, 36);
                 }
@@ -181,6 +181,9 @@ namespace Brilenor.Trm.Mobile
             catch (SocketException)
             {
             }
+            catch (System.IO.IOException)
+            {
+            }
             return ok;
         }
 
@@ -209,7 +212,7 @@ namespace Brilenor.Trm.Mobile
                 var bytes = stream.Read(data, 0, data.Length);
                 string responseData = System.Text.Encoding.ASCII.GetString(data, 0, bytes);
                 var ss = responseData.Split('^');
-                if (ss.Length > 2)
+                if (ss.Length > 2 && ss[2].Length >= 36)
                 {
                     guid = ss[2].Substring(0, 36);
                 }
@@ -224,6 +227,9 @@ namespace Brilenor.Trm.Mobile
             {
             }
             catch (SocketException)
+            {
+            }
+            catch (System.IO.IOException)
             {
             }
 
@@ -272,6 +278,10 @@ namespace Brilenor.Trm.Mobile
             {
                 Console.WriteLine("SocketException: {0}", e);
             }
+            catch (System.IO.IOException e)
+            {
+                Console.WriteLine("IOException: {0}", e);
+            }
             return ok;
         }
 
@@ -316,6 +326,10 @@ namespace Brilenor.Trm.Mobile
             catch (SocketException e)
             {
                 Console.WriteLine("SocketException: {0}", e);
+            }
+            catch (System.IO.IOException e)
+            {
+                Console.WriteLine("IOException: {0}", e);
             }
             return ok;
         }
