@@ -91,6 +91,27 @@ namespace Brilenor.Tests
         }
 
         [Fact]
+        public void TheRememberSelectionSwitchShowsTheSavedChoice()
+        {
+            using (var backend = new TestBackend())
+            {
+                var phone = TestPhone.Trm(backend).With("com.brilenor.trm.mobile", ("IsRememberSelection", "True"));
+                Assert.Contains("switch : on", Screen.After(phone.Run("trm", Then("wait 0.5")), "wait 0.5"));
+            }
+        }
+
+        [Fact]
+        public void WithoutStationPositionsAFixShowsNoError()
+        {
+            using (var backend = new TestBackend())
+            {
+                foreach (var s in backend.Store.Stations) s.StandardGpsStr = s.AssistantGpsStr = "";
+                string run = TestPhone.Trm(backend).Run("trm", Then("expect 站点位置未标定", "answer 关闭", Station, "wait 1"));
+                Assert.DoesNotContain("dialog", Screen.After(run, "wait 1"));
+            }
+        }
+
+        [Fact]
         public void OnTheStationsNetworkTheRoadsideCameraRegistersAndTakesThePhoto()
         {
             // The phone joins the station's network; the backend and the camera stand-in listen on the other end.

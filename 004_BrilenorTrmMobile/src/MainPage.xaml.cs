@@ -173,13 +173,12 @@ namespace Brilenor.Trm.Mobile {
 
         /// <summary>
         /// Connects GPS and the camera handlers each time the page appears. Without station
-        /// positions it alerts and stops, because the GPS handler needs at least one position.
+        /// positions it alerts and stops before the one-time setup.
         /// </summary>
         private async void MainPage_Appearing(object sender, EventArgs e) {
             if (!this.IsLoaded) {
-                this.IsLoaded = true;
                 Global.CheckPermission_Gps(this);
-                // Shown only once. Later appearances just skip the setup while GPS is off.
+                // Shown on each appearance while GPS is off, until the setup below has run.
                 if (!TsfGps.IsLocationAvailable) {
                     await this.DisplayAlert("错误", "GPS位置功能没有打开，请打开GPS位置功能并授权使用。", "关闭");
                     this.PositionTipsLabel.Text = "GPS位置功能未开或无权使用。";
@@ -304,12 +303,11 @@ namespace Brilenor.Trm.Mobile {
         }
 
         /// <summary>
-        /// Looks up the cache by BundleImageName but stores the result under imageName. The two
-        /// keys match only when the caller passes BundleImageName.
+        /// Looks up the cache and stores the result under imageName.
         /// </summary>
         private async Task<ImageSource> GetImage(string imageName) {
             ImageSource imageSource = null;
-            string base64 = Cache.GetFile(this.BundleImageName);
+            string base64 = Cache.GetFile(imageName);
             if (base64 == null) {
                 try {
                     HttpClient client = new HttpClient();
@@ -658,12 +656,12 @@ namespace Brilenor.Trm.Mobile {
         /// Only barcodes of 8 or more characters are used. The progress bar runs from 0.2 toward
         /// 0.98 over 2 s while the record is fetched.
         /// </summary>
-        public void OnBarcode(string barcode) {
+        public async void OnBarcode(string barcode) {
             if (barcode != null && barcode.Length >= 8) {
                 this.ProductCardNo = barcode.Trim();
                 this.ProgressBar.Progress = 0.2;
                 this.ProgressBar.ProgressTo(0.98, 2000u, Easing.CubicOut);
-                this.EmployeeWorkRecord = this.GetMyWorkRecord(this.ProductCardNo).Result;
+                this.EmployeeWorkRecord = await this.GetMyWorkRecord(this.ProductCardNo);
             }
         }
 
@@ -792,8 +790,11 @@ namespace Brilenor.Trm.Mobile {
                             distances.Add(keyPositionPair.Key, dist);
                         }
                         KeyValuePair<string, double>[] array = (from s in distances orderby s.Value select s).ToArray<KeyValuePair<string, double>>();
-                        // array[0] needs at least one station position. MainPage_Appearing stops
-                        // with an alert when the list is empty, before this handler matters.
+                        // Without any station position (MainPage_Appearing has said so) there is
+                        // no nearest station, and the fix is dropped.
+                        if (array.Length == 0) {
+                            return;
+                        }
                         string key = array[0].Key;
                         distanceInMeters = array[0].Value;
                         string[] items = key.Split(new char[] { '_' });
