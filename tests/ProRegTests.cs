@@ -66,6 +66,40 @@ namespace Brilenor.Tests
         }
 
         [Fact]
+        public void WithoutStationPositionsAFixShowsNoError()
+        {
+            using (var backend = new TestBackend())
+            {
+                foreach (var s in backend.Store.Stations) s.StandardGpsStr = s.AssistantGpsStr = "";
+                string run = TestPhone.Trm(backend).Run("trm", AdminOnProRegPage.Take(9).Concat(new[] { "expect 站点位置未标定", "answer 关闭",
+                    "gps 22.5431 114.0579 5", "wait 1" }).ToArray());
+                Assert.DoesNotContain("dialog", Screen.After(run, "wait 1"));
+            }
+        }
+
+        [Fact]
+        public void APhotoFromACameraOfNoStationIsNotSubmitted()
+        {
+            using (var network = new StationNetwork())
+            using (var backend = new TestBackend(StationNetwork.Host))
+            {
+                string host = StationNetwork.Host;
+                var camera = new Server.Camera(System.Net.IPAddress.Parse(host), "c0ffee00-0000-4000-8000-0000000000ff");
+                try
+                {
+                    var phone = new TestPhone().With("com.brilenor.trm.mobile", ("IsAcceptedPrivacyPolicy", "True"), ("ServerAddress", host),
+                        ("ServerPort", backend.Port.ToString()), ("WebAppAddress", "http://" + host + ":" + backend.Port + "/Trm/"), ("CameraIp", host));
+                    phone.Namespace = network.Name;
+                    string run = phone.Run("trm", Then("wait 2", "type CarNoInput 678", "pick 1", "tap 获取摄像头照片", "expect image CameraImage: picture",
+                        "tap 提交", "wait 1"));
+                    Assert.Contains("无法确定当前站点", Screen.After(run, "tap 提交"));
+                    Assert.Empty(backend.Store.Passings);
+                }
+                finally { camera.Stop(); }
+            }
+        }
+
+        [Fact]
         public void TheCarListIsKeptOnTheDevice()
         {
             using (var backend = new TestBackend())

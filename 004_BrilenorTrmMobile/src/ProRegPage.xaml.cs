@@ -184,8 +184,6 @@ namespace Brilenor.Trm.Mobile
         {
             if (!IsLoaded)
             {
-                IsLoaded = true;
-
                 await Global.CheckPermission_Gps(this);
 
                 if (!TsfGps.IsLocationAvailable)
@@ -271,7 +269,7 @@ namespace Brilenor.Trm.Mobile
         private async Task<ImageSource> GetImage(string imageName)
         {
             ImageSource imageSource = null;
-            string imgStr = Cache.GetFile(BundleImageName);
+            string imgStr = Cache.GetFile(imageName);
 
             if (imgStr == null)
             {
@@ -569,8 +567,12 @@ namespace Brilenor.Trm.Mobile
                 }
 
                 // The stations are sorted by distance and the first one is the nearest. If
-                // AllPositions is empty, arr[0] throws and the catch below shows the error.
+                // AllPositions is empty, Appearing has said so and the fix is dropped.
                 var arr = dicDis.OrderBy(s=>s.Value).ToArray();
+                if (arr.Length == 0)
+                {
+                    return;
+                }
 
                 var k = arr[0].Key;
                 var v = arr[0].Value;
@@ -1003,8 +1005,9 @@ namespace Brilenor.Trm.Mobile
                 return;
             }
 
-            // Zero means no photo has fixed a station yet, since CurrentStationId starts at 0.
-            if (CurrentStationId == 0)
+            // Zero means no photo has fixed a station yet, since CurrentStationId starts at 0; -1
+            // is a camera that belongs to no station.
+            if (CurrentStationId <= 0)
             {
                 DisplayAlert("错误", "无法确定当前站点。", "关闭");
                 return;
