@@ -112,6 +112,28 @@ namespace Brilenor.Tests
         }
 
         [Fact]
+        public void ARecordKeptByAnOlderVersionWithoutADriverGoesOut()
+        {
+            using (var backend = new TestBackend())
+            {
+                // The records table as a version before DriverId and CurrentQty kept it, with one confirmed record not sent.
+                var records = new System.Data.DataSet();
+                var table = records.Tables.Add("Records");
+                foreach (var (name, type) in new[] { ("PassingId", typeof(Guid)), ("SchemeId", typeof(int)), ("StationId", typeof(int)), ("CompanyId", typeof(string)),
+                    ("EmployeeNo", typeof(string)), ("CarId", typeof(string)), ("InDate", typeof(DateTime)), ("OutDate", typeof(DateTime)), ("PhotoName", typeof(string)),
+                    ("Md5", typeof(string)), ("Memo", typeof(string)), ("IsAllRight", typeof(bool)), ("IsRecUploaded", typeof(bool)), ("IsImgUploaded", typeof(bool)) })
+                    table.Columns.Add(name, type);
+                table.Rows.Add(Guid.NewGuid(), 6, 1, "C01", "1001", Guid.NewGuid().ToString(), DateTime.Now, DateTime.Now, "", "", "旧版记录", true, false, true);
+                var zipped = new System.IO.MemoryStream();
+                using (var zip = new System.IO.Compression.GZipStream(zipped, System.IO.Compression.CompressionLevel.Optimal))
+                    records.WriteXml(zip, System.Data.XmlWriteMode.WriteSchema);
+                var phone = TestPhone.Trm(backend).With("com.brilenor.trm.mobile", ("Records", Convert.ToBase64String(zipped.ToArray())));
+                phone.Run("trm", DriverOnMainPage.Take(8).Append("wait 7").ToArray());
+                Assert.Equal("旧版记录", backend.Store.Passings.Single().Memo);
+            }
+        }
+
+        [Fact]
         public void OnTheStationsNetworkTheRoadsideCameraRegistersAndTakesThePhoto()
         {
             // The phone joins the station's network; the backend and the camera stand-in listen on the other end.

@@ -40,6 +40,20 @@ namespace Brilenor.Tests
         }
 
         [Fact]
+        public void AStationNamedWithAHashKeepsItsWholeMemoAndQuantity()
+        {
+            using (var backend = new TestBackend())
+            {
+                backend.Store.Stations.Single(s => s.StationId == 1).StationName = "1#站";
+                TestPhone.Trm(backend).Run("trm", AdminOnProRegPage.Take(13).Concat(new[] { "expect 1#站（登记点）", "type CarNoInput 678", "pick 1",
+                    "tap 手机拍照", "expect image CameraImage: picture", "tap 提交", "expect 已成功提交", "wait 7" }).ToArray());
+                var passing = backend.Store.Passings.Single();
+                Assert.Contains("手机拍照。1#站,", passing.Memo);
+                Assert.Equal("20.0", passing.CurQty);
+            }
+        }
+
+        [Fact]
         public void ANumberOfNoCarListsNothingAndASubmitWithoutACarOrPhotoIsRefused()
         {
             using (var backend = new TestBackend())

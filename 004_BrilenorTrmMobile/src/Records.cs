@@ -97,7 +97,7 @@ namespace Brilenor.Trm.Mobile
 
 						if (UploadRecord(Guid.Parse(row["PassingId"].ToString()), (int)row["SchemeId"], (int)row["StationId"],
 							(string)row["CarId"], (DateTime)row["InDate"], (DateTime)row["OutDate"], (string)row["PhotoName"], row["Md5"] == DBNull.Value ? "" : (string)row["Md5"],
-							(string)row["Memo"], (string)row["EmployeeNo"], (string)row["CompanyId"], Guid.Parse(row["DriverId"].ToString()), row["CurrentQty"] == DBNull.Value ? 0M : Convert.ToDecimal(row["CurrentQty"])))
+							(string)row["Memo"], (string)row["EmployeeNo"], (string)row["CompanyId"], row["DriverId"] == DBNull.Value ? Guid.Empty : Guid.Parse(row["DriverId"].ToString()), row["CurrentQty"] == DBNull.Value ? 0M : Convert.ToDecimal(row["CurrentQty"])))
 						{
 							lock (LockObj)
 							{
@@ -487,11 +487,10 @@ namespace Brilenor.Trm.Mobile
 			try
 			{
 				var client = new HttpClient();
-				// Values are concatenated without URL encoding, and dates use the current
-				// culture's ToString format.
+				// The memo is URL-encoded, and dates use the current culture's ToString format.
 				string url = Global.WebAppAddress + "Trm/SavePassingStationRecord?userToken=" + Global.UserToken.ToString() + "&schemeID=" + schemeId.ToString()
 					 + "&carID=" + carId + "&passingID=" + passingId.ToString() + "&stationID=" + stationId.ToString() + "&companyID=" + companyId + "&inDate=" + inDate.ToString()
-					 + "&outDate=" + outDate.ToString() + "&photoName=" + photoName + "&MD5=" + md5 + "&memo=" + memo + "&employeeNo=" + employeeNo + "&driverId=" + driverId.ToString() + "&curQty=" + curQty.ToString();
+					 + "&outDate=" + outDate.ToString() + "&photoName=" + photoName + "&MD5=" + md5 + "&memo=" + Uri.EscapeDataString(memo) + "&employeeNo=" + employeeNo + "&driverId=" + driverId.ToString() + "&curQty=" + curQty.ToString();
 
 				var strRet = client.GetStringAsync(url).Result;
 				if (strRet != null)
