@@ -113,6 +113,30 @@ namespace Brilenor.Tests
         }
 
         [Fact]
+        public void TrmStartsANewerVersionsDownloadFromAnEmptyFile()
+        {
+            using (var backend = new TestBackend())
+            {
+                string folder = Path.Combine(Path.GetTempPath(), "brilenor-updates-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(folder);
+                var package = new byte[30000];
+                new Random(2).NextBytes(package);
+                File.WriteAllBytes(Path.Combine(folder, "033-2.apk"), package);
+                backend.Store.UpdatesFolder = folder;
+                var phone = TestPhone.Trm(backend).With("com.brilenor.trm.mobile", ("UpdateServerAddress", "127.0.0.1"), ("UpdateServerPort", backend.Port.ToString()));
+                phone.Run("trm", "expect application/vnd.android.package-archive");
+                // Version 3 is announced while version 2's download is still on the phone.
+                package = new byte[10000];
+                File.WriteAllBytes(Path.Combine(folder, "033-3.apk"), package);
+                phone.Run("trm", "expect application/vnd.android.package-archive");
+                string download = Path.Combine(phone.DataDir, "external", "Download", "com.brilenor.trm.mobile");
+                Assert.Equal(package, File.ReadAllBytes(download + ".apk"));
+                // The download holds version 3's parts only, not version 2's before them.
+                Assert.True(new FileInfo(download).Length < 30000);
+            }
+        }
+
+        [Fact]
         public void AnOppoPhonesTokenReachesTheWebAppAndTheChannelIsCreated()
         {
             using (var backend = new TestBackend())

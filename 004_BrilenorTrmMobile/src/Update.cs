@@ -147,6 +147,7 @@ namespace Brilenor.Trm.Mobile
             {
                 var dd = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads);
                 dd = new Java.IO.File(dd, Android.App.Application.Context.ApplicationContext.PackageName);
+                dd.Delete();
                 dd.CreateNewFile();
             }
             catch (Exception)
