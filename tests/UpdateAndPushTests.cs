@@ -137,6 +137,26 @@ namespace Brilenor.Tests
         }
 
         [Fact]
+        public void TrmFetchesAPackageAgainAfterOneWhoseMd5DidNotMatch()
+        {
+            using (var backend = new TestBackend())
+            {
+                string folder = Path.Combine(Path.GetTempPath(), "brilenor-updates-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(folder);
+                var package = new byte[30000];
+                new Random(2).NextBytes(package);
+                File.WriteAllBytes(Path.Combine(folder, "033-2.apk"), package);
+                backend.Store.UpdatesFolder = folder;
+                backend.Store.PublishedMd5 = "00000000000000000000000000000000";
+                var phone = TestPhone.Trm(backend).With("com.brilenor.trm.mobile", ("UpdateServerAddress", "127.0.0.1"), ("UpdateServerPort", backend.Port.ToString()));
+                Assert.DoesNotContain("package-archive", phone.Run("trm", "wait 6"));
+                backend.Store.PublishedMd5 = null;
+                phone.Run("trm", "expect application/vnd.android.package-archive");
+                Assert.Equal(package, File.ReadAllBytes(Path.Combine(phone.DataDir, "external", "Download", "com.brilenor.trm.mobile.apk")));
+            }
+        }
+
+        [Fact]
         public void AnOppoPhonesTokenReachesTheWebAppAndTheChannelIsCreated()
         {
             using (var backend = new TestBackend())

@@ -86,6 +86,8 @@ namespace Brilenor.Trm.Mobile
                                             UpdateFile.IsValid = await UpdateFile.ValidateAndBuild(o.Verify);
                                             if (!UpdateFile.IsValid)
                                             {
+                                                // Keeps the reset download, so the next check starts it again.
+                                                UpdateFile.SaveInfo();
                                                 break;
                                             }
                                         }
