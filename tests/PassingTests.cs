@@ -162,6 +162,28 @@ namespace Brilenor.Tests
         }
 
         [Fact]
+        public void TheRoadsideCameraRegistersAtAStationWithoutARegistrationPoint()
+        {
+            using (var network = new StationNetwork())
+            using (var backend = new TestBackend(StationNetwork.Host))
+            {
+                string host = StationNetwork.Host;
+                backend.Store.Stations.Single(s => s.StationId == 1).StandardGpsStr = null;
+                var camera = new Server.Camera(IPAddress.Parse(host), "c0ffee00-0000-4000-8000-000000000001");
+                try
+                {
+                    var phone = new TestPhone().With("com.brilenor.trm.mobile", ("IsAcceptedPrivacyPolicy", "True"), ("ServerAddress", host),
+                        ("ServerPort", backend.Port.ToString()), ("WebAppAddress", "http://" + host + ":" + backend.Port + "/Trm/"), ("CameraIp", host));
+                    phone.Namespace = network.Name;
+                    string run = phone.Run("trm", Then(Assistant + " 200", "wait 1", "tap 获取摄像头照片", "expect 自动取照片完成登记", "wait 1"));
+                    Assert.Contains("自动取照片完成登记，一号站", Screen.After(run, "wait 1"));
+                    Assert.DoesNotContain("crashed", run);
+                }
+                finally { camera.Stop(); }
+            }
+        }
+
+        [Fact]
         public void ACameraWhoseIdIsShortDoesNotCloseTheApp()
         {
             using (var network = new StationNetwork())

@@ -423,7 +423,7 @@ namespace Brilenor.Trm.Mobile
             DataRow rowStation = StationsDataSet.Tables["Trm_Station"].Select("StationId='" + stationId.ToString() + "'").FirstOrDefault();
             if(rowStation != null)
             {
-                result = GpsStrToPos((string)rowStation["StandardGpsStr"]);
+                result = GpsStrToPos(rowStation["StandardGpsStr"].ToString());
             }
             return result;
         }
