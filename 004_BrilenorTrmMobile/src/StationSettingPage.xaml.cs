@@ -43,7 +43,6 @@ namespace Brilenor.Trm.Mobile
             this.Disappearing += StationSettingPage_Disappearing;
 
             TsfGps.Init();
-            TsfGps.PositionChange += TsfGps_PositionChange;
             Global.OnAppResum += (object sender, EventArgs e) =>
             {
                 TsfGps.StartListening();
@@ -292,6 +291,8 @@ namespace Brilenor.Trm.Mobile
 
         private void StationSettingPage_Appearing(object sender, EventArgs e)
         {
+            // Added on each appearance, as Disappearing removes it.
+            TsfGps.PositionChange += TsfGps_PositionChange;
             Global.CheckPermission(this);
 
             bool isAvailable = TsfGps.IsLocationAvailable;   // true or false
