@@ -1407,19 +1407,11 @@ namespace Brilenor.Trm.Mobile
                 allGranted = false;
                 await page.DisplayAlert("错误", "需要使用摄像头拍摄照片，请允许聚宝库使用摄像头功能。", "关闭");
             }
-            else
-            {
-                allGranted = true;
-            }
             // 检测存储权限
             if (await Plugin.Permissions.CrossPermissions.Current.RequestPermissionAsync<Plugin.Permissions.StoragePermission>() != PermissionStatus.Granted)
             {
                 allGranted = false;
                 await page.DisplayAlert("错误", "需要保存登记数据，请允许聚宝库存储功能。", "关闭");
-            }
-            else
-            {
-                allGranted = true;
             }
 
             return allGranted;
