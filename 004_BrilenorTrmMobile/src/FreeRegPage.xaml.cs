@@ -157,8 +157,7 @@ namespace Brilenor.Trm.Mobile
                     if (id != "")
                     {
 
-                        // The cache is looked up by id but filled under the MD5 of the image
-                        // bytes, so a hit needs an id equal to that hash.
+                        // The cache is looked up and filled by id.
                         var localimg = Cache.GetFile(id);
                         if (localimg != null)
                         {
@@ -170,15 +169,14 @@ namespace Brilenor.Trm.Mobile
                             {
                                 var http = new HttpClient();
                                 var url = Global.WebAppAddress + "Home/GetObject?id=" + id;
-                                // Blocks on the download per image; any failure leaves localimg
-                                // null and the page receives an empty string.
-                                Byte[] bytes = http.GetByteArrayAsync(url).Result;
+                                // Any failure of the download leaves localimg null and the page
+                                // receives an empty string.
+                                Byte[] bytes = await http.GetByteArrayAsync(url);
                                 if (bytes != null)
                                 {
-                                    var md5 = Global.GetMd5(bytes);
                                     var base64 = Convert.ToBase64String(bytes);
                                     localimg = $@"data:image/png;base64,{base64}";
-                                    Cache.AddFile(md5, base64);
+                                    Cache.AddFile(id, base64);
                                 }
                                 else
                                 {

@@ -598,16 +598,14 @@ namespace Brilenor.Trm.Mobile
                             {
                                 System.Net.Http.HttpClient _HttpClient = new System.Net.Http.HttpClient();
                                 string _Url = Global.WebAppAddress + "Home/GetObject?id=" + guid;
-                                Byte[] data = _HttpClient.GetByteArrayAsync(_Url).Result;
+                                Byte[] data = await _HttpClient.GetByteArrayAsync(_Url);
                                 if (data != null)
                                 {
-                                    string md5 = Global.GetMd5(data);
                                     string img = Convert.ToBase64String(data);
                                     _Base64 = "data:image/png;base64," + img;
-                                    // The cache key is the MD5 of the downloaded bytes, not the id
-                                    // that was requested, so the lookup by id above finds this
-                                    // entry only when the two strings match.
-                                    Cache.AddFile(md5, img);
+                                    // Kept under the id that was requested, which the lookup above
+                                    // reads.
+                                    Cache.AddFile(guid, img);
                                 }
                                 else
                                     await DisplayAlert("错误", "无法获取服务器保存的图片文件。", "关闭");
