@@ -250,7 +250,7 @@ namespace Brilenor.Trm.Mobile
             string[] strs = imgName.Split(';');
 
             string remoteDir = "tsfimages/" + s_month + "/" + s_day + "/";
-            string localDir = loc + ":\\土石方照片\\" + s_day + "\\";
+            string localDir = loc + "\\" + s_day + "\\";
 
             if (strs != null)
             {
