@@ -45,9 +45,9 @@ namespace Brilenor.Trm.Mobile
             if (this.Content.Scale > 1)
             {
                 RestoreScaleValues();
-                // The scroll height grows by one screen height when magnifying and shrinks by the
-                // same amount here, keeping the two branches balanced.
-                ScrollContent.HeightRequest = ScrollContent.Height - App.ScreenHeight;
+                // The scroll height grows by one screen height when a tap magnifies; here the
+                // layout's own height comes back, whether a tap or a pinch magnified.
+                ScrollContent.HeightRequest = -1;
             }
             else
             {
@@ -58,6 +58,8 @@ namespace Brilenor.Trm.Mobile
 
                 // Magnify X4
                 this.Content.ScaleTo(4, 250, Easing.CubicInOut);
+                // Stored as RestoreScaleValues stores 1, so the next pinch goes on from 4.
+                currentScale = 4;
                 ScrollContent.HeightRequest = ScrollContent.Height + App.ScreenHeight;
             }
         }
