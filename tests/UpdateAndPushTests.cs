@@ -7,14 +7,14 @@ namespace Brilenor.Tests
 {
     public class UpdateAndPushTests
     {
-        /// <summary>An update folder holding one package of program code 012 at the given version.</summary>
-        static byte[] Package(TestBackend backend, int version)
+        /// <summary>An update folder holding one package of the program code (EMS's 012 unless given) at the given version.</summary>
+        static byte[] Package(TestBackend backend, int version, string programCode = "012")
         {
             string folder = Path.Combine(Path.GetTempPath(), "brilenor-updates-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             var bytes = new byte[40000];
             new Random(version).NextBytes(bytes);
-            File.WriteAllBytes(Path.Combine(folder, "012-" + version + ".apk"), bytes);
+            File.WriteAllBytes(Path.Combine(folder, programCode + "-" + version + ".apk"), bytes);
             backend.Store.UpdatesFolder = folder;
             return bytes;
         }
@@ -25,6 +25,11 @@ namespace Brilenor.Tests
         }
 
         static string Installed(TestPhone phone) { return Path.Combine(phone.DataDir, "external", "Download", "com.brilenor.ems.mobile.apk"); }
+
+        static TestPhone TrmUpdatingPhone(TestBackend backend)
+        {
+            return TestPhone.Trm(backend).With("com.brilenor.trm.mobile", ("UpdateServerAddress", "127.0.0.1"), ("UpdateServerPort", backend.Port.ToString()));
+        }
 
         [Fact]
         public void ANewerPackageIsDownloadedAndHandedToTheInstaller()
@@ -117,22 +122,17 @@ namespace Brilenor.Tests
         {
             using (var backend = new TestBackend())
             {
-                string folder = Path.Combine(Path.GetTempPath(), "brilenor-updates-" + Guid.NewGuid().ToString("N"));
-                Directory.CreateDirectory(folder);
-                var package = new byte[30000];
-                new Random(2).NextBytes(package);
-                File.WriteAllBytes(Path.Combine(folder, "033-2.apk"), package);
-                backend.Store.UpdatesFolder = folder;
-                var phone = TestPhone.Trm(backend).With("com.brilenor.trm.mobile", ("UpdateServerAddress", "127.0.0.1"), ("UpdateServerPort", backend.Port.ToString()));
+                byte[] package = Package(backend, 2, "033");
+                var phone = TrmUpdatingPhone(backend);
                 phone.Run("trm", "expect application/vnd.android.package-archive");
                 // Version 3 is announced while version 2's download is still on the phone.
                 package = new byte[10000];
-                File.WriteAllBytes(Path.Combine(folder, "033-3.apk"), package);
+                File.WriteAllBytes(Path.Combine(backend.Store.UpdatesFolder, "033-3.apk"), package);
                 phone.Run("trm", "expect application/vnd.android.package-archive");
                 string download = Path.Combine(phone.DataDir, "external", "Download", "com.brilenor.trm.mobile");
                 Assert.Equal(package, File.ReadAllBytes(download + ".apk"));
                 // The download holds version 3's parts only, not version 2's before them.
-                Assert.True(new FileInfo(download).Length < 30000);
+                Assert.True(new FileInfo(download).Length < 40000);
             }
         }
 
@@ -141,14 +141,9 @@ namespace Brilenor.Tests
         {
             using (var backend = new TestBackend())
             {
-                string folder = Path.Combine(Path.GetTempPath(), "brilenor-updates-" + Guid.NewGuid().ToString("N"));
-                Directory.CreateDirectory(folder);
-                var package = new byte[30000];
-                new Random(2).NextBytes(package);
-                File.WriteAllBytes(Path.Combine(folder, "033-2.apk"), package);
-                backend.Store.UpdatesFolder = folder;
+                byte[] package = Package(backend, 2, "033");
                 backend.Store.PublishedMd5 = "00000000000000000000000000000000";
-                var phone = TestPhone.Trm(backend).With("com.brilenor.trm.mobile", ("UpdateServerAddress", "127.0.0.1"), ("UpdateServerPort", backend.Port.ToString()));
+                var phone = TrmUpdatingPhone(backend);
                 Assert.DoesNotContain("package-archive", phone.Run("trm", "wait 6"));
                 backend.Store.PublishedMd5 = null;
                 phone.Run("trm", "expect application/vnd.android.package-archive");
