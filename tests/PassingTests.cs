@@ -133,6 +133,16 @@ namespace Brilenor.Tests
             }
         }
 
+        /// <summary>A TRM phone in the station network's namespace, pointed at the backend and the camera on its other end.</summary>
+        static TestPhone StationPhone(StationNetwork network, TestBackend backend)
+        {
+            string host = StationNetwork.Host;
+            var phone = new TestPhone().With("com.brilenor.trm.mobile", ("IsAcceptedPrivacyPolicy", "True"), ("ServerAddress", host),
+                ("ServerPort", backend.Port.ToString()), ("WebAppAddress", "http://" + host + ":" + backend.Port + "/Trm/"), ("CameraIp", host));
+            phone.Namespace = network.Name;
+            return phone;
+        }
+
         [Fact]
         public void OnTheStationsNetworkTheRoadsideCameraRegistersAndTakesThePhoto()
         {
@@ -140,13 +150,10 @@ namespace Brilenor.Tests
             using (var network = new StationNetwork())
             using (var backend = new TestBackend(StationNetwork.Host))
             {
-                string host = StationNetwork.Host;
-                var camera = new Server.Camera(IPAddress.Parse(host), "c0ffee00-0000-4000-8000-000000000001");
+                var camera = new Server.Camera(IPAddress.Parse(StationNetwork.Host), "c0ffee00-0000-4000-8000-000000000001");
                 try
                 {
-                    var phone = new TestPhone().With("com.brilenor.trm.mobile", ("IsAcceptedPrivacyPolicy", "True"), ("ServerAddress", host),
-                        ("ServerPort", backend.Port.ToString()), ("WebAppAddress", "http://" + host + ":" + backend.Port + "/Trm/"), ("CameraIp", host));
-                    phone.Namespace = network.Name;
+                    var phone = StationPhone(network, backend);
                     string run = phone.Run("trm", Then(Assistant + " 200", "wait 1", "tap 获取摄像头照片", "expect 自动取照片完成登记", "wait 8"));
                     Assert.Contains("image CameraImage: picture", Screen.After(run, "expect 自动取照片完成登记"));
                     Assert.Contains(camera.Commands, c => c.StartsWith("snap^"));
@@ -167,14 +174,11 @@ namespace Brilenor.Tests
             using (var network = new StationNetwork())
             using (var backend = new TestBackend(StationNetwork.Host))
             {
-                string host = StationNetwork.Host;
                 backend.Store.Stations.Single(s => s.StationId == 1).StandardGpsStr = null;
-                var camera = new Server.Camera(IPAddress.Parse(host), "c0ffee00-0000-4000-8000-000000000001");
+                var camera = new Server.Camera(IPAddress.Parse(StationNetwork.Host), "c0ffee00-0000-4000-8000-000000000001");
                 try
                 {
-                    var phone = new TestPhone().With("com.brilenor.trm.mobile", ("IsAcceptedPrivacyPolicy", "True"), ("ServerAddress", host),
-                        ("ServerPort", backend.Port.ToString()), ("WebAppAddress", "http://" + host + ":" + backend.Port + "/Trm/"), ("CameraIp", host));
-                    phone.Namespace = network.Name;
+                    var phone = StationPhone(network, backend);
                     string run = phone.Run("trm", Then(Assistant + " 200", "wait 1", "tap 获取摄像头照片", "expect 自动取照片完成登记", "wait 1"));
                     Assert.Contains("自动取照片完成登记，一号站", Screen.After(run, "wait 1"));
                     Assert.DoesNotContain("crashed", run);
@@ -189,13 +193,10 @@ namespace Brilenor.Tests
             using (var network = new StationNetwork())
             using (var backend = new TestBackend(StationNetwork.Host))
             {
-                string host = StationNetwork.Host;
-                var camera = new Server.Camera(IPAddress.Parse(host), "cam-7");
+                var camera = new Server.Camera(IPAddress.Parse(StationNetwork.Host), "cam-7");
                 try
                 {
-                    var phone = new TestPhone().With("com.brilenor.trm.mobile", ("IsAcceptedPrivacyPolicy", "True"), ("ServerAddress", host),
-                        ("ServerPort", backend.Port.ToString()), ("WebAppAddress", "http://" + host + ":" + backend.Port + "/Trm/"), ("CameraIp", host));
-                    phone.Namespace = network.Name;
+                    var phone = StationPhone(network, backend);
                     string run = phone.Run("trm", Then("wait 3", "tap 获取摄像头照片", "wait 1"));
                     Assert.Contains("[MainPage]", Screen.After(run, "wait 1"));
                     Assert.DoesNotContain("crashed", run);
