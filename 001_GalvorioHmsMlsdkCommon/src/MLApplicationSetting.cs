@@ -198,7 +198,7 @@ namespace Galvorio.Hms.Mlsdk.Common {
 				JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 				// A null context is passed as a zero handle, which Java sees as null; what
 				// fromResource does with null is decided on the Java side.
-				__args [0] = new JniArgumentValue ((context == null) ? IntPtr.Zero : ((global::Java.Lang.Object) context).Handle);
+				__args [0] = new JniArgumentValue ((context == null) ? IntPtr.Zero : context.Handle);
 				var __rm = _members.StaticMethods.InvokeObjectMethod (__id, __args);
 				// TransferLocalRef hands the returned local reference to the wrapper, which
 				// releases it; a zero handle yields null rather than a wrapper.
@@ -267,7 +267,7 @@ namespace Galvorio.Hms.Mlsdk.Common {
 				// Start, SetHandle, Finish must run in this order: the handle has to be set on
 				// this instance before the Java constructor body runs, so any callback during
 				// construction finds this managed peer.
-				var __o = _members.InstanceMethods.StartCreateInstance (__id, ((object) this).GetType (), null);
+				var __o = _members.InstanceMethods.StartCreateInstance (__id, GetType (), null);
 				SetHandle (__o.Handle, JniHandleOwnership.TransferLocalRef);
 				_members.InstanceMethods.FinishCreateInstance (__id, this, null);
 			}
@@ -278,27 +278,27 @@ namespace Galvorio.Hms.Mlsdk.Common {
 
 				// Metadata.xml XPath field reference: path="/api/package[@name='com.galvorio.hms.mlsdk.common']/class[@name='MLApplicationSetting.BundleKeyConstants.AppInfo']/field[@name='APPID']"
 				[Register ("APPID")]
-				public const string Appid = (string) "appid";
+				public const string Appid = "appid";
 
 				// Metadata.xml XPath field reference: path="/api/package[@name='com.galvorio.hms.mlsdk.common']/class[@name='MLApplicationSetting.BundleKeyConstants.AppInfo']/field[@name='APP_NAME']"
 				[Register ("APP_NAME")]
-				public const string AppName = (string) "appName";
+				public const string AppName = "appName";
 
 				// Metadata.xml XPath field reference: path="/api/package[@name='com.galvorio.hms.mlsdk.common']/class[@name='MLApplicationSetting.BundleKeyConstants.AppInfo']/field[@name='COUNTRY_CODE']"
 				[Register ("COUNTRY_CODE")]
-				public const string CountryCode = (string) "countryCode";
+				public const string CountryCode = "countryCode";
 
 				// Metadata.xml XPath field reference: path="/api/package[@name='com.galvorio.hms.mlsdk.common']/class[@name='MLApplicationSetting.BundleKeyConstants.AppInfo']/field[@name='ML_SDK_VERSION']"
 				[Register ("ML_SDK_VERSION")]
-				public const string MlSdkVersion = (string) "com.galvorio.hms.client.service.name:ml-computer-vision";
+				public const string MlSdkVersion = "com.galvorio.hms.client.service.name:ml-computer-vision";
 
 				// Metadata.xml XPath field reference: path="/api/package[@name='com.galvorio.hms.mlsdk.common']/class[@name='MLApplicationSetting.BundleKeyConstants.AppInfo']/field[@name='OPEN_HA']"
 				[Register ("OPEN_HA")]
-				public const string OpenHa = (string) "openHa";
+				public const string OpenHa = "openHa";
 
 				// Metadata.xml XPath field reference: path="/api/package[@name='com.galvorio.hms.mlsdk.common']/class[@name='MLApplicationSetting.BundleKeyConstants.AppInfo']/field[@name='PACKAGE_NAME']"
 				[Register ("PACKAGE_NAME")]
-				public const string PackageName = (string) "packageName";
+				public const string PackageName = "packageName";
 
 				internal static new IntPtr class_ref {
 					get {
@@ -339,7 +339,7 @@ namespace Galvorio.Hms.Mlsdk.Common {
 						return;
 
 					const string __id = "()V";
-					var __o = _members.InstanceMethods.StartCreateInstance (__id, ((object) this).GetType (), null);
+					var __o = _members.InstanceMethods.StartCreateInstance (__id, GetType (), null);
 					SetHandle (__o.Handle, JniHandleOwnership.TransferLocalRef);
 					_members.InstanceMethods.FinishCreateInstance (__id, this, null);
 				}
@@ -390,7 +390,7 @@ namespace Galvorio.Hms.Mlsdk.Common {
 					return;
 
 				const string __id = "()V";
-				var __o = _members.InstanceMethods.StartCreateInstance (__id, ((object) this).GetType (), null);
+				var __o = _members.InstanceMethods.StartCreateInstance (__id, GetType (), null);
 				SetHandle (__o.Handle, JniHandleOwnership.TransferLocalRef);
 				_members.InstanceMethods.FinishCreateInstance (__id, this, null);
 			}
@@ -409,7 +409,7 @@ namespace Galvorio.Hms.Mlsdk.Common {
 					// that case is handled.
 					__args [0] = new JniArgumentValue ((setting == null) ? IntPtr.Zero : setting.Handle);
 					const string __id = "(Lcom/galvorio/hms/mlsdk/common/MLApplicationSetting;)V";
-					var __o = _members.InstanceMethods.StartCreateInstance (__id, ((object) this).GetType (), __args);
+					var __o = _members.InstanceMethods.StartCreateInstance (__id, GetType (), __args);
 					SetHandle (__o.Handle, JniHandleOwnership.TransferLocalRef);
 					_members.InstanceMethods.FinishCreateInstance (__id, this, __args);
 				} finally {
@@ -437,7 +437,7 @@ namespace Galvorio.Hms.Mlsdk.Common {
 					JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 					// A null acceptHa reaches Java as null, which is a third state apart from
 					// Boolean true and false.
-					__args [0] = new JniArgumentValue ((acceptHa == null) ? IntPtr.Zero : ((global::Java.Lang.Object) acceptHa).Handle);
+					__args [0] = new JniArgumentValue ((acceptHa == null) ? IntPtr.Zero : acceptHa.Handle);
 					var __rm = _members.InstanceMethods.InvokeAbstractObjectMethod (__id, this, __args);
 					// GetObject returns the managed peer already registered for the returned Java
 					// object if one exists, so a Java setter that returns its own receiver gives
