@@ -66,7 +66,7 @@ namespace Com.Bratelix.Network
 				// class_ref is the object's actual runtime class, so method IDs are resolved
 				// against the implementation. It is promoted to a global reference because it must
 				// outlive the constructor's local frame.
-				IntPtr local_ref = JNIEnv.GetObjectClass (((global::Java.Lang.Object) this).Handle);
+				IntPtr local_ref = JNIEnv.GetObjectClass (Handle);
 				this.class_ref = JNIEnv.NewGlobalRef (local_ref);
 				JNIEnv.DeleteLocalRef (local_ref);
 			}
@@ -108,7 +108,7 @@ namespace Com.Bratelix.Network
 				__args [3] = new JValue (native_p3);
 				// The result comes back as a local reference that the HostManager wrapper takes
 				// over.
-				global::Com.Bratelix.Network.HostManager __ret = global::Java.Lang.Object.GetObject<Com.Bratelix.Network.HostManager> (JNIEnv.CallObjectMethod  (((global::Java.Lang.Object) this).Handle, id_a_Landroid_content_Context_Lcom_bratelix_network_HostFilter_Lcom_bratelix_network_HostManager_HttpGet_Ljava_lang_String_, __args), JniHandleOwnership.TransferLocalRef);
+				global::Com.Bratelix.Network.HostManager __ret = global::Java.Lang.Object.GetObject<Com.Bratelix.Network.HostManager> (JNIEnv.CallObjectMethod  (Handle, id_a_Landroid_content_Context_Lcom_bratelix_network_HostFilter_Lcom_bratelix_network_HostManager_HttpGet_Ljava_lang_String_, __args), JniHandleOwnership.TransferLocalRef);
 				JNIEnv.DeleteLocalRef (native_p3);
 				return __ret;
 			}
@@ -175,7 +175,7 @@ namespace Com.Bratelix.Network
 			/// </summary>
 			public IHttpGetInvoker (IntPtr handle, JniHandleOwnership transfer) : base (Validate (handle), transfer)
 			{
-				IntPtr local_ref = JNIEnv.GetObjectClass (((global::Java.Lang.Object) this).Handle);
+				IntPtr local_ref = JNIEnv.GetObjectClass (Handle);
 				this.class_ref = JNIEnv.NewGlobalRef (local_ref);
 				JNIEnv.DeleteLocalRef (local_ref);
 			}
@@ -207,7 +207,7 @@ namespace Com.Bratelix.Network
 				__args [0] = new JValue (native_p0);
 				// The returned Java string is copied into a managed string, and its local
 				// reference is released through TransferLocalRef.
-				string __ret = JNIEnv.GetString (JNIEnv.CallObjectMethod (((global::Java.Lang.Object) this).Handle, id_a_Ljava_lang_String_, __args), JniHandleOwnership.TransferLocalRef);
+				string __ret = JNIEnv.GetString (JNIEnv.CallObjectMethod (Handle, id_a_Ljava_lang_String_, __args), JniHandleOwnership.TransferLocalRef);
 				JNIEnv.DeleteLocalRef (native_p0);
 				return __ret;
 			}
