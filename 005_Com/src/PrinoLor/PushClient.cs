@@ -36,7 +36,7 @@ namespace Com.PrinoLor
 			const string __id = "getInstance.(Landroid/content/Context;)Lcom/selvabex/push/PushClient;";
 			try {
 				JniArgumentValue* __args = stackalloc JniArgumentValue [1];
-				__args [0] = new JniArgumentValue ((context == null) ? IntPtr.Zero : ((global::Java.Lang.Object) context).Handle);
+				__args [0] = new JniArgumentValue ((context == null) ? IntPtr.Zero : context.Handle);
 				var __rm = _members.StaticMethods.InvokeObjectMethod (__id, __args);
 				// Without a Java VM the singleton comes back as a null reference; the handle is
 				// still wrapped in a peer so that callers can chain Initialize/TurnOnPush.

@@ -262,7 +262,7 @@ namespace Com.PrinoLor.Cache
 			try {
 				var __args = stackalloc JniArgumentValue [1];
 				// A null context is passed to Java as a null reference rather than rejected here.
-				__args [0] = new JniArgumentValue ((context == null) ? IntPtr.Zero : ((global::Java.Lang.Object) context).Handle);
+				__args [0] = new JniArgumentValue ((context == null) ? IntPtr.Zero : context.Handle);
 				var __rm = _members.StaticMethods.InvokeObjectMethod (__id, __args);
 				return global::Java.Lang.Object.GetObject<global::Com.PrinoLor.Cache.ClientConfigManagerImpl> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
