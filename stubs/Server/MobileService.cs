@@ -1,5 +1,5 @@
 // The mobile service of the backend stand-in: each answer is computed from the store and the request,
-// in the shapes the apps deserialise (003/src/Timer.cs). Result.Value 0 is success; Message and Data
+// in the shapes the apps deserialise (003/src/Models.cs). Result.Value 0 is success; Message and Data
 // are never null.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // The backend stand-in's progress reports (the mobile service's GetProgress calls, as tables of
-// 003/src/Timer.cs) and the web app's page of a user's own work records, computed from the work records.
+// 003/src/Models.cs) and the web app's page of a user's own work records, computed from the work records.
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
