@@ -362,7 +362,7 @@ namespace Brilenor.Ems.Mobile
         {
             get
             {
-                string baseAddress = GetBaseAddr((ServerAddress), (ServerPort), (CompanyNo));
+                string baseAddress = GetBaseAddr(ServerAddress, ServerPort, CompanyNo);
 
                 return baseAddress + "/BrilenorEmsServices/Brilenor.Ems.WcfServices.Mobile/MobileService/web/";
             }
@@ -888,7 +888,6 @@ namespace Brilenor.Ems.Mobile
             StackLayout parentPanel = listView.Parent as StackLayout;
             StackLayout topPanel = new StackLayout { Orientation = StackOrientation.Horizontal };
             topPanel.HorizontalOptions = LayoutOptions.FillAndExpand;
-            StackLayout top = topPanel;
             foreach (TableColumn tableHeader in table.Columns)
             {
                 if (tableHeader.Width <= 0)
@@ -909,10 +908,10 @@ namespace Brilenor.Ems.Mobile
                 }
                 label.WidthRequest = tableHeader.Width;
                 label.Text = tableHeader.Text;
-                top.Children.Add(label);
+                topPanel.Children.Add(label);
             }
             parentPanel.Children.Clear();
-            parentPanel.Children.Add(top);
+            parentPanel.Children.Add(topPanel);
             parentPanel.Children.Add(listView);
 
             listView.ItemsSource = table.Data;
@@ -957,7 +956,6 @@ namespace Brilenor.Ems.Mobile
             StackLayout parentPanel = listView.Parent as StackLayout;
             StackLayout topPanel = new StackLayout { Orientation = StackOrientation.Horizontal };
             topPanel.HorizontalOptions = LayoutOptions.FillAndExpand;
-            StackLayout top = topPanel;
             foreach (TableColumn tableHeader in table.Columns)
             {
                 if (tableHeader.Width <= 0)
@@ -978,10 +976,10 @@ namespace Brilenor.Ems.Mobile
                 }
                 label.WidthRequest = tableHeader.Width;
                 label.Text = tableHeader.Text;
-                top.Children.Add(label);
+                topPanel.Children.Add(label);
             }
             parentPanel.Children.Clear();
-            parentPanel.Children.Add(top);
+            parentPanel.Children.Add(topPanel);
             parentPanel.Children.Add(listView);
 
             listView.ItemsSource = table.Data;
@@ -1033,7 +1031,6 @@ namespace Brilenor.Ems.Mobile
         {
             StackLayout topPanel = new StackLayout { Orientation = StackOrientation.Horizontal };
             topPanel.HorizontalOptions = LayoutOptions.FillAndExpand;
-            StackLayout top = topPanel;
             foreach (TableColumn tableHeader in table.Columns)
             {
                 if (tableHeader.Width <= 0)
@@ -1054,10 +1051,10 @@ namespace Brilenor.Ems.Mobile
                 }
                 label.WidthRequest = tableHeader.Width;
                 label.Text = tableHeader.Text;
-                top.Children.Add(label);
+                topPanel.Children.Add(label);
             }
             panel.Children.Clear();
-            panel.Children.Add(top);
+            panel.Children.Add(topPanel);
         }
 
         public static void PushDataToListView(ListView listView, ListView listView0,Table table)
