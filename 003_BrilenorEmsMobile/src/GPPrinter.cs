@@ -60,13 +60,13 @@ namespace Brilenor.Ems.Mobile
                     // The length byte counts the "{B" code-set prefix plus the data; e.g. "12345"
                     // gives 7.
                     int len = 2 + str.Length;
-                    string str2 = "\x1dkI" + ((char)len).ToString() + "{B" + str + "\x00";
-                    this.Write(Encoding.ASCII.GetBytes(str2));
+                    string code128Command = "\x1dkI" + ((char)len).ToString() + "{B" + str + "\x00";
+                    this.Write(Encoding.ASCII.GetBytes(code128Command));
                     break;
                 case BarcodeType.Code39:
                     // Type 4 uses the NUL-terminated form, so no length byte is sent.
-                    string str3 = "\x1dk\x04" + str + "\x00";
-                    this.Write(Encoding.ASCII.GetBytes(str3));
+                    string code39Command = "\x1dk\x04" + str + "\x00";
+                    this.Write(Encoding.ASCII.GetBytes(code39Command));
                     break;
             }
         }

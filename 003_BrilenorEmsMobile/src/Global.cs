@@ -1468,9 +1468,9 @@ namespace Brilenor.Ems.Mobile
         public static string GetMd5(string str)
         {
             MD5 md5 = MD5.Create();
-            byte[] ueryptedpwd = System.Text.Encoding.Default.GetBytes(str);
+            byte[] bytes = System.Text.Encoding.Default.GetBytes(str);
 
-            return GetMd5(ueryptedpwd);
+            return GetMd5(bytes);
         }
 
         public static string GetMd5(Byte[]  buffer)

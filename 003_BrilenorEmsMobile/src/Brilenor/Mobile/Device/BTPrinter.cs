@@ -123,10 +123,10 @@ namespace Brilenor.Mobile.Device
                     // The characteristics are fetched before the single lookup, and this order is
                     // kept.
                     await services.GetCharacteristicsAsync();
-                    var s = await services.GetCharacteristicAsync(Guid.Parse("00002af1-0000-1000-8000-00805f9b34fb"));
-                    if (s!=null)
+                    var characteristic = await services.GetCharacteristicAsync(Guid.Parse("00002af1-0000-1000-8000-00805f9b34fb"));
+                    if (characteristic!=null)
                     {
-                        this.Characteristic = s;
+                        this.Characteristic = characteristic;
                     }
                 }
             }
@@ -138,20 +138,20 @@ namespace Brilenor.Mobile.Device
 
         private async void BluetoothAdapter_DeviceDiscovered(object sender, Plugin.BLE.Abstractions.EventArgs.DeviceEventArgs e)
         {
-            var s = e.Device.Name;
-            if (s == null) return;
+            var deviceName = e.Device.Name;
+            if (deviceName == null) return;
             // Only devices advertising exactly the current printer name are considered. Here
             // ValidBleNo is compared with that name, not with a MAC.
-            if (Name != s) return;
+            if (Name != deviceName) return;
             try
             {
                 if (IsLimitedBleNo && (ValidBleNo == null || ValidBleNo == ""))
                 {
                     await Adapter.StopScanningForDevicesAsync();
-                    FindDeviceToRegisterEvent?.Invoke(this, new ReadCardEventArgs(s));
+                    FindDeviceToRegisterEvent?.Invoke(this, new ReadCardEventArgs(deviceName));
                     return;
                 }
-                if (ValidBleNo == s || !IsLimitedBleNo)
+                if (ValidBleNo == deviceName || !IsLimitedBleNo)
                 {
                     await Adapter.StopScanningForDevicesAsync();
                     Device = e.Device;

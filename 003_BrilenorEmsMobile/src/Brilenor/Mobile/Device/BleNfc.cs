@@ -125,10 +125,10 @@ namespace Brilenor.Mobile.Device
 			{
 				Device = e.Device;
 				var services = await e.Device.GetServiceAsync(Guid.Parse("0000FFF0-0000-1000-8000-00805F9B34FB"));
-				var characteristics = await services.GetCharacteristicAsync(Guid.Parse("0000FFF1-0000-1000-8000-00805F9B34FB"));
-				this.Characteristic = characteristics;
-				characteristics.ValueUpdated += Characteristic_ValueUpdated;
-				await characteristics.StartUpdatesAsync();
+				var characteristic = await services.GetCharacteristicAsync(Guid.Parse("0000FFF1-0000-1000-8000-00805F9B34FB"));
+				this.Characteristic = characteristic;
+				characteristic.ValueUpdated += Characteristic_ValueUpdated;
+				await characteristic.StartUpdatesAsync();
 			}
 			else
 			{
