@@ -628,19 +628,19 @@ namespace Brilenor.Ems.Mobile
             if(!Global.IsUsingBle)
             {
                 //判断扫描权限
-                bool isStoragePermissionGranted = true;
+                bool isCameraPermissionGranted = true;
                 try
                 {
                     // If the permission check throws, the flag stays true and scanning proceeds.
                     if (global::Android.App.Application.Context.CheckCallingOrSelfPermission(Manifest.Permission.Camera) != Permission.Granted)
                     {
-                        isStoragePermissionGranted = false;
+                        isCameraPermissionGranted = false;
                     }
                 }
                 catch (Exception ex)
                 {
                 }
-                if (!isStoragePermissionGranted)
+                if (!isCameraPermissionGranted)
                 {
                     await DisplayAlert("没有访问相机的权限", "请到手机设置里面授权<聚宝库工票>访问相机。", "关闭");
 

@@ -230,11 +230,11 @@ namespace Brilenor.Ems.Mobile
             Task.Run(() =>
             {
                 String err = "";
-                var b = true;
-                b = Global.CheckConnection(out err, Global.ServerAddress, Global.ServerPort, Global.CompanyNo);
+                var isConnected = true;
+                isConnected = Global.CheckConnection(out err, Global.ServerAddress, Global.ServerPort, Global.CompanyNo);
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    if (b)
+                    if (isConnected)
                         LabelText = "已连接服务";
                     else
                     {
@@ -262,8 +262,8 @@ namespace Brilenor.Ems.Mobile
                 if (Global.ServiceVersion > 1.6f)
                 {
                     url = $"{Global.ServiceBaseAddress}GetWorkRecordZipped?employeeNo={Global.EmployeeNo}&cardNo={WebUtility.UrlEncode(cardNo)}&deviceId={Global.DeviceId}";
-                    string encrypedWorkRecord = JsonConvert.DeserializeObject<string>(client.GetStringAsync(url).Result);
-                    string jsonString = ZipHelper.GZipDecompressString(encrypedWorkRecord);
+                    string zippedWorkRecord = JsonConvert.DeserializeObject<string>(client.GetStringAsync(url).Result);
+                    string jsonString = ZipHelper.GZipDecompressString(zippedWorkRecord);
                     wr = JsonConvert.DeserializeObject<WorkRecord>(jsonString);
                 }
                 else
@@ -346,8 +346,8 @@ namespace Brilenor.Ems.Mobile
                 {
                     var client = new HttpClient();
                     string url = $"{Global.ServiceBaseAddress}GetImage?employeeNo={Global.EmployeeNo}&cardNo={ProductCardNo}&deviceId={Global.DeviceId}&imageName={imageName}";
-                    var resultstring2 = client.GetStringAsync(url).Result;
-                    var result = JsonConvert.DeserializeObject<Result>(resultstring2);
+                    var json = client.GetStringAsync(url).Result;
+                    var result = JsonConvert.DeserializeObject<Result>(json);
                     if (result.Value == 0)
                     {
                         if (result.Message != null && result.Message != "")
@@ -501,8 +501,8 @@ namespace Brilenor.Ems.Mobile
             {
                 var client = new HttpClient();
                 var url = $"{Global.ServiceBaseAddress}AbandonWorkRecord?employeeNo={Global.EmployeeNo}&cardNo={WebUtility.UrlEncode(ProductCardNo)}&deviceId={Global.DeviceId}";
-                string resultstring2 = client.GetStringAsync(url).Result;
-                Result result1 = JsonConvert.DeserializeObject<Result>(resultstring2);
+                string json = client.GetStringAsync(url).Result;
+                Result result1 = JsonConvert.DeserializeObject<Result>(json);
                 // A successful release clears both the card and the record, so submit and release
                 // stay disabled until a new card is loaded.
                 if (result1.Value == 0)

@@ -181,16 +181,16 @@ namespace Brilenor.Ems.Mobile
             Task.Run(() =>
                 {
                     string err = "";
-                    bool b = true;
-                    // While the scanner activity is open the check is skipped and b stays true, so
-                    // returning from a scan reports a connection without a new check.
+                    bool isConnected = true;
+                    // While the scanner activity is open the check is skipped and isConnected stays
+                    // true, so returning from a scan reports a connection without a new check.
                     if (!IsShowingScannPage)
                     {
-                        b = Global.CheckConnection(out err, Global.ServerAddress, Global.ServerPort, Global.CompanyNo);
+                        isConnected = Global.CheckConnection(out err, Global.ServerAddress, Global.ServerPort, Global.CompanyNo);
                     }
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        if (b)
+                        if (isConnected)
                         {
                             LabelText = "已连接服务";
                             IsShowingScannPage = false;
@@ -289,8 +289,8 @@ namespace Brilenor.Ems.Mobile
         /// </summary>
         private async void ModifyButton_OnClicked(object sender, EventArgs e)
         {
-            var x = await DisplayAlert("您是想取回最近一次提交的的数据，进行修改吗？", "继续进行会丢失您刚才所录入的数据。", "确定", "取消");
-            if (x)
+            var isConfirmed = await DisplayAlert("您是想取回最近一次提交的的数据，进行修改吗？", "继续进行会丢失您刚才所录入的数据。", "确定", "取消");
+            if (isConfirmed)
             {
                 if (ProductCardNo != "")
                 {
@@ -619,8 +619,8 @@ namespace Brilenor.Ems.Mobile
             // reader.
             if (!Global.IsUsingBle)
             {
-                bool b = await Global.CheckPermission_Camera(this);
-                if (!b)
+                bool hasPermission = await Global.CheckPermission_Camera(this);
+                if (!hasPermission)
                 {
                     return;
                 }
