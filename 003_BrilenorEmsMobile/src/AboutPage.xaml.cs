@@ -17,9 +17,9 @@ namespace Brilenor.Ems.Mobile
             WebView.Navigating += WebView_Navigating;
 
             Title = Title + " V" + Global.AppVersion.GetVersionName() + "." + Global.AppVersion.GetVersionCode();
-            var backTTO = new TapGestureRecognizer();
-            backTTO.Tapped += (s, e) => OnBack(s, e);
-            BackImg.GestureRecognizers.Add(backTTO);
+            var tap = new TapGestureRecognizer();
+            tap.Tapped += (s, e) => OnBack(s, e);
+            BackImg.GestureRecognizers.Add(tap);
         }
 
         private void WebView_Navigating(object sender, WebNavigatingEventArgs e)

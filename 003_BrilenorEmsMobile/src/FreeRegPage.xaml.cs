@@ -92,8 +92,8 @@ public partial class FreeRegPage : ContentPage
 		if (url.IndexOf("xaml:LoadImage") != -1)
 		{
 			e.Cancel = true;
-			string xml = await this.WebView.EvaluateJavaScriptAsync("PassData()");
-			string[] ids = xml.Split(',');
+			string idList = await this.WebView.EvaluateJavaScriptAsync("PassData()");
+			string[] ids = idList.Split(',');
 			foreach (string id in ids)
 			{
 				if (id != "")
@@ -106,8 +106,8 @@ public partial class FreeRegPage : ContentPage
 						try
 						{
 							HttpClient hc = new HttpClient();
-							string xmlurl = Global.WebAppAddress + "Home/GetObject?id=" + id;
-							byte[] abyte = hc.GetByteArrayAsync(xmlurl).Result;
+							string imageUrl = Global.WebAppAddress + "Home/GetObject?id=" + id;
+							byte[] abyte = hc.GetByteArrayAsync(imageUrl).Result;
 							if (abyte != null)
 							{
 								string bs = Convert.ToBase64String(abyte);
@@ -120,8 +120,8 @@ public partial class FreeRegPage : ContentPage
 						catch
 						{ }
 					}
-					string xt = "WebViewLoadImage('" + JsString(id) + "','" + JsString(img) + "')";
-					WebView.Eval(xt);
+					string script = "WebViewLoadImage('" + JsString(id) + "','" + JsString(img) + "')";
+					WebView.Eval(script);
 				}
 
 			}

@@ -160,17 +160,17 @@ namespace Brilenor.Ems.Mobile
 				stackLayout.IsEnabled = false;
 				stackLayout.Opacity = 0.2;
 			}
-			StackLayout stackLayout2 = MenuGrid.FindByName<StackLayout>("menu_SettingPage");
-			if (stackLayout2 != null)
+			StackLayout settingTile = MenuGrid.FindByName<StackLayout>("menu_SettingPage");
+			if (settingTile != null)
 			{
-				stackLayout2.IsEnabled = true;
-				stackLayout2.Opacity = 1.0;
+				settingTile.IsEnabled = true;
+				settingTile.Opacity = 1.0;
 			}
-			StackLayout stackLayout3 = MenuGrid.FindByName<StackLayout>("menu_LogoutPage");
-			if (stackLayout3 != null)
+			StackLayout logoutTile = MenuGrid.FindByName<StackLayout>("menu_LogoutPage");
+			if (logoutTile != null)
 			{
-				stackLayout3.IsEnabled = true;
-				stackLayout3.Opacity = 1.0;
+				logoutTile.IsEnabled = true;
+				logoutTile.Opacity = 1.0;
 			}
 			// An empty CompanyNo shows the native tile grid and hides the web view. Otherwise the
 			// web menu replaces the grid, and the rights-based tile enabling has no visible
@@ -255,17 +255,17 @@ namespace Brilenor.Ems.Mobile
 					stackLayout.IsEnabled = false;
 					stackLayout.Opacity = 0.2;
 				}
-				StackLayout stackLayout2 = MenuGrid.FindByName<StackLayout>("menu_SettingPage");
-				if (stackLayout2 != null)
+				StackLayout settingTile = MenuGrid.FindByName<StackLayout>("menu_SettingPage");
+				if (settingTile != null)
 				{
-					stackLayout2.IsEnabled = true;
-					stackLayout2.Opacity = 1.0;
+					settingTile.IsEnabled = true;
+					settingTile.Opacity = 1.0;
 				}
-				StackLayout stackLayout3 = MenuGrid.FindByName<StackLayout>("menu_LogoutPage");
-				if (stackLayout3 != null)
+				StackLayout logoutTile = MenuGrid.FindByName<StackLayout>("menu_LogoutPage");
+				if (logoutTile != null)
 				{
-					stackLayout3.IsEnabled = true;
-					stackLayout3.Opacity = 1.0;
+					logoutTile.IsEnabled = true;
+					logoutTile.Opacity = 1.0;
 				}
 			});
 			Task.Run(() =>
@@ -347,11 +347,11 @@ namespace Brilenor.Ems.Mobile
 						{
 							foreach (string key in Global.RightList[0].Keys)
 							{
-								StackLayout stackLayout2 = MenuGrid.FindByName<StackLayout>("menu_" + key);
-								if (stackLayout2 != null)
+								StackLayout tile = MenuGrid.FindByName<StackLayout>("menu_" + key);
+								if (tile != null)
 								{
-									stackLayout2.IsEnabled = true;
-									stackLayout2.Opacity = 1.0;
+									tile.IsEnabled = true;
+									tile.Opacity = 1.0;
 								}
 							}
 						}
