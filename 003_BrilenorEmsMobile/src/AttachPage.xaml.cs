@@ -36,8 +36,8 @@ namespace Brilenor.Ems.Mobile
             {
                 // Each tap flips Selected on the tapped procedure, and clearing SelectedItem lets
                 // the same row be tapped again to undo it.
-                var Procedure = e.Item as Procedure;
-                Procedure.Selected = !Procedure.Selected;
+                var procedure = e.Item as Procedure;
+                procedure.Selected = !procedure.Selected;
                 (sender as ListView).SelectedItem = null;
             }
             catch (Exception)
@@ -72,20 +72,20 @@ namespace Brilenor.Ems.Mobile
                 var response = Client.PostAsync(Global.ServiceBaseAddress + "GetAttachWorkRecord", Httpcontent).Result;
                 if (response.IsSuccessStatusCode)
                 {
-                    WorkRecord Data = JsonConvert.DeserializeObject<WorkRecord>(response.Content.ReadAsStringAsync().Result);
+                    WorkRecord workRecord = JsonConvert.DeserializeObject<WorkRecord>(response.Content.ReadAsStringAsync().Result);
                     // A Result.Value of 0 means success; any other value keeps the previous record
                     // and only shows the server's message.
-                    if (Data.Result.Value == 0)
+                    if (workRecord.Result.Value == 0)
                     {
-                        AttachWorkRecord = Data;
-                        if (Data.Result.Message != null && Data.Result.Message != "")
+                        AttachWorkRecord = workRecord;
+                        if (workRecord.Result.Message != null && workRecord.Result.Message != "")
                         {
-                            this.DisplayAlert("注意", Data.Result.Message, "关闭");
+                            this.DisplayAlert("注意", workRecord.Result.Message, "关闭");
                         }
                     }
                     else
                     {
-                        this.DisplayAlert("注意", Data.Result.Message, "关闭");
+                        this.DisplayAlert("注意", workRecord.Result.Message, "关闭");
                     }
                 }
                 else
@@ -125,33 +125,33 @@ namespace Brilenor.Ems.Mobile
             {
                 // The whole record, including each procedure's Selected flag, is sent back as a
                 // JSON string nested inside the outer JSON body.
-                string WorkRecord = JsonConvert.SerializeObject(AttachWorkRecord);
+                string workRecordString = JsonConvert.SerializeObject(AttachWorkRecord);
                 HttpClient Client = new HttpClient();
                 Dictionary<string, string> Params = new Dictionary<string, string>();
                 Params.Add("employeeNo", Global.EmployeeNo);
                 Params.Add("cardNo", ProductCardNo);
                 Params.Add("deviceId", Global.DeviceId.ToString());
-                Params.Add("workRecordString", WorkRecord);
+                Params.Add("workRecordString", workRecordString);
                 StringContent Httpcontent = new StringContent(JsonConvert.SerializeObject(Params));
                 Httpcontent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                 var response = Client.PostAsync(Global.ServiceBaseAddress + "SetAttachWorkRecord", Httpcontent).Result;
                 if (response.IsSuccessStatusCode)
                 {
-                    Result Result = JsonConvert.DeserializeObject<Result>(response.Content.ReadAsStringAsync().Result);
-                    if (Result.Value == 0)
+                    Result result = JsonConvert.DeserializeObject<Result>(response.Content.ReadAsStringAsync().Result);
+                    if (result.Value == 0)
                     {
                         // The caller reads AttachTex and IsAccepted after the modal closes;
                         // IsAccepted stays false on any failure.
-                        AttachTex = Result.Data;
+                        AttachTex = result.Data;
                         IsAccepted = true;
-                        if (Result.Message != null && Result.Message != "")
+                        if (result.Message != null && result.Message != "")
                         {
-                            this.DisplayAlert("注意", Result.Message, "关闭");
+                            this.DisplayAlert("注意", result.Message, "关闭");
                         }
                     }
                     else
                     {
-                        this.DisplayAlert("注意", Result.Message, "关闭");
+                        this.DisplayAlert("注意", result.Message, "关闭");
                     }
                 }
                 else

@@ -63,7 +63,7 @@ namespace Brilenor.Ems.Mobile
         }
         async Task<Table> GetProgress()
         {
-            Table Rdt = null;
+            Table table = null;
 
             try
             {
@@ -73,27 +73,27 @@ namespace Brilenor.Ems.Mobile
                        "employeeNo=" + Global.EmployeeNo + "&deviceId=" + Global.DeviceId +
                        "&manOrder=" + ManOrder + "&bundleNo=" + BundleNo;
                 // Awaits the whole response body, so the main thread stays free meanwhile.
-                string srv = await client.GetStringAsync(serviceUrl);
-                Rdt = JsonConvert.DeserializeObject<Table>(srv);
+                string json = await client.GetStringAsync(serviceUrl);
+                table = JsonConvert.DeserializeObject<Table>(json);
                 // A non-zero Value rejects the request and yields null. A zero Value with a
                 // message is a warning, and the table is still returned.
-                if (Rdt.Result.Value != 0)
+                if (table.Result.Value != 0)
                 {
-                    DisplayAlert("错误", Rdt.Result.Message, "关闭");
+                    DisplayAlert("错误", table.Result.Message, "关闭");
                     return null;
                 }
-                else if (Rdt.Result.Message != "")
+                else if (table.Result.Message != "")
                 {
-                    DisplayAlert("注意", Rdt.Result.Message, "关闭");
+                    DisplayAlert("注意", table.Result.Message, "关闭");
                 }
             }
             catch (Exception ex)
             {
-                // Rdt stays null if the request or parsing failed, or holds the parsed table if
-                // the failure came after that.
+                // The table stays null if the request or parsing failed, or holds the parsed table
+                // if the failure came after that.
                 DisplayAlert("错误", "无法获取数据，请检查网络是否连通。", "关闭");
             }
-            return Rdt;
+            return table;
         }
         private void ListView_ItemTapped(object sender, ItemTappedEventArgs e)
         {

@@ -107,13 +107,13 @@ namespace Brilenor.Ems.Mobile
         {
             try
             {
-                HttpClient Client = new HttpClient();
+                HttpClient httpClient = new HttpClient();
 
                 string RequestUri = Global.ServiceBaseAddress + "GetMOList?employeeNo=" + Global.EmployeeNo + "&deviceId=" + Global.DeviceId.ToString() + "&keyword=" + Uri.EscapeDataString(this.Keyword ?? "");
 
                 // The reply is awaited; any HTTP or socket failure lands in the catch and is
                 // reported as a network problem.
-                string JsonResult = await Client.GetStringAsync(RequestUri);
+                string JsonResult = await httpClient.GetStringAsync(RequestUri);
 
                 Result result = Newtonsoft.Json.JsonConvert.DeserializeObject<Result>(JsonResult);
                 
@@ -180,11 +180,11 @@ namespace Brilenor.Ems.Mobile
         {
             try
             {
-                HttpClient Client = new HttpClient();
+                HttpClient httpClient = new HttpClient();
 
                 string RequestUri = Global.ServiceBaseAddress + "GetMOInfo?employeeNo=" + Global.EmployeeNo + "&deviceId=" + Global.DeviceId.ToString() + "&mo=" + Uri.EscapeDataString(strMO ?? "");
 
-                string JsonResult = await Client.GetStringAsync(RequestUri);
+                string JsonResult = await httpClient.GetStringAsync(RequestUri);
 
                 MobileDataSet mds = Newtonsoft.Json.JsonConvert.DeserializeObject<MobileDataSet>(JsonResult);
 
@@ -253,7 +253,7 @@ namespace Brilenor.Ems.Mobile
                 // with the flag as "True"/"False".
                 var moInfoString = Newtonsoft.Json.JsonConvert.SerializeObject(new string[] { styleNo, moNo, seriesNo, client, isAllowEditMO.ToString() });
 
-                HttpClient Client = new HttpClient();
+                HttpClient httpClient = new HttpClient();
                 Dictionary<string, string> jsonDictionary = new Dictionary<string, string>();
                 jsonDictionary.Add("employeeNo", Global.EmployeeNo);
                 jsonDictionary.Add("deviceId", Global.DeviceId.ToString());
@@ -264,7 +264,7 @@ namespace Brilenor.Ems.Mobile
                 StringContent Content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(jsonDictionary));
                 Content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
 
-                HttpResponseMessage response = await Client.PostAsync(Global.ServiceBaseAddress + "SetMOInfo", Content);
+                HttpResponseMessage response = await httpClient.PostAsync(Global.ServiceBaseAddress + "SetMOInfo", Content);
                 
                 if (response.IsSuccessStatusCode == true)
                 {
@@ -345,7 +345,7 @@ namespace Brilenor.Ems.Mobile
                     // sends.
                     var moBundlesArray = Newtonsoft.Json.JsonConvert.SerializeObject(new string[] { dataPage.BundleColor, dataPage.BundleSize, dataPage.BundleCount, dataPage.BundleQty });
 
-                    HttpClient Client = new HttpClient();
+                    HttpClient httpClient = new HttpClient();
                     string strResult = "";
 
                     Dictionary<string, string> jsonDictionary = new Dictionary<string, string>();
@@ -357,7 +357,7 @@ namespace Brilenor.Ems.Mobile
                     StringContent Content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(jsonDictionary));
                     Content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
 
-                    HttpResponseMessage response = await Client.PostAsync(Global.ServiceBaseAddress + "SetMOBundles", Content);
+                    HttpResponseMessage response = await httpClient.PostAsync(Global.ServiceBaseAddress + "SetMOBundles", Content);
 
                     if (response.IsSuccessStatusCode == true)
                     {
@@ -421,7 +421,7 @@ namespace Brilenor.Ems.Mobile
                 // EditMOBundles call sends.
                 var bundlesJson = Newtonsoft.Json.JsonConvert.SerializeObject(new string[] { batchPage.BundleNo1, batchPage.BundleNo2, batchPage.BundleColor, batchPage.BundleSize, batchPage.BundleQty });
 
-                HttpClient Client = new HttpClient();
+                HttpClient httpClient = new HttpClient();
 
                 Dictionary<string, string> requestFields = new Dictionary<string, string>();
                 requestFields.Add("employeeNo", Global.EmployeeNo);
@@ -432,7 +432,7 @@ namespace Brilenor.Ems.Mobile
                 StringContent Content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(requestFields));
                 Content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
 
-                HttpResponseMessage response = await Client.PostAsync(Global.ServiceBaseAddress + "EditMOBundles", Content);
+                HttpResponseMessage response = await httpClient.PostAsync(Global.ServiceBaseAddress + "EditMOBundles", Content);
 
                 if (!response.IsSuccessStatusCode)
                 {

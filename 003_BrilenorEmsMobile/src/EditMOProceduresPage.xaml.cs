@@ -189,14 +189,14 @@ namespace Brilenor.Ems.Mobile
                 // The service gets a pair: the row as it was, followed by the same id with its new
                 // position and name.
                 updateFileds.Add(new string[] { fields[0], idx.ToString(), this.SelectedProcedureName });
-                string foo = JsonConvert.SerializeObject(updateFileds);
+                string fieldsJson = JsonConvert.SerializeObject(updateFileds);
 
                 HttpClient httpClient = new HttpClient();
                 Dictionary<string, string> postData = new Dictionary<string, string>();
                 postData.Add("employeeNo", Global.EmployeeNo);
                 postData.Add("deviceId", Global.DeviceId.ToString());
                 postData.Add("mo", this.MONo);
-                postData.Add("fileds", foo);
+                postData.Add("fileds", fieldsJson);
                 StringContent httpContent = new StringContent(JsonConvert.SerializeObject(postData));
                 httpContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                 System.Net.Http.HttpResponseMessage resp = await httpClient.PostAsync(Global.ServiceBaseAddress + "EditMOProcudure", httpContent);
@@ -448,7 +448,7 @@ namespace Brilenor.Ems.Mobile
                 // The whole selected row is sent, id included, so the service can find the step to
                 // remove.
                 string[] fields = this.ListView.SelectedItem as string[];
-                string foo = JsonConvert.SerializeObject(fields);
+                string fieldsJson = JsonConvert.SerializeObject(fields);
 
                 HttpClient httpClient = new HttpClient();
 
@@ -456,7 +456,7 @@ namespace Brilenor.Ems.Mobile
                 postData.Add("employeeNo", Global.EmployeeNo);
                 postData.Add("deviceId", Global.DeviceId.ToString());
                 postData.Add("mo", this.MONo);
-                postData.Add("fileds", foo);
+                postData.Add("fileds", fieldsJson);
                 StringContent httpContent = new StringContent(JsonConvert.SerializeObject(postData));
                 httpContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                 System.Net.Http.HttpResponseMessage resp = await httpClient.PostAsync(Global.ServiceBaseAddress + "DelMOProcudure", httpContent);
@@ -510,7 +510,7 @@ namespace Brilenor.Ems.Mobile
             try
             {
                 string[] fields = this.ListView.SelectedItem as string[];
-                string foo = JsonConvert.SerializeObject(fields);
+                string fieldsJson = JsonConvert.SerializeObject(fields);
 
                 HttpClient httpClient = new HttpClient();
 
@@ -518,7 +518,7 @@ namespace Brilenor.Ems.Mobile
                 postData.Add("employeeNo", Global.EmployeeNo);
                 postData.Add("deviceId", Global.DeviceId.ToString());
                 postData.Add("mo", this.MONo);
-                postData.Add("fileds", foo);
+                postData.Add("fileds", fieldsJson);
                 StringContent httpContent = new StringContent(JsonConvert.SerializeObject(postData));
                 httpContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                 System.Net.Http.HttpResponseMessage resp = await httpClient.PostAsync(Global.ServiceBaseAddress + "SetQCProcudure", httpContent);
@@ -564,7 +564,7 @@ namespace Brilenor.Ems.Mobile
             try
             {
                 string[] fields = this.ListView.SelectedItem as string[];
-                string foo = JsonConvert.SerializeObject(fields);
+                string fieldsJson = JsonConvert.SerializeObject(fields);
 
                 HttpClient httpClient = new HttpClient();
 
@@ -572,7 +572,7 @@ namespace Brilenor.Ems.Mobile
                 postData.Add("employeeNo", Global.EmployeeNo);
                 postData.Add("deviceId", Global.DeviceId.ToString());
                 postData.Add("mo", this.MONo);
-                postData.Add("fileds", foo);
+                postData.Add("fileds", fieldsJson);
                 StringContent httpContent = new StringContent(JsonConvert.SerializeObject(postData));
                 httpContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                 System.Net.Http.HttpResponseMessage resp = await httpClient.PostAsync(Global.ServiceBaseAddress + "SetFinishProcudure", httpContent);
