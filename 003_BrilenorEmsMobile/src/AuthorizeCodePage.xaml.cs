@@ -90,8 +90,7 @@ namespace Brilenor.Ems.Mobile
                 dataset.Add("deviceId", Global.DeviceId.ToString());
                 StringContent content = new StringContent(JsonConvert.SerializeObject(dataset));
                 content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-                var post = client.PostAsync(Global.ServiceBaseAddress + "GetAuthorizeCode", content);
-                var response = await post;
+                var response = await client.PostAsync(Global.ServiceBaseAddress + "GetAuthorizeCode", content);
                 if (response.IsSuccessStatusCode)
                 {
                     string jsonString = await response.Content.ReadAsStringAsync();
@@ -127,11 +126,10 @@ namespace Brilenor.Ems.Mobile
                     await DisplayAlert("错误", "无法获取数据，请检查网络是否连通。", "关闭");
                 }
             }
-            catch (Exception exc)
+            catch (Exception)
             {
                 // The exception detail is discarded. The user sees the same network message as for
                 // a non-success status.
-                _ = exc;
                 await DisplayAlert("错误", "无法获取数据，请检查网络是否连通。", "关闭");
             }
             // This runs after every outcome, so a failed refresh hides a code that was shown

@@ -186,8 +186,7 @@ namespace Brilenor.Ems.Mobile
             {
                 // The button is disabled while a card read is pending, so reads can't overlap.
                 ScannButton.IsEnabled = false;
-                string Exec = await BleNfc.Read();
-                ProductCardNo = Exec;
+                ProductCardNo = await BleNfc.Read();
                 if (ProductCardNo != "")
                 {
                     commonLoginResult = await Verificate(ProductCardNo);

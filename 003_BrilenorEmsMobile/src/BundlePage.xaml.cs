@@ -66,9 +66,8 @@ namespace Brilenor.Ems.Mobile
                 // the network message and pops the page.
                 BundleProcedures = new ObservableCollection<BundleProcedure>(set.BundleProcedureList);
             }
-            catch (Exception exc)
+            catch (Exception)
             {
-                _ = exc;
                 await DisplayAlert("错误", "无法获取数据，请检查网络是否连通。", "关闭");
                 await Navigation.PopAsync();
             }

@@ -219,7 +219,6 @@ namespace Brilenor.Ems.Mobile
             // every caller shown here.
             try {
                 var client = new HttpClient();
-                QCWorkRecord qcWorkRecord = null;
 
                 string url;
 
@@ -228,14 +227,13 @@ namespace Brilenor.Ems.Mobile
                 if (Global.ServiceVersion > 1.7f)
                 {
                     url = Global.ServiceBaseAddress + "QCGetWorkRecordZipped?employeeNo=" + Global.EmployeeNo + "&cardNo=" + System.Net.WebUtility.UrlEncode(cardNo) + "&deviceId=" + Global.DeviceId + "&isForModify=" + isForModify;
-                    qcWorkRecord = JsonConvert.DeserializeObject<QCWorkRecord>(ZipHelper.GZipDecompressString(JsonConvert.DeserializeObject<string>(client.GetStringAsync(url).Result)));
+                    r = JsonConvert.DeserializeObject<QCWorkRecord>(ZipHelper.GZipDecompressString(JsonConvert.DeserializeObject<string>(client.GetStringAsync(url).Result)));
                 }
                 else
                 {
                     url = Global.ServiceBaseAddress + "QCGetWorkRecord?employeeNo=" + Global.EmployeeNo + "&cardNo=" + System.Net.WebUtility.UrlEncode(cardNo) + "&deviceId=" + Global.DeviceId + "&isForModify=" + isForModify;
-                    qcWorkRecord = JsonConvert.DeserializeObject<QCWorkRecord>(client.GetStringAsync(url).Result);
+                    r = JsonConvert.DeserializeObject<QCWorkRecord>(client.GetStringAsync(url).Result);
                 }
-                r = qcWorkRecord;
 
                 // A server message is shown whether or not Result.Value is nonzero, and the
                 // buttons are enabled either way once a record is returned.

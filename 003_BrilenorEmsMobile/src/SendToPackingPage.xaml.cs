@@ -52,8 +52,7 @@ namespace Brilenor.Ems.Mobile
             }
 
             //自动旋转
-            IOrientationHandler s0 = DependencyService.Get<IOrientationHandler>();
-            s0.AutoOrientation();
+            DependencyService.Get<IOrientationHandler>().AutoOrientation();
 
             Guid userid = Global.GetUserToken(this);
             // With an empty token no address is set and the web view stays blank until a later
