@@ -183,7 +183,7 @@ namespace Brilenor.Ems.Mobile
                 externalDir = new Java.IO.File(externalDir, Application.Context.ApplicationContext.PackageName);
                 using (var stream = File.OpenWrite(externalDir.AbsolutePath))
                 {
-                    stream.Seek((long) stream.Length, SeekOrigin.Begin);
+                    stream.Seek(stream.Length, SeekOrigin.Begin);
                     await stream.WriteAsync(bytes, 0, bytes.Length).ConfigureAwait(false);
                 }
             }
