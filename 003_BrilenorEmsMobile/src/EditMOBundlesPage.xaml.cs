@@ -1,11 +1,13 @@
-using global::System;
+using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Net.Http;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 namespace Brilenor.Ems.Mobile
 {
-    [global::Xamarin.Forms.Xaml.XamlCompilation(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class EditMOBundlesPage : global::Xamarin.Forms.ContentPage
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class EditMOBundlesPage : ContentPage
     {
         /// <summary>
         /// Server rows for the loaded order: row 0 is {style, MO, series, client, allow flag as

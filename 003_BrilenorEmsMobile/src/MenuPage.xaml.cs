@@ -9,7 +9,7 @@ using Plugin.BLE.Abstractions.Contracts;
 
 namespace Brilenor.Ems.Mobile
 {
-	[global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
+	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class MenuPage : ContentPage
 	{
 		public string Url = "";

@@ -3,7 +3,7 @@ using Xamarin.Forms;
 namespace Brilenor.Ems.Mobile;
 
 [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-public partial class ReportPage : global::Xamarin.Forms.ContentPage
+public partial class ReportPage : ContentPage
 {
     bool IsLoaded;
     public ReportPage()
