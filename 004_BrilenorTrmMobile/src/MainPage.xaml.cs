@@ -117,12 +117,11 @@ namespace Brilenor.Trm.Mobile {
             this.AppVersion = " V" + Global.AppVersion.GetVersionName() + "." + Global.AppVersion.GetVersionCode().ToString();
             this.Title += this.AppVersion;
             this.waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
-            MobileBarcodeScanningOptions scanningOptions = new MobileBarcodeScanningOptions {
+            MobileBarcodeScanningOptions options = new MobileBarcodeScanningOptions {
                 DisableAutofocus = false,
                 TryHarder = new bool?(false),
                 TryInverted = new bool?(false)
             };
-            MobileBarcodeScanningOptions options = scanningOptions;
             this.scanPage = new ZXingScannerPage(options, null);
             // Closing the scanner page stops scanning and releases any thread waiting on
             // waitHandle.
@@ -150,8 +149,7 @@ namespace Brilenor.Trm.Mobile {
             tapRecognizer.Tapped += delegate (object s, EventArgs e) {
                 this.BundleImage_Tapped(this.BundleImageName, this.ProcessFileName);
             };
-            TapGestureRecognizer recognizer = tapRecognizer;
-            this.BundleImage.GestureRecognizers.Add(recognizer);
+            this.BundleImage.GestureRecognizers.Add(tapRecognizer);
         }
 
         /// <summary>
@@ -591,8 +589,7 @@ namespace Brilenor.Trm.Mobile {
                 await this.DisplayAlert("No Camera", ":( No camera available.", "OK");
                 return;
             }
-            MediaFile photo = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions());
-            MediaFile file = photo;
+            MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions());
             if (file != null) {
                 await this.DisplayAlert("File Location", file.Path, "OK");
                 this.BundleImage.Source = ImageSource.FromStream(() => file.GetStream());
@@ -1179,8 +1176,7 @@ namespace Brilenor.Trm.Mobile {
                             PhotoSize = PhotoSize.Small,
                             CompressionQuality = 0x5c
                         };
-                        MediaFile photo = await current.TakePhotoAsync(options);
-                        MediaFile file = photo;
+                        MediaFile file = await current.TakePhotoAsync(options);
                         if (file != null) {
                             this.MessageLabel.Text = "正在处理照片……";
                             this.MessageLabel.BackgroundColor = Color.Yellow;

@@ -93,12 +93,10 @@ namespace Brilenor.Trm.Mobile
         {
             var position = e.Position;
 
-            Position position2 = position;
-
             // filter 
-            if (PositionChange != null && position2.Accuracy != 20 && position2.Accuracy != 30)
+            if (PositionChange != null && position.Accuracy != 20 && position.Accuracy != 30)
             {
-                PositionChange(null, new PositionEventArgs(position2));
+                PositionChange(null, new PositionEventArgs(position));
             }
             OldLocation = position;
         }
