@@ -148,12 +148,10 @@ namespace Brilenor.Trm.Mobile
                 HttpContent hc = new StringContent(JsonConvert.SerializeObject(dict));
                 hc.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
 
-                var task = httpClient.PostAsync(Global.ServiceBaseAddress + "AddMOProcudure", hc);
-
                 // Awaiting the task leaves the screen free until the response arrives; any
                 // transport failure surfaces as an exception and goes to the catch's network
                 // message.
-                HttpResponseMessage response = await task;
+                HttpResponseMessage response = await httpClient.PostAsync(Global.ServiceBaseAddress + "AddMOProcudure", hc);
                 if (response.IsSuccessStatusCode)
                 {
                     resultString = await response.Content.ReadAsStringAsync();
@@ -244,10 +242,7 @@ namespace Brilenor.Trm.Mobile
                 HttpContent hc = new StringContent(JsonConvert.SerializeObject(dict));
                 hc.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
 
-                var task = httpClient.PostAsync(Global.ServiceBaseAddress + "EditMOProcudure", hc);
-
-
-                HttpResponseMessage response = await task;
+                HttpResponseMessage response = await httpClient.PostAsync(Global.ServiceBaseAddress + "EditMOProcudure", hc);
                 if (response.IsSuccessStatusCode)
                 {
                     string resultString = await response.Content.ReadAsStringAsync();
@@ -298,8 +293,7 @@ namespace Brilenor.Trm.Mobile
                 HttpClient httpClient = new HttpClient();
                 // The keyword is put into the query string as typed, without escaping.
                 string url = Global.ServiceBaseAddress + $"GetMOList?employeeNo={Global.EmployeeNo}&deviceId={Global.DeviceId.ToString()}&keyword={Keyword}";
-                var task = httpClient.GetStringAsync(url);
-                string resultString = await task;
+                string resultString = await httpClient.GetStringAsync(url);
 
                 Result result = JsonConvert.DeserializeObject<Result>(resultString);
                 if (result != null)
@@ -498,9 +492,7 @@ namespace Brilenor.Trm.Mobile
                 HttpContent hc = new StringContent(JsonConvert.SerializeObject(dict));
                 hc.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
 
-                var task = httpClient.PostAsync(Global.ServiceBaseAddress + "DelMOProcudure", hc);
-
-                HttpResponseMessage response = await task;
+                HttpResponseMessage response = await httpClient.PostAsync(Global.ServiceBaseAddress + "DelMOProcudure", hc);
                 if (response.IsSuccessStatusCode)
                 {
                     string resultString = await response.Content.ReadAsStringAsync();
@@ -561,9 +553,7 @@ namespace Brilenor.Trm.Mobile
                 HttpContent hc = new StringContent(JsonConvert.SerializeObject(dict));
                 hc.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
 
-                var task = httpClient.PostAsync(Global.ServiceBaseAddress + "SetQCProcudure", hc);
-
-                HttpResponseMessage response = await task;
+                HttpResponseMessage response = await httpClient.PostAsync(Global.ServiceBaseAddress + "SetQCProcudure", hc);
                 if (response.IsSuccessStatusCode)
                 {
                     string resultString = await response.Content.ReadAsStringAsync();
@@ -616,9 +606,7 @@ namespace Brilenor.Trm.Mobile
                 dict.Add("fileds", str);
                 HttpContent hc = new StringContent(JsonConvert.SerializeObject(dict));
                 hc.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
-                var task = httpClient.PostAsync(Global.ServiceBaseAddress + "SetFinishProcudure", hc);
-
-                HttpResponseMessage response = await task;
+                HttpResponseMessage response = await httpClient.PostAsync(Global.ServiceBaseAddress + "SetFinishProcudure", hc);
                 if (response.IsSuccessStatusCode)
                 {
                     string resultString = await response.Content.ReadAsStringAsync();
