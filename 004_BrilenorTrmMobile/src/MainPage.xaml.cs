@@ -119,10 +119,10 @@ namespace Brilenor.Trm.Mobile {
             this.waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
             MobileBarcodeScanningOptions options = new MobileBarcodeScanningOptions {
                 DisableAutofocus = false,
-                TryHarder = new bool?(false),
-                TryInverted = new bool?(false)
+                TryHarder = false,
+                TryInverted = false
             };
-            this.scanPage = new ZXingScannerPage(options, null);
+            this.scanPage = new ZXingScannerPage(options);
             // Closing the scanner page stops scanning and releases any thread waiting on
             // waitHandle.
             this.scanPage.Disappearing += delegate (object sender_2, EventArgs e_2) {
@@ -657,7 +657,7 @@ namespace Brilenor.Trm.Mobile {
             if (barcode != null && barcode.Length >= 8) {
                 this.ProductCardNo = barcode.Trim();
                 this.ProgressBar.Progress = 0.2;
-                this.ProgressBar.ProgressTo(0.98, 2000u, Easing.CubicOut);
+                this.ProgressBar.ProgressTo(0.98, 2000, Easing.CubicOut);
                 this.EmployeeWorkRecord = await this.GetMyWorkRecord(this.ProductCardNo);
             }
         }
@@ -1174,7 +1174,7 @@ namespace Brilenor.Trm.Mobile {
                             Directory = "Sample",
                             Name = "test.jpg",
                             PhotoSize = PhotoSize.Small,
-                            CompressionQuality = 0x5c
+                            CompressionQuality = 92
                         };
                         MediaFile file = await current.TakePhotoAsync(options);
                         if (file != null) {
