@@ -227,13 +227,13 @@ namespace Brilenor.Trm.Mobile
                     if (result.EmpNo == this.EmpNo1)
                     {
                         VerificateText1 = "转出员工" + result.EmpName + "  已授权。\r\n";
-                        GuideText = GuideText = "请读取转入员工的授权码……";
+                        GuideText = "请读取转入员工的授权码……";
                         isAuth1 = true;
                     }
                     else
                     {
                         VerificateText2 = "转入员工" + result.EmpName + "  已授权。\r\n";
-                        GuideText = GuideText = "请读取转出员工的授权码……";
+                        GuideText = "请读取转出员工的授权码……";
                         isAuth2 = true;
                         this.EmpNo2 = result.EmpNo;
                     }
@@ -241,7 +241,7 @@ namespace Brilenor.Trm.Mobile
                     if (isAuth1 && isAuth2)
                     {
                         AcceptButton.IsEnabled = true;
-                        GuideText = GuideText = "请按确定按钮完成操作……";
+                        GuideText = "请按确定按钮完成操作……";
                     }
                 }
                 else if (AuthQty == 1)
@@ -250,11 +250,11 @@ namespace Brilenor.Trm.Mobile
                     {
                         VerificateText1 = "员工" + result.EmpName + "  已授权。\r\n";
                         AcceptButton.IsEnabled = true;
-                        GuideText = GuideText = "请按确定按钮完成操作……";
+                        GuideText = "请按确定按钮完成操作……";
                     }
                     else
                     {
-                        GuideText = GuideText = "请读取正确的员工授权码……";
+                        GuideText = "请读取正确的员工授权码……";
                        
                     }
                 }
