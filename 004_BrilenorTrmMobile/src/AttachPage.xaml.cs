@@ -48,7 +48,7 @@ namespace Brilenor.Trm.Mobile
                 item.Selected = !item.Selected;
                 (sender as ListView).SelectedItem = null;
             }
-            catch (Exception DaTa)
+            catch (Exception ex)
             {
             }
         }
@@ -91,7 +91,7 @@ namespace Brilenor.Trm.Mobile
                     DisplayAlert("错误", "无法获取数据，请检查网络是否连通。", "关闭");
                 }
             }
-            catch (Exception DaTa)
+            catch (Exception ex)
             {
                 DisplayAlert("错误", "无法获取数据，请检查网络是否连通。", "关闭");
             }
@@ -159,7 +159,7 @@ namespace Brilenor.Trm.Mobile
                     DisplayAlert("错误", "无法获取数据，请检查网络是否连通。", "关闭");
                 }
             }
-            catch (Exception DaTa)
+            catch (Exception ex)
             {
                 DisplayAlert("错误", "无法获取数据，请检查网络是否连通。", "关闭");
             }
