@@ -692,14 +692,14 @@ namespace Brilenor.Trm.Mobile
             {
                 bool isSuc = false;
                 ImageSource imgSource = null;
-                string b64img;
-                string filePath;
-                string fileName;
-                string fileExt;
+                string cameraId;
+                string ver;
+                string ssid;
+                string msg;
                 byte[] imgBuffer;
 
 
-                if (TsfCamera.Snap(out imgSource, out imgBuffer, out b64img, out filePath, out fileName, out fileExt))
+                if (TsfCamera.Snap(out imgSource, out imgBuffer, out cameraId, out ver, out ssid, out msg))
                 {
                     if (imgSource != null)
                     {
