@@ -33,7 +33,7 @@ namespace Brilenor.Trm.Mobile
         public static event ConnectedHandle ConnectedEvent;
         public static event DisconnectedHandle DisconnectedEvent;
 
-        private static Timer CheckConnectiveTimer = new Timer(new TimerCallback(CheckConnective), null, 200, -1);
+        private static Timer CheckConnectiveTimer = new Timer(new TimerCallback(CheckConnective), null, 200, Timeout.Infinite);
 
         public static bool IsConnected = false;
 
@@ -66,7 +66,7 @@ namespace Brilenor.Trm.Mobile
                     if (DisconnectedEvent != null) DisconnectedEvent(null, new EventArgs());
                 }
             }
-            CheckConnectiveTimer.Change(200, -1);
+            CheckConnectiveTimer.Change(200, Timeout.Infinite);
         }
 
         public static bool Snap(out ImageSource imgSrc, out byte[] imgBytes, out string cameraId, out string ver, out string ssid, out string msg)

@@ -18,7 +18,7 @@ namespace Brilenor.Trm.Mobile
 
         public static event EventHandle SyncEvent;
 
-        private static Timer SyncStationsTimer = new Timer(SyncStations, null, 5000, -1);
+        private static Timer SyncStationsTimer = new Timer(SyncStations, null, 5000, Timeout.Infinite);
 
         public static event ModifyHandle ModifyEvent;
 
@@ -71,7 +71,7 @@ namespace Brilenor.Trm.Mobile
                 catch(Exception)
                 {}
             }
-            SyncStationsTimer.Change(5000, -1);
+            SyncStationsTimer.Change(5000, Timeout.Infinite);
         }
 
         private static Dictionary<int, string> StationsChangList {
