@@ -122,7 +122,7 @@ namespace Brilenor.Trm.Mobile
             }
         }
 
-        public static bool GetRemoteStations(out string msg, string companyNo, string employeeNo, string password, string cardNo, string loginType)
+        public static bool GetRemoteStations(out string msg, string companyNo, string employeeNo, string password, string carNo, string loginType)
         {
             bool result = false;
             msg = "";
@@ -134,7 +134,7 @@ namespace Brilenor.Trm.Mobile
                 string url = Global.WebAppAddress + "Trm/Login?deviceId=" + EscapeQueryValue(Global.DeviceId.ToString())
                     + "&employeeNo=" + EscapeQueryValue(employeeNo)
                     + "&password=" + EscapeQueryValue(password)
-                    + "&CarNo=" + EscapeQueryValue(cardNo)
+                    + "&CarNo=" + EscapeQueryValue(carNo)
                     + "&isManager=" + EscapeQueryValue(loginType)
                     + "&companyCode=" + EscapeQueryValue(companyNo);
                 bytes = client.GetByteArrayAsync(url).Result;
@@ -177,7 +177,7 @@ namespace Brilenor.Trm.Mobile
                         Global.CompanyNo = companyNo;
                         Global.EmployeeNo = employeeNo;
                         Global.Password = password;
-                        Global.CarNo = cardNo;
+                        Global.CarNo = carNo;
                         result = true;
                     }
 
