@@ -42,7 +42,7 @@ namespace Brilenor.Trm.Mobile
         {
             // Any scale above 1 counts as magnified, so a tap always toggles between 1 and 4
             // whatever the pinch left behind.
-            if (this.Content.Scale > 1)
+            if (this.Content.Scale > MIN_SCALE)
             {
                 RestoreScaleValues();
                 // The scroll height grows by one screen height when a tap magnifies; here the
@@ -57,9 +57,9 @@ namespace Brilenor.Trm.Mobile
                 this.Content.AnchorY = 0;
 
                 // Magnify X4
-                this.Content.ScaleTo(4, 250, Easing.CubicInOut);
+                this.Content.ScaleTo(MAX_SCALE, 250, Easing.CubicInOut);
                 // Stored as RestoreScaleValues stores 1, so the next pinch goes on from 4.
-                currentScale = 4;
+                currentScale = MAX_SCALE;
                 ScrollContent.HeightRequest = ScrollContent.Height + App.ScreenHeight;
             }
         }
@@ -75,7 +75,7 @@ namespace Brilenor.Trm.Mobile
 
             // Resetting the stored scale and offsets keeps the next pinch or pan from resuming at
             // the old magnification.
-            currentScale = 1;
+            currentScale = MIN_SCALE;
             this.Content.TranslationX = 0.5;
             this.Content.TranslationY = 0.5;
             xOffset = this.Content.TranslationX;
@@ -96,7 +96,7 @@ namespace Brilenor.Trm.Mobile
                 // pinch start, to the running total; the floor of 1 stops zooming out past the
                 // unscaled image, but no upper bound is applied here.
                 currentScale += (e.Scale - 1) * startScale;
-                currentScale = Math.Max(1, currentScale);
+                currentScale = Math.Max(MIN_SCALE, currentScale);
 
                 // Converts the pinch origin into a fraction of the content's unscaled size,
                 // adjusting for how far the content is already shifted and scaled, so the zoom
