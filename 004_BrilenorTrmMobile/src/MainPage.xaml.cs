@@ -812,7 +812,7 @@ namespace Brilenor.Trm.Mobile {
                 });
                 // Both interval checks compare GPS time (CurrentTimeStamp) with the stored last
                 // registration time. A gap of exactly AllowMinRegInterval (180 s) is allowed here,
-                // but the camera path at line 674 needs strictly more.
+                // but the camera path above needs strictly more.
                 if (!this.IsRegSuccess && (this.CurrentTimeStamp - this.LastStationTimeStamp).TotalSeconds >= this.AllowMinRegInterval) {
                     if (distanceInMeters < 30.0) {
                         // At a registration point, the auxiliary point of the same station must
@@ -1130,7 +1130,7 @@ namespace Brilenor.Trm.Mobile {
 
         /// <summary>
         /// On disconnect, any active registration ends, so the next passing needs the full checks
-        /// again. CurCamId is cleared first so that the GPS camera path at line 674 stops using the
+        /// again. CurCamId is cleared first so that the GPS handler's camera path stops using the
         /// old id.
         /// </summary>
         private void TsfCamera_DisconnectedEvent(object sender, EventArgs e) {
