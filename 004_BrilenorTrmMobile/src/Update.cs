@@ -39,8 +39,8 @@ namespace Brilenor.Trm.Mobile
                 var result = JsonConvert.DeserializeObject<LastUpDataSet>(response);
                 if (result.Result.Value == 0 && result.LastUpDataList.Count > 0)
                 {
-                    var o = result.LastUpDataList[0];
-                    var s = o.Versions;
+                    var lastUpData = result.LastUpDataList[0];
+                    var s = lastUpData.Versions;
                     int newVersion = 0;
                     int.TryParse(s, out newVersion);
                     if (newVersion > currentVersion)
@@ -54,36 +54,36 @@ namespace Brilenor.Trm.Mobile
                         }
 
                         client = new System.Net.Http.HttpClient();
-                        api = Global.UpdateServiceBaseAddress + "GetNewFileData?FileNames=" + o.FileNames + "&Verify=" + o.Verify;
+                        api = Global.UpdateServiceBaseAddress + "GetNewFileData?FileNames=" + lastUpData.FileNames + "&Verify=" + lastUpData.Verify;
                         response = await client.GetStringAsync(api);
-                        var result1 = JsonConvert.DeserializeObject<UpdataNewFileContentSet>(response);
-                        if (result1.Result.Value == 0 && result1.dtReturn.isHaveBigFile)
+                        var fileContentSet = JsonConvert.DeserializeObject<UpdataNewFileContentSet>(response);
+                        if (fileContentSet.Result.Value == 0 && fileContentSet.dtReturn.isHaveBigFile)
                         {
-                            if (result1.UpdataNewFileContentList.Count > 0)
+                            if (fileContentSet.UpdataNewFileContentList.Count > 0)
                             {
-                                var p = result1.UpdataNewFileContentList[0];
+                                var fileContent = fileContentSet.UpdataNewFileContentList[0];
 
                                 while (!UpdateFile.IsValid)
                                 {
                                     try
                                     {
                                         client = new System.Net.Http.HttpClient();
-                                        api = Global.UpdateServiceBaseAddress + "GetFileBytes?verify=" + p.Verify + "&downLoadId=" + result1.dtReturn.DownloadId + "&partialId=" + UpdateFile.CountOfParts.ToString();
+                                        api = Global.UpdateServiceBaseAddress + "GetFileBytes?verify=" + fileContent.Verify + "&downLoadId=" + fileContentSet.dtReturn.DownloadId + "&partialId=" + UpdateFile.CountOfParts.ToString();
                                         response = await client.GetStringAsync(api);
-                                        var result2 = JsonConvert.DeserializeObject<DownloadFileResult>(response);
-                                        var md5Value = new System.Security.Cryptography.MD5CryptoServiceProvider();
-                                        var byte1 = Convert.FromBase64String(result2.FileContent);
-                                        if (byte1.Length > 0)
+                                        var fileResult = JsonConvert.DeserializeObject<DownloadFileResult>(response);
+                                        var md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
+                                        var fileBytes = Convert.FromBase64String(fileResult.FileContent);
+                                        if (fileBytes.Length > 0)
                                         {
-                                            if (BitConverter.ToString(md5Value.ComputeHash(byte1)) == result2.Md5)
+                                            if (BitConverter.ToString(md5.ComputeHash(fileBytes)) == fileResult.Md5)
                                             {
-                                                await UpdateFile.AppendFilePart(byte1);
+                                                await UpdateFile.AppendFilePart(fileBytes);
                                                 UpdateFile.CountOfParts++;
                                             }
                                         }
                                         else
                                         {
-                                            UpdateFile.IsValid = await UpdateFile.ValidateAndBuild(o.Verify);
+                                            UpdateFile.IsValid = await UpdateFile.ValidateAndBuild(lastUpData.Verify);
                                             if (!UpdateFile.IsValid)
                                             {
                                                 // Keeps the reset download, so the next check starts it again.
