@@ -74,12 +74,12 @@ namespace Brilenor.Trm.Mobile
 
                 ZXingScannerPage scanPage = new ZXingScannerPage(option);
 
-                Button btn2 = new Button
+                Button stopButton = new Button
                 {
                     Text = "停止扫描条码",
 
                 };
-                btn2.Command = new Command(async () =>
+                stopButton.Command = new Command(async () =>
                 {
                     scanPage.IsScanning = false;
                     await Navigation.PopModalAsync();
@@ -148,9 +148,9 @@ namespace Brilenor.Trm.Mobile
 
                 // The page returns a comma-separated id list, e.g. "12,,34" yields ids 12 and 34;
                 // empty entries are skipped.
-                var json3 = await WebView.EvaluateJavaScriptAsync("PassData()");
+                var idList = await WebView.EvaluateJavaScriptAsync("PassData()");
 
-                var strs = json3.Split(',');
+                var strs = idList.Split(',');
 
                 foreach (var id in strs)
                 {
@@ -190,9 +190,9 @@ namespace Brilenor.Trm.Mobile
                         }
 
 
-                        var js2 = $@"WebViewLoadImage('{EscapeJs(id)}','{EscapeJs(localimg ?? "")}')";
+                        var js = $@"WebViewLoadImage('{EscapeJs(id)}','{EscapeJs(localimg ?? "")}')";
 
-                        WebView.Eval(js2);
+                        WebView.Eval(js);
                     }
                 }
 
