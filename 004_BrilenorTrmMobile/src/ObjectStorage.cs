@@ -67,8 +67,8 @@ namespace Brilenor.Trm.Mobile
 					if (index != -1)
 					{
 						index = str.IndexOf("\"", index);
-						int index100 = str.IndexOf("\"", index + 1);
-						string md = str.Substring(index + 1, index100 - index - 1);
+						int endIndex = str.IndexOf("\"", index + 1);
+						string md = str.Substring(index + 1, endIndex - index - 1);
 
 						int _contentLengthIndex = str.IndexOf("Content-Length: ");
 						int _returnIndex = str.IndexOf("\r\n", _contentLengthIndex);
@@ -164,8 +164,8 @@ namespace Brilenor.Trm.Mobile
 						if (index != -1)
 						{
 							index = _resp.IndexOf("\"", index);
-							int index100 = _resp.IndexOf("\"", index + 1);
-							string md = _resp.Substring(index + 1, index100 - index - 1);
+							int endIndex = _resp.IndexOf("\"", index + 1);
+							string md = _resp.Substring(index + 1, endIndex - index - 1);
 							if (md.ToUpper() ==_md.ToUpper())
 							{
 								result = true;
